@@ -1,0 +1,514 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Windows.Forms;
+using ZwSoft.ZwCAD.DatabaseServices;
+using ZwSoft.ZwCAD.EditorInput;
+using ZwSoft.ZwCAD.Geometry;
+
+namespace Elletro
+{
+  public partial class BraceInfoForm : System.Windows.Forms.Form
+  {
+    [DllImport( "kernel32.dll", EntryPoint = "WritePrivateProfileString", CharSet = CharSet.Unicode, SetLastError = true )]
+    private static extern long WritePrivateProfileString( string section, string key, string val, string filePath );
+    [DllImport( "kernel32.dll", EntryPoint = "GetPrivateProfileString", CharSet = CharSet.Unicode, SetLastError = true )]
+    private static extern int GetPrivateProfileString( string section, string key, string def, StringBuilder retVal, int size, string filePath );
+
+    // 파이프 버팀대 레전드 정보 Dictionary
+    private Dictionary<string, st_BRACE_LEGEND_INFO> _dicBraceLegendInfo;
+
+    // 지진하중 레전드 정보 구조체
+    private st_EARTHQUAKEJOINT_LEGEND_INFO _stEarthQuakeJointLegendInfo;
+
+    private UserControl1 _parent;
+
+    // 가지배관 부속 정보 List
+    private List<st_BRANCH_FIXTURE_INFO> _listBranchFixture = new List<st_BRANCH_FIXTURE_INFO>();
+
+
+    private Dictionary<string, List<st_BRACE_SET_INFO>> _dicTotBrace = new Dictionary<string, List<st_BRACE_SET_INFO>>();
+
+    //라인 정보 Dicrionary
+    private Dictionary<string, List<st_LINE_INFO>> _dicTotLineInfo = new Dictionary<string, List<st_LINE_INFO>>();
+
+    // 지역별 가지배관 부속 Dictionary
+    private Dictionary<string, List<st_BRANCH_FIXTURE_INFO>> _dicTotBranchFixture = new Dictionary<string, List<st_BRANCH_FIXTURE_INFO>>();
+
+    private Dictionary<string, st_BRACE_QUAKE_CAL_INFO> _dicHorBraceQuakeCal = new Dictionary<string, st_BRACE_QUAKE_CAL_INFO>();
+    private Dictionary<string, st_BRACE_QUAKE_CAL_INFO> _dicVerBraceQuakeCal = new Dictionary<string, st_BRACE_QUAKE_CAL_INFO>();
+    private Dictionary<string, Dictionary<string, st_BRACE_QUAKE_CAL_INFO>> _dicTotHorBraceQuakeCal = new Dictionary<string, Dictionary<string, st_BRACE_QUAKE_CAL_INFO>>();
+    private Dictionary<string, Dictionary<string, st_BRACE_QUAKE_CAL_INFO>> _dicTotVerBraceQuakeCal = new Dictionary<string, Dictionary<string, st_BRACE_QUAKE_CAL_INFO>>();
+
+    private Dictionary<string, string> _dicCombinLoad = new Dictionary<string, string>();
+    private Dictionary<string, string> _dicPipeMaxAllowLoad = new Dictionary<string, string>();
+    private Dictionary<string, double> _dicAddedWeight = new Dictionary<string, double>();
+
+    private Dictionary<string, st_AREA> _dicArea = new Dictionary<string, st_AREA>();
+
+    private Dictionary<string, st_FIXTURE_LEGEND_INFO> _dicFixtureLegendInfo = new Dictionary<string, st_FIXTURE_LEGEND_INFO>();
+
+    private string _strLocation = "";
+    private string _strPrevBraceType = "";
+    private string _strCurSelBraceCaliber = "";
+    private string _strSupportFixtureLength = "";
+    private string _strFirePipeCaliber = "";
+    private string _strFirePipeType = "";
+
+    private string[] _strAnchorStandardData1 = new string[] { "M12(70mm)", "M12(50mm)", "M10(60mm)", "M10(40mm)", "M16(85mm)", "M16(65mm)", "PC EASY_M12(40)", "BSZ-SU 10(PC)" };
+    private string[] _strAnchorStandardData2 = new string[] { "Easy Insert I(58mm)", "Easy Insert II(58mm)" };
+    private string[] _strAnchorStandardData3 = new string[] { "ZV-HB_4849", "ZV-HB_6094", "ZV-HB_11342" };
+
+    private string _strCurLayer = "";
+
+    private bool _bFirstLoad = true;
+
+    private List<int> _listHorCheckedIdx = new List<int>();
+    private List<int> _listVerCheckedIdx = new List<int>();
+
+    private bool _bCalcul;
+
+    private double[,,] _dArrHorMaxLoad;
+    private double[,,] _dArrVerMaxLoad;
+
+    private System.ComponentModel.IContainer components = null;
+    private System.Windows.Forms.GroupBox groupBox4;
+    private System.Windows.Forms.ComboBox cmb_horBraceDist;
+    private System.Windows.Forms.ComboBox cmb_firePipeCaliber;
+    private System.Windows.Forms.TextBox txt_maxAllowLoad;
+    private System.Windows.Forms.Label label22;
+    private System.Windows.Forms.Label label17;
+    private System.Windows.Forms.Label label21;
+    private System.Windows.Forms.ComboBox cmb_firePipeType;
+    private System.Windows.Forms.Label label24;
+    private System.Windows.Forms.GroupBox groupBox2;
+    private System.Windows.Forms.TextBox txt_allowLoad;
+    private System.Windows.Forms.TextBox txt_minTurningRadius;
+    private System.Windows.Forms.Label label10;
+    private System.Windows.Forms.Label label11;
+    private System.Windows.Forms.TextBox txt_slenderRatio;
+    private System.Windows.Forms.Label label12;
+    private System.Windows.Forms.ComboBox cmb_supportFixtureLength;
+    private System.Windows.Forms.Label label13;
+    private System.Windows.Forms.ComboBox cmb_supportFixtureType;
+    private System.Windows.Forms.Label label14;
+    private System.Windows.Forms.ComboBox cmb_anchorStandard;
+    private System.Windows.Forms.GroupBox groupBox3;
+    private System.Windows.Forms.Label lbl_anchorStandard;
+    private System.Windows.Forms.TextBox txt_combinLoad;
+    private System.Windows.Forms.Label lbl_combinLoad;
+    private System.Windows.Forms.ComboBox cmb_anchorInstType;
+    private System.Windows.Forms.Label label16;
+    private System.Windows.Forms.ComboBox cmb_anchorType;
+    private System.Windows.Forms.Label lbl_anchorType;
+    private System.Windows.Forms.ComboBox cmb_anchorInstStruct;
+    private System.Windows.Forms.Label label19;
+    private System.Windows.Forms.Label label3;
+    private System.Windows.Forms.TextBox txt_influZoneNo;
+    private System.Windows.Forms.Label label4;
+    private System.Windows.Forms.TextBox txt_cp;
+    private System.Windows.Forms.Label label2;
+    private System.Windows.Forms.TextBox txt_ratedLoad;
+    private System.Windows.Forms.Label label9;
+    private System.Windows.Forms.ComboBox cmb_instAngle;
+    private System.Windows.Forms.Label label8;
+    private System.Windows.Forms.TextBox txt_authNumber;
+    private System.Windows.Forms.Label label7;
+    private System.Windows.Forms.ComboBox cmb_braceCaliber;
+    private System.Windows.Forms.Label label6;
+    private System.Windows.Forms.ComboBox cmb_braceType;
+    private System.Windows.Forms.Label label5;
+    private System.Windows.Forms.GroupBox groupBox1;
+    private System.Windows.Forms.ListView listView_weightByLength;
+    private System.Windows.Forms.Button btn_resetSymbol;
+    private System.Windows.Forms.Button btn_sortChecked;
+    private System.Windows.Forms.ComboBox cmb_maxLoadCnt;
+    private System.Windows.Forms.Label lbl_verListCheckCnt;
+    private System.Windows.Forms.Label lbl_horListCheckCnt;
+    private System.Windows.Forms.CheckBox chk_maxLoad;
+    private System.Windows.Forms.Button btn_outputLegend;
+    private System.Windows.Forms.Label label1;
+    private System.Windows.Forms.TextBox txt_location;
+    private System.Windows.Forms.ListView listView_location;
+    private System.Windows.Forms.Button btn_resetBracePosition;
+    private System.Windows.Forms.TextBox txt_quantity;
+    private System.Windows.Forms.Label label18;
+    private System.Windows.Forms.Button btn_totList;
+    private System.Windows.Forms.Button btn_delData;
+    private System.Windows.Forms.Button btn_save;
+    private System.Windows.Forms.Label lbl_verCantUseCnt;
+    private System.Windows.Forms.Label lbl_horCantUseCnt;
+    private System.Windows.Forms.Button btn_apply;
+    private System.Windows.Forms.ComboBox cmb_heightType;
+    private System.Windows.Forms.Label lbl_verInfluList;
+    private System.Windows.Forms.Panel panel1;
+    private System.Windows.Forms.ListView listView_verBrace;
+    private System.Windows.Forms.Label lbl_horInfluList;
+    private System.Windows.Forms.ListView listView_horBrace;
+    private System.Windows.Forms.Button btn_close;
+    private System.Windows.Forms.Button btn_reCalculate;
+    private System.Windows.Forms.GroupBox groupBox6;
+    private System.Windows.Forms.Label lbl_combinLoadJudg;
+    private System.Windows.Forms.Label lbl_maxAllowLoadJudg;
+    private System.Windows.Forms.Label lbl_ratedLoadJudg;
+    private System.Windows.Forms.Label lbl_allowLoadJudg;
+    private System.Windows.Forms.TextBox txt_maxAllowLoadJudg;
+    private System.Windows.Forms.Label label40;
+    private System.Windows.Forms.TextBox txt_combinLoadJudg;
+    private System.Windows.Forms.TextBox txt_ratedLoadJudg;
+    private System.Windows.Forms.Label label41;
+    private System.Windows.Forms.Label label42;
+    private System.Windows.Forms.TextBox txt_allowLoadJudg;
+    private System.Windows.Forms.Label label43;
+    private System.Windows.Forms.TextBox txt_horQuakeLoad;
+    private System.Windows.Forms.Label label39;
+    private System.Windows.Forms.TextBox txt_totalWeight;
+    private System.Windows.Forms.Label label37;
+    private System.Windows.Forms.TextBox txt_operatingWeight;
+    private System.Windows.Forms.Label label38;
+    private System.Windows.Forms.GroupBox groupBox5;
+
+    public BraceInfoForm( UserControl1 parent )
+    {
+      _parent = parent;
+
+      _dicTotBrace = _parent.DicTotBrace;
+
+      _dicTotLineInfo = _parent.DicTotLineInfo;
+
+      _dicTotBranchFixture = _parent.DicTotBranchFixture;
+
+      _dicArea = _parent.DicTotArea;
+
+      _strLocation = Global.strLocation;
+      InitCombinLoadData();
+      InitPipeMaxAllowLoadData();
+      InitAddedWeight();
+      InitializeComponent();
+    }
+
+    public Dictionary<string, st_BRACE_LEGEND_INFO> DicBraceLegendInfo
+    {
+      get { return _dicBraceLegendInfo; }
+    }
+
+    public void SetLocation( string strLocation )
+    {
+      for( int i = 0 ; i < listView_location.Items.Count; i++ )
+      {
+        if( strLocation == listView_location.Items[i].SubItems[0].Text )
+        {
+          listView_location.Items[i].Selected = true;
+          break;
+        }
+      }
+    }
+
+    public void SaveCalculateData()
+    {
+      try
+      {
+        string strFolderPath = Constants.strProjectFolderPath + Global.strCurFileName + "\\";
+        DirectoryInfo di = new DirectoryInfo( strFolderPath );
+        //폴더가 있는지 확인
+        if( !di.Exists ) { di.Create(); }
+
+        // 데이터 폴더 생성
+        strFolderPath = strFolderPath + Constants.strDataFolderName + "\\";
+        di = new DirectoryInfo( strFolderPath );
+        //폴더가 있는지 확인
+        if( !di.Exists ) { di.Create(); }
+
+        strFolderPath = strFolderPath + Global.strProjectName + "\\";
+        di = new DirectoryInfo( strFolderPath );
+        //폴더가 있는지 확인
+        if( !di.Exists ) { di.Create(); }
+
+        strFolderPath = strFolderPath + _strLocation + "\\";
+        di = new DirectoryInfo( strFolderPath );
+        //폴더가 있는지 확인
+        if( !di.Exists ) { di.Create(); }
+
+        strFolderPath += Constants.strCalculateDataFileName;
+        string strWriteLine = "";
+
+        StreamWriter writer = new StreamWriter( strFolderPath );
+
+        strWriteLine = _dicHorBraceQuakeCal.Values.Count.ToString() + "," + _dicVerBraceQuakeCal.Values.Count.ToString() + "\n";
+
+        writer.Write( strWriteLine );
+
+        Dictionary<string, st_BRACE_QUAKE_CAL_INFO> dicTemp = _dicHorBraceQuakeCal;
+
+        for( int i = 0; i < 2 ; i++ )
+        {
+          if( i == 1 )
+            dicTemp = _dicVerBraceQuakeCal;
+
+          foreach( st_BRACE_QUAKE_CAL_INFO info in dicTemp.Values )
+          {
+            strWriteLine = info.bRealSet +
+              "," + info.strQuakeLoadType +
+              "," + info.strQuakeZone +
+              "," + info.strLocation +
+              "," + info.strHeightType +
+              "," + info.strCp +
+              "," + info.strInfluZoneNumber +
+              "," + info.strBraceType +
+              "," + info.strBraceCaliber +
+              "," + info.nInstAngleIdx +
+              "," + info.strAuthNumber +
+              "," + info.strRatedLoad +
+              "," + info.strSupportFixtureType +
+              "," + info.strSupportFixtureLength +
+              "," + info.strMinTurningRadius +
+              "," + info.strSlenderRatio +
+              "," + info.strAllowLoad +
+              "," + info.strAnchorInstStruct +
+              "," + info.strAnchorInstType +
+              "," + info.strAnchorType +
+              "," + info.strAnchorStandard +
+              "," + info.strCombinLoad +
+              "," + info.strFirePipeType +
+              "," + info.strFirePipeCaliber +
+              "," + info.strHorBraceDist +
+              "," + info.strMaxAllowLoad +
+              "," + info.dArrPipeLength[ 0 ] +
+              "," + info.dArrPipeLength[ 1 ] +
+              "," + info.dArrPipeLength[ 2 ] +
+              "," + info.dArrPipeLength[ 3 ] +
+              "," + info.dArrPipeLength[ 4 ] +
+              "," + info.dArrPipeLength[ 5 ] +
+              "," + info.dArrPipeLength[ 6 ] +
+              "," + info.dArrPipeLength[ 7 ] +
+              "," + info.dArrPipeLength[ 8 ] +
+              "," + info.dArrPipeLength[ 9 ] +
+              "," + info.dArrPipeLength[ 10 ] +
+              "," + info.dArrPipeLength[ 11 ] +
+              "," + info.dArrPipeWeight[ 0 ] +
+              "," + info.dArrPipeWeight[ 1 ] +
+              "," + info.dArrPipeWeight[ 2 ] +
+              "," + info.dArrPipeWeight[ 3 ] +
+              "," + info.dArrPipeWeight[ 4 ] +
+              "," + info.dArrPipeWeight[ 5 ] +
+              "," + info.dArrPipeWeight[ 6 ] +
+              "," + info.dArrPipeWeight[ 7 ] +
+              "," + info.dArrPipeWeight[ 8 ] +
+              "," + info.dArrPipeWeight[ 9 ] +
+              "," + info.dArrPipeWeight[ 10 ] +
+              "," + info.dArrPipeWeight[ 11 ] +
+              "," + info.strTotalWeight +
+              "," + info.strSlackRatio +
+              "," + info.strOperatingWeight +
+              "," + info.strHorQuakeLoad +
+              "," + info.strRatedLoadJudg +
+              "," + info.strAllowLoadJudg +
+              "," + info.strCombinLoadJudg +
+              "," + info.strMaxAllowLoadJudg +
+              "," + info.strUseRatedLoadJudg +
+              "," + info.strUseAllowLoadJudg +
+              "," + info.strUseCombinLoadJudg +
+              "," + info.strUseMaxAllowLoadJudg + "\n";
+
+            writer.Write( strWriteLine );
+          }
+        }
+
+
+        writer.Close();
+
+        MessageBox.Show( strFolderPath + "\n파일이 저장되었습니다.", Constants.strProgramName );
+      }
+      catch( Exception )
+      {
+        MessageBox.Show( "버팀대 정보 파일 저장실패!", Constants.strProgramName );
+      }
+    }
+
+    private bool LoadCalculateData(string strLocation = "")
+    {
+      bool bResult = false;
+
+      try
+      {
+        if( strLocation == "" )
+        {
+          strLocation = _strLocation;
+        }
+
+        string strLoadPath = Constants.strProjectFolderPath + Global.strCurFileName + "\\" + Constants.strDataFolderName + "\\" + Global.strProjectName + "\\" + strLocation;
+
+        StreamReader reader;
+        string strLine;
+
+        strLoadPath += "\\" + Constants.strCalculateDataFileName;
+
+        reader = new StreamReader( strLoadPath );
+
+        strLine = reader.ReadLine();
+
+        string[] strArrData = strLine.Split( new char[] { ',' } );
+
+        int nHorBraceCnt = Convert.ToInt32( strArrData[ 0 ] );
+        int nVerBraceCnt = Convert.ToInt32( strArrData[ 1 ] );
+
+        int nPrevHorBraceCnt = 0;
+        int nPrevVerBraceCnt = 0;
+
+        if( _dicTotHorBraceQuakeCal.ContainsKey( strLocation ) == true )
+        {
+          nPrevHorBraceCnt = _dicTotHorBraceQuakeCal[ strLocation ].Count;
+        }
+        else
+        {
+          _dicHorBraceQuakeCal.Clear();
+        }
+
+        if( _dicTotVerBraceQuakeCal.ContainsKey( strLocation ) == true )
+        {
+          nPrevVerBraceCnt = _dicTotVerBraceQuakeCal[ strLocation ].Count;
+        }
+        else
+        {
+          _dicVerBraceQuakeCal.Clear();
+        }
+
+        if( ( nHorBraceCnt > 0 && nHorBraceCnt != nPrevHorBraceCnt ) ||
+            ( nVerBraceCnt > 0 && nVerBraceCnt != nPrevVerBraceCnt ) )
+        {
+          DialogResult result = MessageBox.Show( "현재 버팀대 수와 저장된 버팀대 수가 다릅니다. 저장된 데이터를 가져 오시겠습니까?", Constants.strProgramName, MessageBoxButtons.YesNo );
+
+          if( result == DialogResult.No )
+          {
+            reader.Close();
+            return bResult;
+          }
+        }
+
+        int nBraceIdx = 0;
+
+        while( ( strLine = reader.ReadLine() ) != null )
+        {
+          st_BRACE_QUAKE_CAL_INFO info = new st_BRACE_QUAKE_CAL_INFO();
+          info.dArrPipeLength = Enumerable.Repeat( 0.0, 12 ).ToArray();
+          info.dArrPipeWeight = Enumerable.Repeat( 0.0, 12 ).ToArray();
+
+          strArrData = strLine.Split( new char[] { ',' } );
+
+          info.bRealSet = Convert.ToBoolean( strArrData[ 0 ] );
+          info.strQuakeLoadType = strArrData[ 1 ];
+          info.strQuakeZone = strArrData[ 2 ];
+          info.strLocation = strArrData[ 3 ];
+          info.strHeightType = strArrData[ 4 ];
+          info.strCp = strArrData[ 5 ];
+          info.strInfluZoneNumber = strArrData[ 6 ];
+          info.strBraceType = strArrData[ 7 ];
+          info.strBraceCaliber = strArrData[ 8 ];
+          info.nInstAngleIdx = Convert.ToInt32( strArrData[ 9 ] );
+          info.strAuthNumber = strArrData[ 10 ];
+          info.strRatedLoad = strArrData[ 11 ];
+          info.strSupportFixtureType = strArrData[ 12 ];
+          info.strSupportFixtureLength = strArrData[ 13 ];
+          info.strMinTurningRadius = strArrData[ 14 ];
+          info.strSlenderRatio = strArrData[ 15 ];
+          info.strAllowLoad = strArrData[ 16 ];
+          info.strAnchorInstStruct = strArrData[ 17 ];
+          info.strAnchorInstType = strArrData[ 18 ];
+          info.strAnchorType = strArrData[ 19 ];
+          info.strAnchorStandard = strArrData[ 20 ];
+          info.strCombinLoad = strArrData[ 21 ];
+          info.strFirePipeType = strArrData[ 22 ];
+          info.strFirePipeCaliber = strArrData[ 23 ];
+          info.strHorBraceDist = strArrData[ 24 ];
+          info.strMaxAllowLoad = strArrData[ 25 ];
+          for( int j = 0; j < 12; j++ )
+          {
+            info.dArrPipeLength[ j ] = Convert.ToDouble( strArrData[ 26 + j ] );
+          }
+          for( int j = 0; j < 12; j++ )
+          {
+            info.dArrPipeWeight[ j ] = Convert.ToDouble( strArrData[ 38 + j ] );
+          }
+
+          info.strTotalWeight = strArrData[ 50 ];
+          info.strSlackRatio = strArrData[ 51 ];
+          info.strOperatingWeight = strArrData[ 52 ];
+          info.strHorQuakeLoad = strArrData[ 53 ];
+          info.strRatedLoadJudg = strArrData[ 54 ];
+          info.strAllowLoadJudg = strArrData[ 55 ];
+          info.strCombinLoadJudg = strArrData[ 56 ];
+          info.strMaxAllowLoadJudg = strArrData[ 57 ];
+          info.strUseRatedLoadJudg = strArrData[ 58 ];
+          info.strUseAllowLoadJudg = strArrData[ 59 ];
+          info.strUseCombinLoadJudg = strArrData[ 60 ];
+          info.strUseMaxAllowLoadJudg = strArrData[ 61 ];
+          
+          string strKeyPath = info.strLocation + "_" + info.strInfluZoneNumber;
+
+          if( _parent.GetArrangeBraceIdx( strLocation ) == 2 )
+          {
+            if( _dicVerBraceQuakeCal.ContainsKey( strKeyPath ) == true )
+            {
+              _dicVerBraceQuakeCal[ strKeyPath ] = info;
+            }
+            else
+            {
+              _dicVerBraceQuakeCal.Add( strKeyPath, info );
+            }
+          }
+          else
+          {
+            if( nBraceIdx < nHorBraceCnt )
+            {
+              if( _dicHorBraceQuakeCal.ContainsKey( strKeyPath ) == true )
+              {
+                _dicHorBraceQuakeCal[ strKeyPath ] = info;
+              }
+              else
+              {
+                _dicHorBraceQuakeCal.Add( strKeyPath, info );
+              }
+            }
+            else
+            {
+              if( _dicVerBraceQuakeCal.ContainsKey( strKeyPath ) == true )
+              {
+                _dicVerBraceQuakeCal[ strKeyPath ] = info;
+              }
+              else
+              {
+                _dicVerBraceQuakeCal.Add( strKeyPath, info );
+              }
+            }
+          }
+
+          nBraceIdx++;
+        }
+
+        reader.Close();
+
+        if( _dicHorBraceQuakeCal.Count > 0 )
+        {
+          _dicTotHorBraceQuakeCal[ strLocation ] = _dicHorBraceQuakeCal;
+        }
+
+        if( _dicVerBraceQuakeCal.Count > 0 )
+        {
+          _dicTotVerBraceQuakeCal[ strLocation ] = _dicVerBraceQuakeCal;
+        }
+
+        bResult = true;
+      }
+      catch( Exception )
+      {
+        bResult = false;
+      }
+
+      return bResult;
+    }
+  }
+}

@@ -1,0 +1,84 @@
+using ZwSoft.ZwCAD.DatabaseServices;
+using ZwSoft.ZwCAD.Geometry;
+
+#nullable disable
+namespace Elletro
+{
+  /// <summary>
+  /// Members in these enums take the values 0, 1, 2 and so on in declaration order. Reordering or
+  /// inserting members changes any value stored or compared as an int.
+  /// </summary>
+  public enum e_BRACE_TYPE
+  {
+    VerticalBrace,
+    HorizontalBrace,
+    FourWayBrace,
+  }
+
+  public enum e_DIST_TYPE
+  {
+    dt0,
+    dt600,
+    dt1800,
+    dtCenter,
+    dtNormal,
+  }
+
+  public enum e_DIM_TYPE
+  {
+    VerticalDim,
+    HorizontalDim,
+    CommonDim,
+  }
+
+  public enum e_SCALETYPE
+  {
+    Brace,
+    Legend,
+  }
+
+  public enum e_FIXTURE_SYMBOL_TYPE
+  {
+    ShortHanger,
+    Multi38,
+    Multi12,
+  }
+
+  public enum e_FIXTURE_DIR_TYPE
+  {
+    OneWay,
+    TwoWay,
+  }
+
+  public enum e_SYSTEMATIC_LINE_TYPE
+  {
+    TF,
+    TFN,
+    BF,
+    BFN,
+    NORMAL,
+  }
+
+  public enum e_BRACE_TERMINAL_POSITION
+  {
+    start,
+    end,
+  }
+
+  public enum e_DIRECTION
+  {
+    Front,
+    Back,
+    Mid,
+  }
+
+  public enum e_BLOCK_TYPE
+  {
+    brace,
+    valveSymbol,
+    exeptNearSymbol,
+    connectSymbol,
+    connectNoticeSymbol,
+    selLineSymbol,
+  }
+}
