@@ -317,7 +317,7 @@ namespace Elletro
             // result leaves the check boxes as they are.
             MyCommands myCmds = new MyCommands();
 
-            List<SubuIdTagGroup> pGroups = myCmds.GetSelectedBlockList();
+            List<ZwSoft.ZwCAD.DatabaseServices.BlockReference> pGroups = myCmds.GetSelectedBlockList();
             if (pGroups == null)
             {
                 // 지지대 재설정 (명령 수행 후 다시 폼 로드시 이전 지지대와 동일하게 적용)
@@ -376,7 +376,7 @@ namespace Elletro
             if (strLocation == "")
                 strLocation = _strLocation;
 
-            LoadConfigIni(strLocation);
+            _parent.LoadConfigIni(strLocation);
 
             // An automatic reset reuses the calculation data already loaded, and it also skips the
             // row selection below.
@@ -457,7 +457,7 @@ namespace Elletro
             if (strLocation == "")
                 strLocation = _strLocation;
 
-            LoadConfigIni(strLocation);
+            _parent.LoadConfigIni(strLocation);
             LoadCalculateData(strLocation);
 
             txt_quantity.Text       = Global.nQuantity.ToString();
@@ -505,7 +505,7 @@ namespace Elletro
             if (strLocation == "")
                 strLocation = _strLocation;
 
-            LoadConfigIni(strLocation);
+            _parent.LoadConfigIni(strLocation);
             LoadCalculateData(strLocation);
 
             txt_quantity.Text       = Global.nQuantity.ToString();

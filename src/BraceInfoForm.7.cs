@@ -24,7 +24,7 @@ namespace Elletro
             lstLineInfo = _dicTotLineInfo[strLocation];
 
             ListView listView = listView_horBrace;
-            if (eBraceType == e_BRACE_TYPE.eVertical)
+            if (eBraceType == e_BRACE_TYPE.VerticalBrace)
             {
                 listView = listView_verBrace;
             }

@@ -191,6 +191,149 @@ namespace Elletro
       InitializeComponent();
     }
 
+    private void InitializeComponent()
+    {
+      // 설치 위치
+      label1 = Place( new Label(), this, 8, 10, 70, 20, "설치 위치" );
+      txt_location = Place( new TextBox { ReadOnly = true }, this, 80, 8, 150, 23 );
+      listView_location = Place( new ListView { View = View.Details, CheckBoxes = true, FullRowSelect = true, MultiSelect = false, HideSelection = false }, this, 8, 36, 222, 610 );
+      listView_location.SelectedIndexChanged += listView_location_SelectedIndexChanged;
+      listView_location.ColumnClick += listView_location_ColumnClick;
+
+      // 영향구역 목록
+      panel1 = Place( new Panel(), this, 238, 8, 520, 640 );
+      lbl_horInfluList = Place( new Label(), panel1, 0, 2, 140, 20, "횡방향 영향구역" );
+      lbl_horListCheckCnt = Place( new Label(), panel1, 150, 2, 150, 20 );
+      lbl_horCantUseCnt = Place( new Label(), panel1, 310, 2, 200, 20, "사용 불가: 0" );
+      listView_horBrace = Place( new ListView(), panel1, 0, 24, 520, 290 );
+      lbl_verInfluList = Place( new Label(), panel1, 0, 324, 140, 20, "종방향 영향구역" );
+      lbl_verListCheckCnt = Place( new Label(), panel1, 150, 324, 150, 20 );
+      lbl_verCantUseCnt = Place( new Label(), panel1, 310, 324, 200, 20, "사용 불가: 0" );
+      listView_verBrace = Place( new ListView(), panel1, 0, 346, 520, 290 );
+      foreach( ListView lv in new ListView[] { listView_horBrace, listView_verBrace } )
+      {
+        lv.View = View.Details;
+        lv.CheckBoxes = true;
+        lv.FullRowSelect = true;
+        lv.HideSelection = false;
+        lv.BackColor = System.Drawing.Color.FromArgb( 74, 86, 105 );
+        lv.ForeColor = System.Drawing.Color.White;
+      }
+      listView_horBrace.SelectedIndexChanged += listView_horBrace_SelectedIndexChanged;
+      listView_horBrace.ColumnClick += listView_horBrace_ColumnClick;
+      listView_verBrace.SelectedIndexChanged += listView_verBrace_SelectedIndexChanged;
+      listView_verBrace.ColumnClick += listView_verBrace_ColumnClick;
+
+      // 설계 조건
+      groupBox1 = Place( new GroupBox(), this, 766, 2, 260, 130, "설계 조건" );
+      label3 = AddPair( groupBox1, 0, "영향구역 번호", txt_influZoneNo = new TextBox { ReadOnly = true } );
+      label4 = AddPair( groupBox1, 1, "높이 구분", cmb_heightType = NewCombo() );
+      label2 = AddPair( groupBox1, 2, "Cp", txt_cp = new TextBox { ReadOnly = true } );
+      label18 = AddPair( groupBox1, 3, "산출 수량", txt_quantity = new TextBox() );
+      cmb_heightType.SelectedIndexChanged += cmb_heightType_SelectedIndexChanged;
+
+      // 버팀대
+      groupBox2 = Place( new GroupBox(), this, 766, 136, 260, 156, "버팀대" );
+      label5 = AddPair( groupBox2, 0, "버팀대 종류", cmb_braceType = NewCombo() );
+      label6 = AddPair( groupBox2, 1, "버팀대 관경", cmb_braceCaliber = NewCombo() );
+      label7 = AddPair( groupBox2, 2, "설치 각도", cmb_instAngle = NewCombo() );
+      label8 = AddPair( groupBox2, 3, "인정 번호", txt_authNumber = new TextBox { ReadOnly = true } );
+      label9 = AddPair( groupBox2, 4, "정격하중[N]", txt_ratedLoad = new TextBox { ReadOnly = true } );
+      cmb_braceType.SelectedIndexChanged += cmb_braceType_SelectedIndexChanged;
+      cmb_braceType.Click += cmb_braceType_Click;
+      cmb_braceCaliber.SelectedIndexChanged += cmb_braceCaliber_SelectedIndexChanged;
+      cmb_instAngle.SelectedIndexChanged += cmb_instAngle_SelectedIndexChanged;
+
+      // 지지대
+      groupBox4 = Place( new GroupBox(), this, 766, 296, 260, 156, "지지대" );
+      label14 = AddPair( groupBox4, 0, "지지대 종류", cmb_supportFixtureType = NewCombo() );
+      label13 = AddPair( groupBox4, 1, "지지대 길이", cmb_supportFixtureLength = NewCombo() );
+      label12 = AddPair( groupBox4, 2, "최소회전반경", txt_minTurningRadius = new TextBox { ReadOnly = true } );
+      label11 = AddPair( groupBox4, 3, "세장비", txt_slenderRatio = new TextBox { ReadOnly = true } );
+      label10 = AddPair( groupBox4, 4, "허용압축하중[N]", txt_allowLoad = new TextBox { ReadOnly = true } );
+      cmb_supportFixtureType.SelectedIndexChanged += cmb_supportFixtureType_SelectedIndexChanged;
+      cmb_supportFixtureType.Click += cmb_supportFixtureType_Click;
+      cmb_supportFixtureLength.SelectedIndexChanged += cmb_supportFixtureLength_SelectedIndexChanged;
+
+      // 앵커
+      groupBox3 = Place( new GroupBox(), this, 766, 456, 260, 156, "앵커" );
+      label19 = AddPair( groupBox3, 0, "설치 구조", cmb_anchorInstStruct = NewCombo() );
+      lbl_anchorType = AddPair( groupBox3, 1, "앵커 제조사", cmb_anchorType = NewCombo() );
+      lbl_anchorStandard = AddPair( groupBox3, 2, "앵커 규격(근입깊이)", cmb_anchorStandard = NewCombo() );
+      label16 = AddPair( groupBox3, 3, "설치 형태", cmb_anchorInstType = NewCombo() );
+      lbl_combinLoad = AddPair( groupBox3, 4, "앵커볼트 허용하중[N]", txt_combinLoad = new TextBox { ReadOnly = true } );
+      cmb_anchorInstStruct.SelectedIndexChanged += cmb_anchorInstStruct_SelectedIndexChanged;
+      cmb_anchorType.SelectedIndexChanged += cmb_anchorType_SelectedIndexChanged;
+      cmb_anchorStandard.SelectedIndexChanged += cmb_anchorStandard_SelectedIndexChanged;
+      cmb_anchorInstType.SelectedIndexChanged += cmb_anchorInstType_SelectedIndexChanged;
+
+      // 소화배관, 중량
+      groupBox5 = Place( new GroupBox(), this, 1032, 2, 260, 364, "소화배관" );
+      label24 = AddPair( groupBox5, 0, "소화배관 종류", cmb_firePipeType = NewCombo() );
+      label21 = AddPair( groupBox5, 1, "소화배관 관경", cmb_firePipeCaliber = NewCombo() );
+      label17 = AddPair( groupBox5, 2, "버팀대 간격(m)", cmb_horBraceDist = NewCombo() );
+      label22 = AddPair( groupBox5, 3, "최대허용하중[N]", txt_maxAllowLoad = new TextBox { ReadOnly = true } );
+      listView_weightByLength = Place( new ListView { View = View.Details, FullRowSelect = true, GridLines = true }, groupBox5, 8, 128, 244, 150 );
+      label37 = Place( new Label(), groupBox5, 8, 287, 95, 20, "총 중량[N]" );
+      txt_totalWeight = Place( new TextBox { ReadOnly = true }, groupBox5, 105, 284, 145, 23 );
+      label38 = Place( new Label(), groupBox5, 8, 313, 95, 20, "운전 중량[N]" );
+      txt_operatingWeight = Place( new TextBox { ReadOnly = true }, groupBox5, 105, 310, 145, 23 );
+      label39 = Place( new Label(), groupBox5, 8, 339, 95, 20, "수평지진하중[N]" );
+      txt_horQuakeLoad = Place( new TextBox { ReadOnly = true }, groupBox5, 105, 336, 145, 23 );
+      cmb_firePipeType.SelectedIndexChanged += cmb_firePipeType_SelectedIndexChanged;
+      cmb_firePipeType.Click += cmb_firePipeType_Click;
+      cmb_firePipeCaliber.SelectedIndexChanged += cmb_firePipeCaliber_SelectedIndexChanged;
+      cmb_horBraceDist.SelectedIndexChanged += cmb_horBraceDist_SelectedIndexChanged;
+
+      // 판정
+      groupBox6 = Place( new GroupBox(), this, 1032, 370, 260, 130, "판정" );
+      label43 = Place( new Label(), groupBox6, 8, 25, 70, 20, "정격하중" );
+      txt_ratedLoadJudg = Place( new TextBox { ReadOnly = true }, groupBox6, 80, 22, 105, 23 );
+      lbl_ratedLoadJudg = Place( new Label(), groupBox6, 190, 25, 65, 20 );
+      label42 = Place( new Label(), groupBox6, 8, 51, 70, 20, "허용압축" );
+      txt_allowLoadJudg = Place( new TextBox { ReadOnly = true }, groupBox6, 80, 48, 105, 23 );
+      lbl_allowLoadJudg = Place( new Label(), groupBox6, 190, 51, 65, 20 );
+      label41 = Place( new Label(), groupBox6, 8, 77, 70, 20, "앵커하중" );
+      txt_combinLoadJudg = Place( new TextBox { ReadOnly = true }, groupBox6, 80, 74, 105, 23 );
+      lbl_combinLoadJudg = Place( new Label(), groupBox6, 190, 77, 65, 20 );
+      label40 = Place( new Label(), groupBox6, 8, 103, 70, 20, "최대허용" );
+      txt_maxAllowLoadJudg = Place( new TextBox { ReadOnly = true }, groupBox6, 80, 100, 105, 23 );
+      lbl_maxAllowLoadJudg = Place( new Label(), groupBox6, 190, 103, 65, 20 );
+
+      // 최대 하중 보기
+      chk_maxLoad = Place( new CheckBox(), this, 1040, 512, 100, 22, "최대 하중" );
+      cmb_maxLoadCnt = Place( NewCombo(), this, 1145, 510, 60, 23 );
+      btn_sortChecked = Place( new Button(), this, 1040, 542, 120, 30, "체크 항목 정렬" );
+      btn_resetSymbol = Place( new Button(), this, 1166, 542, 120, 30, "심볼 재설정" );
+      btn_outputLegend = Place( new Button(), this, 1040, 578, 120, 30, "범례표 출력" );
+
+      // 하단 버튼
+      btn_apply = Place( new Button(), this, 238, 656, 100, 30, "체크 항목 적용" );
+      btn_reCalculate = Place( new Button(), this, 344, 656, 100, 30, "재계산" );
+      btn_resetBracePosition = Place( new Button(), this, 450, 656, 120, 30, "버팀대 자동 재배치" );
+      btn_save = Place( new Button(), this, 766, 656, 100, 30, "계산 저장" );
+      btn_delData = Place( new Button(), this, 872, 656, 100, 30, "저장 삭제" );
+      btn_totList = Place( new Button(), this, 978, 656, 100, 30, "종합 목록" );
+      btn_close = Place( new Button(), this, 1192, 656, 100, 30, "닫기" );
+      btn_apply.Click += btn_apply_Click;
+      btn_reCalculate.Click += btn_reCalculate_Click;
+      btn_resetBracePosition.Click += btn_resetBracePosition_Click;
+      btn_save.Click += btn_save_Click;
+      btn_delData.Click += btn_delData_Click;
+      btn_totList.Click += btn_totList_Click;
+      btn_close.Click += btn_close_Click;
+
+      BackColor = System.Drawing.Color.FromArgb( 59, 68, 83 );
+      ForeColor = System.Drawing.Color.White;
+      ClientSize = new System.Drawing.Size( 1300, 696 );
+      FormBorderStyle = FormBorderStyle.FixedSingle;
+      MaximizeBox = false;
+      StartPosition = FormStartPosition.CenterScreen;
+      Text = "버팀대 정보";
+      Load += BraceInfoForm_Load;
+      FormClosing += BraceInfoForm_FormClosing;
+    }
+
     public Dictionary<string, st_BRACE_LEGEND_INFO> DicBraceLegendInfo
     {
       get { return _dicBraceLegendInfo; }

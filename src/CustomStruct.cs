@@ -557,4 +557,37 @@ namespace Elletro
     public Polyline polyline;
     public ObjectId polylineObjId;
   }
+
+  /// <summary>
+  /// One straight segment of a pipe polyline.
+  /// </summary>
+  public struct st_UNIT_LINE
+  {
+    public string strAreaName;
+    public int nIdx;
+    public int nLineIdx;
+    public int nCaliber;
+    public string strLayer;
+    public Line line;
+  }
+
+  public struct st_UNMATCHED_BRACE_INFO
+  {
+    public st_BRACE_SET_INFO stBrace;
+    public bool bFailedMatch;
+    public bool bIncorrectCaliber;
+    public double dMinDist;
+  }
+
+  public struct st_UNMATCHED_BRANCH_LINE_INFO
+  {
+    public int nCaliber;
+    public double dMinDist;
+    public Point3d ptPosition;
+  }
+
+  public struct st_SYSTEMATIC_LINE_INFO
+  {
+    public string strAreaName;
+  }
 }

@@ -747,9 +747,9 @@ namespace Elletro
                 }
                 this.Cursor = Cursors.WaitCursor;
 
-                // Excel is started through its COM class id and cast to the interop Application.
+                // Excel is started through the interop Application class.
                 Type oExcelClassType    = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-                oXL                     = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(oExcelClassType);
+                oXL                     = new Microsoft.Office.Interop.Excel.Application();
                 oSheets                 = oXL.Workbooks;
                 oWB                     = oSheets.Open(strExcelEstimateFilePath);
                 oSheet                  = (oWB.Worksheets[8] as Microsoft.Office.Interop.Excel.Worksheet);
@@ -1794,7 +1794,7 @@ namespace Elletro
                 this.Cursor = Cursors.WaitCursor;
 
                 Type oExcelClassType = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-                oXL = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(oExcelClassType);
+                oXL = new Microsoft.Office.Interop.Excel.Application();
                 oSheets = oXL.Workbooks;
                 oWB = oSheets.Open(strExcelEstimateFilePath);
                 oSheet = (oWB.Worksheets[1] as Microsoft.Office.Interop.Excel.Worksheet);
@@ -2107,7 +2107,7 @@ namespace Elletro
                 this.Cursor = Cursors.WaitCursor;
 
                 Type oExcelClassType = Type.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046"));
-                oXL = (Microsoft.Office.Interop.Excel.Application)Activator.CreateInstance(oExcelClassType);
+                oXL = new Microsoft.Office.Interop.Excel.Application();
                 oSheets = oXL.Workbooks;
                 oWB = oSheets.Open(strExcelEstimateFilePath);
                 oSheet = (oWB.Worksheets[1] as Microsoft.Office.Interop.Excel.Worksheet);

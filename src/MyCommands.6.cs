@@ -494,7 +494,7 @@ namespace Elletro
             // every entity then passes the layer check.
             string strSelLayerName = "";
             string strMessage = "";
-            if (eBlockType == e_BLOCK_TYPE.Bracing)
+            if (eBlockType == e_BLOCK_TYPE.brace)
             {
                 strSelLayerName = "버팀대_";
                 strMessage = "버팀대가 아닙니다!";

@@ -39,7 +39,7 @@ namespace Elletro
 
                 string type = "횡방향";
                 // Any brace type other than vertical or four-way is shown as horizontal.
-                if (listFailedBrace[i].stBrace.eBraceType == e_BRACE_TYPE.VerVraceBrace) { type = "종방향"; }
+                if (listFailedBrace[i].stBrace.eBraceType == e_BRACE_TYPE.VerticalBrace) { type = "종방향"; }
                 else if (listFailedBrace[i].stBrace.eBraceType == e_BRACE_TYPE.FourWayBrace) { type = "4방향"; }
                 item.SubItems.Add(type);
 

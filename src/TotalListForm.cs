@@ -567,7 +567,7 @@ namespace Elletro
                             string strBracePic = System.IO.Path.Combine(Constants.strFormFolderPath, brace.strBraceType + ".png");
                             if (System.IO.File.Exists(strBracePic))
                             {
-                                ExcelPicture picture = subworksheet.Drawings.AddPicture(brace.strBraceType, new FileInfo(strBracePic), PictureLocation.Embed);
+                                ExcelPicture picture = subworksheet.Drawings.AddPicture(brace.strBraceType, new FileInfo(strBracePic));
                                 picture.SetPosition(300, 290);
                                 picture.SetSize(336, 172);
                             }
@@ -1968,7 +1968,6 @@ namespace Elletro
         {
             try
             {
-                ExcelPackage.License.SetNonCommercialPersonal("dratenex");
                 PrintExcelByEPPlus();
             }
             catch (Exception)

@@ -6,7 +6,7 @@ using System.Drawing;
 using Excel = Microsoft.Office.Interop.Excel;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using ZwSoftZwManagedCustomExtension.PickFirST;
+using Exception = System.Exception;
 using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.DatabaseServices;
 using ZwSoft.ZwCAD.EditorInput;

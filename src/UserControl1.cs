@@ -7,7 +7,6 @@ using ZwSoft.ZwCAD.ApplicationServices;
 using ZwSoft.ZwCAD.EditorInput;
 using System.Windows.Forms;
 using ZwSoft.ZwCAD.Runtime;
-using ProService_Zw;
 using Line = ZwSoft.ZwCAD.DatabaseServices.Line;
 using System.IO;
 

@@ -1,0 +1,15 @@
+namespace Elletro.Briredex.Settes
+{
+    /// <summary>
+    /// Imported with "using static" by Brace.13.cs. Its unqualified helpers are Brace's own members,
+    /// so nothing is read from here.
+    /// </summary>
+    public static class Format
+    {
+    }
+}
+
+namespace Elletro._7_BraceRelate
+{
+    // Named by a using directive in Brace.8.cs; no type lives here.
+}

@@ -1,0 +1,9 @@
+namespace Elletro
+{
+    /// <summary>
+    /// Imported with "using static" by UserControl1.6.cs; nothing is read from it.
+    /// </summary>
+    public static class SaveData
+    {
+    }
+}
