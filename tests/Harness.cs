@@ -18,7 +18,7 @@ namespace Elletro.Tests
     {
         public static readonly string Bin = Path.GetDirectoryName(typeof(Harness).Assembly.Location);
         public static readonly string Work = Path.Combine(Path.GetTempPath(), "elletro-tests-" + Process.GetCurrentProcess().Id);
-        public const string Url = "http://127.0.0.1:18080/";
+        public static readonly string Url = "http://127.0.0.1:" + FreePort() + "/";
         static Process server;
         static string strServerVersion;
         public static readonly List<string> Messages = new List<string>();
@@ -36,8 +36,11 @@ namespace Elletro.Tests
             File.WriteAllText(Path.Combine(strData, "setup.bin"), "installer");
             File.Delete(Path.Combine(strData, "records.json"));
             string strExe = Path.GetFullPath(Path.Combine(Bin, "..", "..", "..", "..", "stubs", "Server", "bin", "Debug", "net48", "Server.exe"));
-            server = Process.Start(new ProcessStartInfo("bash", $"-c 'exec mono \"{strExe}\" --settings \"{Path.Combine(Bin, "Program.ini")}\" --data \"{strData}\" > \"{strData}.log\" 2>&1'") { UseShellExecute = false });
-            AppDomain.CurrentDomain.ProcessExit += (s, e) => StopServer();
+            SetLogin("", "", false);
+            // The server ends with the test process.
+            string strCmd = $"mono \"{strExe}\" --settings \"{Path.Combine(Bin, "Program.ini")}\" --data \"{strData}\" > \"{strData}.log\" 2>&1 & p=$!; "
+                + $"while kill -0 {Process.GetCurrentProcess().Id} 2>/dev/null && kill -0 $p 2>/dev/null; do sleep 0.2; done; kill $p";
+            server = Process.Start(new ProcessStartInfo("bash", "-c '" + strCmd + "'") { UseShellExecute = false });
             strServerVersion = strVersion;
             for (int i = 0; i < 100; i++)
             {
@@ -49,8 +52,18 @@ namespace Elletro.Tests
 
         public static void StopServer()
         {
-            if (server != null && !server.HasExited) { server.Kill(); server.WaitForExit(); }
+            if (server != null && !server.HasExited) Process.Start("pkill", "-P " + server.Id).WaitForExit();
+            server?.WaitForExit();
             server = null;
+        }
+
+        static int FreePort()
+        {
+            var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int n = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return n;
         }
 
         public static Newtonsoft.Json.Linq.JObject Records()
