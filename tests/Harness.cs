@@ -38,7 +38,7 @@ namespace Elletro.Tests
             string strExe = Path.GetFullPath(Path.Combine(Bin, "..", "..", "..", "..", "stubs", "Server", "bin", "Debug", "net48", "Server.exe"));
             SetLogin("", "", false);
             // The server ends with the test process.
-            string strCmd = $"mono \"{strExe}\" --settings \"{Path.Combine(Bin, "Program.ini")}\" --data \"{strData}\" > \"{strData}.log\" 2>&1 & p=$!; "
+            string strCmd = $"exec 2>/dev/null; mono \"{strExe}\" --settings \"{Path.Combine(Bin, "Program.ini")}\" --data \"{strData}\" > \"{strData}.log\" 2>&1 & p=$!; "
                 + $"while kill -0 {Process.GetCurrentProcess().Id} 2>/dev/null && kill -0 $p 2>/dev/null; do sleep 0.2; done; kill $p";
             server = Process.Start(new ProcessStartInfo("bash", "-c '" + strCmd + "'") { UseShellExecute = false });
             strServerVersion = strVersion;

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Elletro;
 using Xunit;
@@ -19,6 +20,34 @@ namespace Elletro.Tests
             Assert.Equal("시험회사", Global.strCompanyName);
             Assert.True(Harness.Get<TabControl>(palette, "tabControl1").Enabled);
             Assert.True(Harness.Get<Button>(palette, "btn_setting").Enabled);
+        }
+
+        [Fact]
+        public void PaletteLoadsDrawingSettingsAndAreas()
+        {
+            string strAreas = "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[1000,0],[1000,800],[0,800]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"구역_B\",\"points\":[[2000,0],[3000,0],[3000,800],[2000,800]],\"closed\":true}]}";
+            Directory.CreateDirectory(Constants.strProjectFolderPath);
+            File.WriteAllText(Constants.strProjectFolderPath + "load.ini", "[SET_PROJECT]\r\nNAME=P1\r\n[MAIN_PIPE]\r\nCOLOR_25A=5\r\n[AREA]\r\nSHOWALL=True\r\nSEL_TEXT=B\r\n");
+            UserControl1 palette = Harness.OpenPalette("load", strAreas);
+            Assert.Equal("load.dwg", Global.strCurFileName);
+            Assert.Equal("P1", Global.strProjectName);
+            Assert.Equal(new[] { "A", "B" }, Harness.Get<ComboBox>(palette, "cmb_area").Items.Cast<string>());
+            Assert.Equal("B", Global.strLocation);
+            Assert.True(Harness.Get<CheckBox>(palette, "chk_showAllArea").Checked);
+            Assert.Equal(5, Harness.Get<ZwSoft.ZwCAD.Colors.Color[]>(palette, "_arrColor")[0].ColorIndex);
+        }
+
+        [Fact]
+        public void HidingPaletteRemovesKeyboardHookAndShowingAddsIt()
+        {
+            Harness.OpenPalette("hide");
+            CadHost.Palettes[0].Visible = false;
+            Assert.False(CadHost.SendKey(Keys.T) | CadHost.SendKey(Keys.F));
+            CadHost.Palettes[0].Visible = true;
+            Assert.True(CadHost.SendKey(Keys.T) | CadHost.SendKey(Keys.F));
+            CadHost.Execute();
         }
 
         [Fact]
