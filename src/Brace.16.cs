@@ -282,15 +282,67 @@ namespace Elletro
             return Global.strLocation != null && _dicTotBrace.ContainsKey(Global.strLocation) ? _dicTotBrace[Global.strLocation] : new List<st_BRACE_SET_INFO>();
         }
 
+        /// <summary>
+        /// Brace indexes around line nLineIdx: nPrevLine is the nearest earlier line holding braces
+        /// (-1 when none), nPrevVerStartIdx..nPrevVerEndIdx its first and last vertical or four-way
+        /// brace (0 and -1 when none), nPrevDestIdx that last one (-1 when none); nNextVerStartIdx
+        /// is the first vertical or four-way brace of line nLineIdx (-1 when none) and nNextVerCnt
+        /// how many it holds.
+        /// </summary>
         public void GetBraceIndexInfoOfLine(List<st_LINE_INFO> listLineInfo, List<st_BRACE_SET_INFO> listBrace, int nLineIdx,
             out int nPrevLine, out int nPrevDestIdx, out int nPrevVerStartIdx, out int nPrevVerEndIdx, out int nNextVerStartIdx, out int nNextVerCnt)
         {
-            throw new NotImplementedException("P10 brace placement: GetBraceIndexInfoOfLine");
+            nPrevLine = nPrevDestIdx = nPrevVerEndIdx = nNextVerStartIdx = -1;
+            nPrevVerStartIdx = nNextVerCnt = 0;
+            for (int i = 0; i < listBrace.Count; i++)
+            {
+                if (listBrace[i].nLineIdx < nLineIdx && listBrace[i].nLineIdx > nPrevLine) nPrevLine = listBrace[i].nLineIdx;
+            }
+            bool bFirst = true;
+            for (int i = 0; i < listBrace.Count; i++)
+            {
+                if (listBrace[i].eBraceType == e_BRACE_TYPE.HorizontalBrace) continue;
+                if (nPrevLine > -1 && listBrace[i].nLineIdx == nPrevLine)
+                {
+                    if (bFirst) nPrevVerStartIdx = i;
+                    bFirst = false;
+                    nPrevVerEndIdx = nPrevDestIdx = i;
+                }
+                else if (listBrace[i].nLineIdx == nLineIdx)
+                {
+                    if (nNextVerStartIdx < 0) nNextVerStartIdx = i;
+                    nNextVerCnt++;
+                }
+            }
         }
 
+        /// <summary>
+        /// Brace block name from the pipe layer and the brace type: "MS-" (+ "1차측-" on the
+        /// primary side) + 횡방향버팀대 / 종방향버팀대 / 4방향버팀대 + "_" + calibre + "A", with the support
+        /// suffix of the chosen brace type (Global.strBraceType for one-way braces, strBraceType2 for
+        /// four-way ones): S types "_S타입", SP "_SP타입" (lateral 40A-100A, not primary side), L none.
+        /// The block lies along the pipe (dBraceAngle = dLineAngle); strCaliber is e.g. "50A".
+        /// </summary>
         public string GetBraceDir(string strLayer, e_BRACE_TYPE eBraceType, double dLineAngle, out double dBraceAngle, out string strCaliber)
         {
-            throw new NotImplementedException("P10 brace placement: GetBraceDir");
+            dBraceAngle = dLineAngle;
+            int nIdx = strLayer.IndexOf("A");
+            string strNo = nIdx > 3 ? strLayer.Substring(3, nIdx - 3) : "25";
+            strCaliber = strNo + "A";
+
+            string strDir = eBraceType == e_BRACE_TYPE.VerticalBrace ? "종방향버팀대" : eBraceType == e_BRACE_TYPE.FourWayBrace ? "4방향버팀대" : "횡방향버팀대";
+            string strType = (eBraceType == e_BRACE_TYPE.FourWayBrace ? Global.strBraceType2 : Global.strBraceType) ?? "";
+            string strExt = "";
+            if (strType.EndsWith("_SP"))
+            {
+                int nCaliber;
+                if (eBraceType == e_BRACE_TYPE.HorizontalBrace && !Global.bPrimarySide && int.TryParse(strNo, out nCaliber) && nCaliber >= 40 && nCaliber <= 100)
+                    strExt = "_SP타입";
+            }
+            else if (strType.EndsWith("_S") || strType.EndsWith("_S4"))
+                strExt = "_S타입";
+
+            return "MS-" + (Global.bPrimarySide ? "1차측-" : "") + strDir + "_" + strCaliber + strExt;
         }
         #endregion
 
@@ -330,8 +382,10 @@ namespace Elletro
         }
 
         /// <summary>
-        /// Inserts one brace block per entry (name, position, angle) at dScale, counting on the
-        /// shared progress form. The flag is false at every present call and changes nothing.
+        /// Inserts one brace block per entry (name, position, angle) at dScale on the layer named
+        /// like the block (made when missing, as the brace selections look for "버팀대" layers),
+        /// counting on the shared progress form. The flag is false at every present call and
+        /// changes nothing.
         /// </summary>
         public void InsertBlockList(List<st_BRACE_SET_INFO> listBrace, double dScale, bool bFlag)
         {
@@ -339,7 +393,10 @@ namespace Elletro
             for (int i = 0; i < listBrace.Count; i++)
             {
                 if (!string.IsNullOrEmpty(listBrace[i].strBraceName))
+                {
+                    cmd.CreateLayer(listBrace[i].strBraceName, true);
                     cmd.InsertBlock(listBrace[i].strBraceName, listBrace[i].pt3dBrace, listBrace[i].dBraceAngle, dScale, "");
+                }
 
                 if (Global.frmProg != null && Global.frmProg.Visible)
                 {
@@ -359,7 +416,14 @@ namespace Elletro
         {
             MyCommands.GetInstance().CreateSquare(ptCenter, dLeftDist, dRightDist, dAngle, dHeight, ptConnectStart, ptConnectEnd, ptConnectCenter,
                 bUseConnect, nConTypeIdx, dLineWidth, strLineType);
+            return GetSquarePoint(ptCenter, dLeftDist, dRightDist, nUnitLineIdx, nCaliber, dAngle, dHeight);
+        }
 
+        /// <summary>
+        /// The corners and lengths of the box CreateSquare draws, without drawing it.
+        /// </summary>
+        private st_SQUARE_POINT GetSquarePoint(Point3d ptCenter, double dLeftDist, double dRightDist, int nUnitLineIdx, int nCaliber, double dAngle, double dHeight)
+        {
             Point3d ptLeft = GetSettingPosition(dAngle, dLeftDist, ptCenter, e_BRACE_TERMINAL_POSITION.end);
             Point3d ptRight = GetSettingPosition(dAngle, dRightDist, ptCenter);
             double dUp = dAngle + Math.PI / 2;
@@ -386,39 +450,174 @@ namespace Elletro
             return new Point2d(pt.X, pt.Y);
         }
 
+        /// <summary>
+        /// A zone that turns at joints: one box on each side of every joint in listConnectLine
+        /// (dDist1 back along dAngle1, dDist2 on along dAngle2; a side shared by two joints is drawn
+        /// once). Returns the whole zone: its ends (ptLeftMid, ptRightMid), unit lines, length and
+        /// the covered length per calibre.
+        /// </summary>
         public st_SQUARE_POINT CreateConnectSquare(List<st_CONNECT_LINE> listConnectLine, double dHeight, double dLineWidth, string strLineType)
         {
-            throw new NotImplementedException("P10 brace placement: CreateConnectSquare");
+            st_SQUARE_POINT stSquare = new st_SQUARE_POINT();
+            stSquare.dArrLength = new double[12];
+            if (listConnectLine.Count == 0) return stSquare;
+
+            MyCommands cmd = MyCommands.GetInstance();
+            Point2d ptNone = new Point2d(0, 0);
+            st_CONNECT_LINE stFirst = listConnectLine[0], stLast = listConnectLine[listConnectLine.Count - 1];
+            cmd.CreateSquare(stFirst.ptCenter1, stFirst.dDist1, 0, stFirst.dAngle1, dHeight, ptNone, ptNone, ptNone, false, 0, dLineWidth, strLineType);
+            stSquare.dArrLength[ConvertCaliberToIdx(stFirst.nCaliber1)] += stFirst.dDist1;
+            stSquare.nMinCaliber = stFirst.nCaliber1;
+            stSquare.dLength = stFirst.dDist1;
+            for (int i = 0; i < listConnectLine.Count; i++)
+            {
+                st_CONNECT_LINE st = listConnectLine[i];
+                // The next joint's incoming side is this joint's outgoing side, so only the last
+                // outgoing side is drawn to its own length; the others run to the next joint.
+                double dOut = i + 1 < listConnectLine.Count ? GetLength(st.ptCenter2, listConnectLine[i + 1].ptCenter1) : st.dDist2;
+                cmd.CreateSquare(st.ptCenter2, 0, dOut, st.dAngle2, dHeight, ptNone, ptNone, ptNone, false, 0, dLineWidth, strLineType);
+                stSquare.dArrLength[ConvertCaliberToIdx(st.nCaliber2)] += dOut;
+                stSquare.nMinCaliber = Math.Min(stSquare.nMinCaliber, st.nCaliber2);
+                stSquare.dLength += dOut;
+            }
+
+            Point3d ptLeft = GetSettingPosition(stFirst.dAngle1, stFirst.dDist1, stFirst.ptCenter1, e_BRACE_TERMINAL_POSITION.end);
+            Point3d ptRight = GetSettingPosition(stLast.dAngle2, stLast.dDist2, stLast.ptCenter2);
+            stSquare.dArrTotLength = (double[])stSquare.dArrLength.Clone();
+            stSquare.nStartUnitLineIdx = stFirst.nStartUnitLineIdx;
+            stSquare.nEndUnitLineIdx = stLast.nEndUnitLineIdx;
+            stSquare.ptCenter = To2d(stFirst.ptBrace);
+            stSquare.ptLeftMid = To2d(ptLeft);
+            stSquare.ptRightMid = To2d(ptRight);
+            stSquare.ptLeftTop = To2d(GetSettingPosition(stFirst.dAngle1 + Math.PI / 2, dHeight, ptLeft));
+            stSquare.ptLeftBottom = To2d(GetSettingPosition(stFirst.dAngle1 + Math.PI / 2, dHeight, ptLeft, e_BRACE_TERMINAL_POSITION.end));
+            stSquare.ptRightTop = To2d(GetSettingPosition(stLast.dAngle2 + Math.PI / 2, dHeight, ptRight));
+            stSquare.ptRightBottom = To2d(GetSettingPosition(stLast.dAngle2 + Math.PI / 2, dHeight, ptRight, e_BRACE_TERMINAL_POSITION.end));
+            return stSquare;
         }
 
+        /// <summary>
+        /// An aligned dimension from ptStart to ptEnd on the dimension layer (named like
+        /// Constants.strMSDimStyleName), its line set off to the left of dAngle by the height of
+        /// its kind (Global.dVerDimHeight, dHorDimHeight, dComDimHeight) plus dOffset. strText ""
+        /// shows the measurement. The style is the imported one when Global.bUseMSDimStyle is on,
+        /// else the drawing's current one; the scale is Global.dDimScale.
+        /// </summary>
         public void CreateDimension(e_DIM_TYPE eDimType, Point3d ptStart, Point3d ptEnd, string strText, double dAngle, double dOffset = 0)
         {
-            throw new NotImplementedException("P10 brace placement: CreateDimension");
+            ZwSoft.ZwCAD.ApplicationServices.Document doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+            if (doc == null) return;
+
+            double dHeight = (eDimType == e_DIM_TYPE.VerticalDim ? Global.dVerDimHeight : eDimType == e_DIM_TYPE.HorizontalDim ? Global.dHorDimHeight : Global.dComDimHeight) + dOffset;
+            Point3d ptMid = new Point3d((ptStart.X + ptEnd.X) / 2, (ptStart.Y + ptEnd.Y) / 2, 0);
+            Point3d ptDimLine = GetSettingPosition(dAngle + Math.PI / 2, dHeight, ptMid);
+
+            MyCommands.GetInstance().CreateLayer(Constants.strMSDimStyleName, true);
+            Database db = doc.Database;
+            using (doc.LockDocument())
+            using (Transaction tr = db.TransactionManager.StartTransaction())
+            {
+                DimStyleTable dst = tr.GetObject(db.DimStyleTableId, OpenMode.ForRead) as DimStyleTable;
+                ObjectId idStyle = Global.bUseMSDimStyle && dst.Has(Constants.strMSDimStyleName) ? dst[Constants.strMSDimStyleName] : db.Dimstyle;
+                BlockTable bt = tr.GetObject(db.BlockTableId, OpenMode.ForRead) as BlockTable;
+                BlockTableRecord btr = tr.GetObject(bt[BlockTableRecord.ModelSpace], OpenMode.ForWrite) as BlockTableRecord;
+                AlignedDimension dim = new AlignedDimension(ptStart, ptEnd, ptDimLine, strText, idStyle);
+                dim.Layer = Constants.strMSDimStyleName;
+                dim.Dimscale = Global.dDimScale;
+                btr.AppendEntity(dim);
+                tr.AddNewlyCreatedDBObject(dim, true);
+                tr.Commit();
+            }
         }
 
         /// <summary>
         /// Zone-number position check. With the check off (Global.bCheckBounding false) the point is
-        /// kept as it is.
+        /// kept as it is. With it on, a number whose box (0.7 of the text height per character,
+        /// centred on pt) overlaps one already placed in this drawing pass steps nParam1 box widths
+        /// across and nParam2 one and a half heights up until it is free (at most 20 steps).
         /// </summary>
         public Point3d CheckBounding(e_BRACE_TYPE eBraceType, string strText, Point3d pt, int nParam1, int nParam2)
         {
             if (!Global.bCheckBounding) return pt;
-            throw new NotImplementedException("P10 brace placement: CheckBounding");
+
+            double dHeight = Constants.dInfluZoneNumberTextHeight * Global.dInfluZoneNumScale;
+            double dWidth = Math.Max(strText.Length, 1) * dHeight * 0.7;
+            for (int i = 0; i < 20; i++)
+            {
+                double[] bb = { pt.X - dWidth / 2, pt.Y - dHeight / 2, pt.X + dWidth / 2, pt.Y + dHeight / 2 };
+                if (!_listTextBound.Exists(b => b[0] < bb[2] && bb[0] < b[2] && b[1] < bb[3] && bb[1] < b[3]))
+                {
+                    _listTextBound.Add(bb);
+                    return pt;
+                }
+                pt = new Point3d(pt.X + nParam1 * dWidth, pt.Y + nParam2 * dHeight * 1.5, pt.Z);
+            }
+            return pt;
         }
 
+        // Boxes (min x, min y, max x, max y) of the zone numbers placed in the current drawing pass.
+        private readonly List<double[]> _listTextBound = new List<double[]>();
+
+        /// <summary>
+        /// Clears what a brace drawing put in the area: zone numbers, zone boxes and dimensions,
+        /// and with bFlag the brace blocks too (layers holding "버팀대" or "수직사방향"); reverse
+        /// calculation keeps the hand-placed blocks.
+        /// </summary>
         public void LayerClearRelatedBrace(Dictionary<string, st_AREA> dicArea, string strAreaName, bool bFlag)
         {
-            throw new NotImplementedException("P10 brace placement: LayerClearRelatedBrace");
+            List<string> listLayer = new List<string> { Constants.strLayerHorInfluZoneNo, Constants.strLayerVerInfluZoneNo, Constants.strLayerVerInfluZone,
+                Constants.strLayerPrimarySideHorInfluZoneNo, Constants.strLayerPrimarySideVerInfluZoneNo, Constants.strLayerPrimarySideVerInfluZone, Constants.strMSDimStyleName };
+            if (bFlag) listLayer.AddRange(GetBraceLayers());
+            foreach (string strLayer in listLayer)
+                DeleteEntitiesOnLayer(dicArea, strAreaName, strLayer);
         }
 
+        /// <summary>
+        /// Draws the current area's braces: their influence zones and zone numbers, then the blocks
+        /// and dimensions. bReset (a batch of resets) and bFlag change nothing here.
+        /// </summary>
         public void DrawBrace(bool bReset, bool bFlag = true)
         {
-            throw new NotImplementedException("P10 brace placement: DrawBrace");
+            DrawAreaBrace(false);
         }
-
+        /// <summary>
+        /// P11 reverse calculation of the braces placed by hand in area strAreaName: asks
+        /// ReverseSetOpt(true), gathers the area's pipes, symbols and brace blocks, clears the
+        /// earlier zones, numbers and dimensions (the blocks stay), matches the braces with the
+        /// engine of the arrangement (Global.nArrangeBraceIdx 0 HorFour, 1 HorVer, otherwise
+        /// VerOnly), draws the zones, numbers and dimensions of the matched braces and lists the
+        /// unmatched braces and the pipes breaking the rules in ReverseSetResultForm.
+        /// </summary>
         public void ReverseSet(Dictionary<string, st_AREA> dicArea, string strAreaName)
         {
-            throw new NotImplementedException("P11 reverse calculation: ReverseSet");
+            using (ReverseSetOpt frmOpt = new ReverseSetOpt(true))
+            {
+                if (frmOpt.ShowDialog() != System.Windows.Forms.DialogResult.Yes) return;
+            }
+
+            Global.strLocation = strAreaName;
+            if (!GatherAreaInput(dicArea, strAreaName, out List<DBObjectCollection> listLine, out List<Point3d> listValvePt,
+                out List<Point3d> listNearPt, out List<Point3d> listConnectPt, out List<st_BRACE_SET_INFO> listBrace))
+            {
+                System.Windows.Forms.MessageBox.Show("구역 안에 배관이 없습니다!", Constants.strProgramName);
+                return;
+            }
+
+            LayerClearRelatedBrace(dicArea, strAreaName, false);
+            List<st_UNMATCHED_BRACE_INFO> listBranchBrace, listFailedBrace;
+            List<st_REVERSE_FAILED_LINE_INFO> listReverseFailedLine = new List<st_REVERSE_FAILED_LINE_INFO>();
+            if (Global.nArrangeBraceIdx == 0)
+                ReverseSetBracePositionHorFour(listBrace, listLine, listValvePt, listNearPt, listNearPt, out listBranchBrace, out listFailedBrace, out listReverseFailedLine);
+            else if (Global.nArrangeBraceIdx == 1)
+                ReverseSetBracePositionHorVer(listBrace, listLine, listValvePt, listNearPt, listNearPt, out listBranchBrace, out listFailedBrace, out listReverseFailedLine);
+            else
+                ReverseSetBracePositionVerOnly(listBrace, listLine, listValvePt, listNearPt, out listFailedBrace);
+
+            DrawAreaBrace(true);
+
+            ReverseSetResultForm frmResult = new ReverseSetResultForm();
+            frmResult.SetData(listFailedBrace, listReverseFailedLine, new List<st_UNMATCHED_BRANCH_LINE_INFO>());
+            frmResult.Show();
         }
         #endregion
     }

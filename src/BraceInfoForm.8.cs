@@ -256,6 +256,121 @@ namespace Elletro
             return listIdx;
         }
 
+        /// <summary>
+        /// B12: legend tables of the current location (UserControl1.DrawLegendTable) from the braces
+        /// of its calculation (own zones only, a four-way brace counted once) and its branch
+        /// fixtures, then the automatic estimate EST_DIR\<project>\<location>_qty(n)_견적new.dat in
+        /// the layout LegendForm imports (LoadEstQuantity): braces, fixtures, seismic joints.
+        /// </summary>
+        private void btn_outputLegend_Click(object sender, EventArgs e)
+        {
+            int nQty;
+            if (!int.TryParse(txt_quantity.Text, out nQty) || nQty < 1)
+            {
+                MessageBox.Show("산출 수량을 확인하세요!", Constants.strProgramName);
+                return;
+            }
+
+            _dicBraceLegendInfo = new Dictionary<string, st_BRACE_LEGEND_INFO>();
+            foreach (ListView lv in new ListView[] { listView_horBrace, listView_verBrace })
+            {
+                Dictionary<string, st_BRACE_QUAKE_CAL_INFO> dicCal = lv == listView_horBrace ? _dicHorBraceQuakeCal : _dicVerBraceQuakeCal;
+                foreach (ListViewItem item in lv.Items)
+                {
+                    st_BRACE_QUAKE_CAL_INFO info;
+                    bool bFour = item.SubItems[3].Text == "4방향";
+                    if (!dicCal.TryGetValue(_strLocation + "_" + item.SubItems[1].Text, out info) || !info.bRealSet || bFour && lv == listView_verBrace)
+                        continue;
+                    string strName = _parent.GetBraceLegendTableName(info);
+                    if (strName == "")
+                        continue;
+
+                    st_BRACE_LEGEND_INFO st;
+                    if (!_dicBraceLegendInfo.TryGetValue(strName, out st))
+                    {
+                        st = new st_BRACE_LEGEND_INFO { bExist = true, strLegendTableName = strName, nArrFourBraceCnt = new int[12], nArrHorBraceCnt = new int[12],
+                                                        nArrVerBraceCnt = new int[12], nArrSupportFixtureCnt = new int[3], nArrAnchorCnt = new int[3] };
+                    }
+                    int nIdx = ConvertCaliberToIdx(Convert.ToInt32((info.strBraceCaliber ?? "25A").TrimEnd('A')));
+                    int[] nArrCnt = bFour ? st.nArrFourBraceCnt : (lv == listView_horBrace ? st.nArrHorBraceCnt : st.nArrVerBraceCnt);
+                    nArrCnt[nIdx]++;
+                    // A four-way brace stands on two supports and anchors (OutputLegend).
+                    int nRate = bFour ? 2 : 1;
+                    int nSupport = Array.IndexOf(new string[] { "M12 전산볼트", "KS D 3562 #40 20A", "KS D 3562 #40 25A" }, info.strSupportFixtureType);
+                    if (nSupport >= 0)
+                        st.nArrSupportFixtureCnt[nSupport] += nRate;
+                    string strAnchor = info.strAnchorStandard ?? "";
+                    st.nArrAnchorCnt[strAnchor.IndexOf("M12") > -1 ? 0 : (strAnchor.IndexOf("M10") > -1 ? 1 : 2)] += nRate;
+                    _dicBraceLegendInfo[strName] = st;
+                }
+            }
+            if (_dicBraceLegendInfo.Count == 0)
+            {
+                MessageBox.Show("범례표에 넣을 버팀대가 없습니다!", Constants.strProgramName);
+                return;
+            }
+
+            // Branch fixtures, counted by the caliber of their pipe (25·40A, 32A, 50A, 65A and up).
+            _dicFixtureLegendInfo = new Dictionary<string, st_FIXTURE_LEGEND_INFO>();
+            List<st_BRANCH_FIXTURE_INFO> listFixture;
+            List<st_LINE_INFO> listLine;
+            if (_dicTotBranchFixture.TryGetValue(_strLocation, out listFixture) && _dicTotLineInfo.TryGetValue(_strLocation, out listLine))
+            {
+                foreach (st_BRANCH_FIXTURE_INFO stFixture in listFixture)
+                {
+                    string strName = _parent.GetFixtureLegendTableName((int)stFixture.eFixtureSymbolType, (int)stFixture.eFixtureDirType);
+                    st_FIXTURE_LEGEND_INFO st;
+                    if (!_dicFixtureLegendInfo.TryGetValue(strName, out st))
+                        st = new st_FIXTURE_LEGEND_INFO { bExist = true, strLegendTableName = strName, nFixtureSymbolTypeIdx = (int)stFixture.eFixtureSymbolType,
+                                                          nFixtureDirTypeIdx = (int)stFixture.eFixtureDirType, nArrCnt = new int[4] };
+                    int nCaliber = stFixture.nLineIdx >= 0 && stFixture.nLineIdx < listLine.Count ? listLine[stFixture.nLineIdx].nStartCaliber : 25;
+                    st.nArrCnt[nCaliber == 32 ? 1 : (nCaliber == 50 ? 2 : (nCaliber >= 65 ? 3 : 0))]++;
+                    _dicFixtureLegendInfo[strName] = st;
+                }
+            }
+
+            MyCommands mc = new MyCommands();
+            _stEarthQuakeJointLegendInfo = mc.GetEarthQuakeJointBlockOfDWG(_parent.GetCurAreaBound());
+            int nJointCnt = _stEarthQuakeJointLegendInfo.nArrCnt.Sum();
+            if (!_parent.DrawLegendTable(_dicBraceLegendInfo, _dicFixtureLegendInfo, nJointCnt))
+                return;
+            mc.UpdateScreen();
+
+            string strFolder = Constants.strProgramFolderPath + Constants.strEstimateFolderName + @"\" + Global.strProjectName + @"\";
+            System.IO.Directory.CreateDirectory(strFolder);
+            string strFilePath = strFolder + _strLocation + "_qty(" + nQty.ToString() + ")_견적new.dat";
+            using (System.IO.StreamWriter sw = new System.IO.StreamWriter(strFilePath))
+            {
+                sw.WriteLine(_dicBraceLegendInfo.Count);
+                foreach (st_BRACE_LEGEND_INFO st in _dicBraceLegendInfo.Values)
+                {
+                    sw.WriteLine(st.bExist);
+                    sw.WriteLine(st.strLegendTableName);
+                    for (int i = 0; i < 12; i++)
+                        sw.WriteLine(st.nArrFourBraceCnt[i] + "," + st.nArrHorBraceCnt[i] + "," + st.nArrVerBraceCnt[i]);
+                    for (int i = 0; i < 3; i++)
+                        sw.WriteLine(st.nArrSupportFixtureCnt[i] + "," + st.nArrAnchorCnt[i]);
+                }
+                sw.WriteLine(_dicFixtureLegendInfo.Count);
+                foreach (st_FIXTURE_LEGEND_INFO st in _dicFixtureLegendInfo.Values)
+                {
+                    sw.WriteLine(st.bExist);
+                    sw.WriteLine(st.strLegendTableName);
+                    sw.WriteLine(st.nFixtureSymbolTypeIdx);
+                    foreach (int n in st.nArrCnt)
+                        sw.WriteLine(n);
+                }
+                sw.WriteLine(_stEarthQuakeJointLegendInfo.bExist);
+                if (_stEarthQuakeJointLegendInfo.bExist)
+                {
+                    sw.WriteLine(_stEarthQuakeJointLegendInfo.strLegendTableName);
+                    foreach (int n in _stEarthQuakeJointLegendInfo.nArrCnt)
+                        sw.WriteLine(n);
+                }
+            }
+            MessageBox.Show(strFilePath + "\n견적 데이터를 저장했습니다.", Constants.strProgramName);
+        }
+
         // Designer helpers (InitializeComponent). Input controls keep dark text on the dark form.
         private static T Place<T>(T ctrl, Control parent, int x, int y, int w, int h, string strText = null) where T : Control
         {

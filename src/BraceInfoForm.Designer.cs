@@ -322,6 +322,7 @@ namespace Elletro
       btn_delData.Click += btn_delData_Click;
       btn_totList.Click += btn_totList_Click;
       btn_close.Click += btn_close_Click;
+      btn_outputLegend.Click += btn_outputLegend_Click;
 
       BackColor = System.Drawing.Color.FromArgb( 59, 68, 83 );
       ForeColor = System.Drawing.Color.White;

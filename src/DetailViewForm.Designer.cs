@@ -28,7 +28,24 @@ namespace Elletro
         /// </summary>
         private void InitializeComponent()
         {
+            this.listBox_detailView = new System.Windows.Forms.ListBox();
+            this.btn_insert = new System.Windows.Forms.Button();
             this.SuspendLayout();
+            // 
+            // listBox_detailView
+            // 
+            this.listBox_detailView.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.listBox_detailView.IntegralHeight = false;
+            this.listBox_detailView.Name = "listBox_detailView";
+            this.listBox_detailView.DoubleClick += new System.EventHandler(this.btn_insert_Click);
+            // 
+            // btn_insert
+            // 
+            this.btn_insert.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.btn_insert.Height = 30;
+            this.btn_insert.Name = "btn_insert";
+            this.btn_insert.Text = "도면에 삽입";
+            this.btn_insert.Click += new System.EventHandler(this.btn_insert_Click);
             // 
             // DetailViewForm
             // 
@@ -39,10 +56,16 @@ namespace Elletro
             this.Name = "DetailViewForm";
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "상세도";
+            this.Controls.Add(this.listBox_detailView);
+            this.Controls.Add(this.btn_insert);
+            this.Load += new System.EventHandler(this.DetailViewForm_Load);
             this.ResumeLayout(false);
 
         }
 
         #endregion
+
+        private System.Windows.Forms.ListBox listBox_detailView;
+        private System.Windows.Forms.Button btn_insert;
     }
 }

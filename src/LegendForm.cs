@@ -645,7 +645,7 @@ namespace Elletro
                 }
 
                 // The labor-cost layout is chosen by the remapped name, which the two labor-cost
-                // choices set.
+                // choices set; "관급용단가표" itself also takes it, on the general template's sheet 8.
                 if (strUnitPriceFileName == Constants.strUnitPriceGoverFileName)
                 {
                     OutputExcelEstimateLaborCost(strExcelEstimateFilePath);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Windows.Forms;
 
@@ -16,6 +17,7 @@ namespace Elletro
         private void SettingForm_Load(object sender, EventArgs e)
         {
             // 프로젝트
+            LoadProjectInfoIni();
             txt_projectName.Text = Global.strProjectName;
             txt_address.Text = Global.strAddress;
             txt_usage.Text = Global.strUsage;
@@ -107,6 +109,45 @@ namespace Elletro
             chk_useConnect.Checked = Global.bUseConnect;
             chk_influZoneNumberFixPosition.Checked = Global.bInfluZoneNumFixPosition;
             chk_influZoneNumberFixAngle.Checked = Global.bInfluZoneNumberFixAngle;
+        }
+
+        // The project whose info the Global project fields hold (set on load and after a save).
+        private static string _strInfoProjectName = "";
+
+        /// <summary>
+        /// When the drawing's project is not the one Global holds (a new session, or another
+        /// drawing), its fields are read from the project info ini SaveProjectInfoIni writes; an
+        /// empty name or a missing file clears them. The file keeps no server id, so it is cleared.
+        /// </summary>
+        private void LoadProjectInfoIni()
+        {
+            if (Global.strProjectName == _strInfoProjectName) return;
+            _strInfoProjectName = Global.strProjectName;
+            string strPath = Constants.strProjectInfoFolderPath + Global.strProjectName.Replace(" ", "") + ".ini";
+            bool bExist = Global.strProjectName != "" && File.Exists(strPath);
+            Func<string, string> ini = strKey =>
+            {
+                StringBuilder sb = new StringBuilder(1024);
+                if (!bExist) return "";
+                GetPrivateProfileString("SET_PROJECT", strKey, "", sb, sb.Capacity, strPath);
+                return sb.ToString().TrimEnd();
+            };
+            Global.strProjectId = "";
+            Global.strAddress = ini("ADDRESS");
+            Global.strUsage = ini("USAGE");
+            Global.strFloorArea = ini("FLOORAREA");
+            Global.strScale = ini("SCALE");
+            Global.strAgency = ini("AGENCY");
+            Global.strManager = ini("MANAGER");
+            Global.strManagerPhone = ini("MANAGER_PHONE");
+            int nStep;
+            Global.nDesignStep = int.TryParse(ini("DESIGN_STEP"), out nStep) ? nStep : 0;
+            Global.strProjectDate = ini("DATE");
+            Global.strDesignCompany = ini("DESIGN_COMPANY");
+            Global.strImplementCompany = ini("IMPLEMENT_COMPANY");
+            Global.strConstructionCompany = ini("CONSTRUCTION_COMPANY");
+            Global.strProjectWorker = ini("WORKER");
+            Global.strProjectNote = ini("NOTE");
         }
 
         private string ReadConfigIni(string strSection, string strKey, string strDefault)

@@ -154,7 +154,7 @@ namespace Elletro
             btn_saveBrace = new Button { Text = "버팀대 설정 저장", Location = new Point(345, 578), Size = new Size(110, 28) };
             btn_saveGeneral = new Button { Text = "일반 설정 저장", Location = new Point(460, 578), Size = new Size(110, 28) };
             btn_close = new Button { Text = "닫기", Location = new Point(575, 578), Size = new Size(110, 28), DialogResult = DialogResult.Cancel };
-            btn_saveProject.Click += (s, e) => SaveProjectData();
+            btn_saveProject.Click += (s, e) => { SaveProjectData(); _strInfoProjectName = Global.strProjectName; };
             btn_saveBrace.Click += (s, e) => SaveBraceData();
             btn_saveGeneral.Click += (s, e) => SaveGeneralData();
             btn_close.Click += (s, e) => Close();

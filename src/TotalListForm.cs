@@ -507,6 +507,8 @@ namespace Elletro
                 // Open Saved Excel
                 using (ExcelPackage excelPackage = new ExcelPackage(new FileInfo(strSaveFilePath)))
                 {
+                    // The sheets are counted from 0, as by the EPPlus this was written for; 4.5 counts from 1.
+                    excelPackage.Compatibility.IsWorksheets1Based = false;
                     ExcelWorksheet worksheet = excelPackage.Workbook.Worksheets[0];
 
                     // 데이터 넣기
@@ -1035,6 +1037,8 @@ namespace Elletro
                     // Open Excel
                     using (ExcelPackage excelPackage = new ExcelPackage(new FileInfo(strOpenFilePath)))
                     {
+                        // The sheets are counted from 0, as by the EPPlus this was written for; 4.5 counts from 1.
+                        excelPackage.Compatibility.IsWorksheets1Based = false;
                         // 첫 시트: 프로젝트 명
                         ExcelWorksheet worksheet1 = excelPackage.Workbook.Worksheets[0];
                         string strProjectName = _strProjectName;

@@ -89,6 +89,30 @@ namespace Elletro
                 InitMainPipeList();
         }
 
+        /// <summary>
+        /// A new area is a rectangle of two picked corners on its own area layer, named 구역1,
+        /// 구역2, ... (renamed in the area list). It is listed last and becomes current; a
+        /// cancelled rectangle leaves no layer behind.
+        /// </summary>
+        private void btn_addArea_Click(object sender, EventArgs e)
+        {
+            int n = 1;
+            while (_dicArea.ContainsKey("구역" + n) || _myParent.IsExistLayer(Constants.strAreaBeforeString + "구역" + n)) n++;
+            string strName = "구역" + n;
+            string strPrevLayer = _myParent.GetCurrentLayer();
+            _myParent.SetCurrentLayer(Constants.strAreaBeforeString + strName, true);
+            _myParent.DrawRectangle(0);
+            Global.bDrawArea = false;
+            _myParent.SetCurrentLayer(strPrevLayer, true);
+
+            _strSelArea = Global.strLocation;
+            LoadAreaDataOfLayer();
+            if (cmb_area.Items.Contains(strName))
+                cmb_area.Text = strName;
+            else
+                _myParent.EraseLayer(Constants.strAreaBeforeString + strName);
+        }
+
         private void btn_modifySetBrace_Click(object sender, EventArgs e)
         {
             if (cmb_area.Text == "")

@@ -108,6 +108,21 @@ namespace Elletro
             cmb_pumpList.SelectedIndex = 0;
         }
 
+        /// <summary>
+        /// The chosen pump is the one the pump-area buttons label. Its data from the stopper
+        /// workbook is shown on the command line; with auto zoom the view goes to its first outline.
+        /// </summary>
+        private void cmb_pumpList_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (cmb_pumpList.SelectedIndex < 0 || !_dicTotPumpInfo.ContainsKey(Global.strLocation) ||
+                !_dicTotPumpInfo[Global.strLocation].ContainsKey(cmb_pumpList.Text)) return;
+            st_PUMP_INFO st = _dicTotPumpInfo[Global.strLocation][cmb_pumpList.Text];
+            ZwApp.DocumentManager.MdiActiveDocument?.Editor.WriteMessage("\n펌프 " + st.strPumpName + ": " + st.strUsage + ", 모델 " + st.strStopperModel +
+                ", 스토퍼(장변/단변) " + st.nStopperLongCnt + "/" + st.nStopperShortCnt + ", 앵커(장변/단변) " + st.nAnchorLongCnt + "/" + st.nAnchorShortCnt);
+            if (Global.bAutoZoom && st.listPumpArea != null && st.listPumpArea.Count > 0)
+                _myParent.Zoom(st.listPumpArea[0].ptPumpCenter, Math.Max(st.listPumpArea[0].dLongLength, 1000));
+        }
+
         private Polyline FindPumpPolyline(Point3d ptBase)
         {
             Polyline plFound = null;

@@ -19,6 +19,7 @@ namespace Elletro
         private System.Windows.Forms.Button btn_head;
         private System.Windows.Forms.Button btn_nearSymbol;
         private System.Windows.Forms.Button btn_reverseSet;
+        private System.Windows.Forms.Button btn_setBrace;
         private System.Windows.Forms.Button btn_modifySetBrace;
         private System.Windows.Forms.Button btn_legend;
         private System.Windows.Forms.GroupBox gb_draw2;
@@ -31,6 +32,7 @@ namespace Elletro
         private System.Windows.Forms.Button btn_detailView2;
         private System.Windows.Forms.GroupBox groupBox4;
         private System.Windows.Forms.ComboBox cmb_area;
+        private System.Windows.Forms.Button btn_addArea;
         private System.Windows.Forms.CheckBox chk_showArea;
         private System.Windows.Forms.CheckBox chk_showAllArea;
         private System.Windows.Forms.CheckBox chk_lineGlobalWidth;
@@ -112,9 +114,11 @@ namespace Elletro
             this.btn_head.Click += new System.EventHandler(this.btn_head_Click);
             this.btn_nearSymbol = Place(new Button(), this.gb_draw1, "btn_nearSymbol", "인접배관 심볼", 132, 18, 120, 26);
             this.btn_nearSymbol.Click += new System.EventHandler(this.btn_nearSymbol_Click);
-            this.btn_reverseSet = Place(new Button(), this.gb_draw1, "btn_reverseSet", "역계산", 6, 48, 120, 26);
+            this.btn_setBrace = Place(new Button(), this.gb_draw1, "btn_setBrace", "버팀대 배치", 6, 48, 80, 26);
+            this.btn_setBrace.Click += new System.EventHandler(this.btn_setBrace_Click);
+            this.btn_reverseSet = Place(new Button(), this.gb_draw1, "btn_reverseSet", "역계산", 89, 48, 80, 26);
             this.btn_reverseSet.Click += new System.EventHandler(this.btn_reverseSet_Click);
-            this.btn_modifySetBrace = Place(new Button(), this.gb_draw1, "btn_modifySetBrace", "버팀대 정보", 132, 48, 120, 26);
+            this.btn_modifySetBrace = Place(new Button(), this.gb_draw1, "btn_modifySetBrace", "버팀대 정보", 172, 48, 80, 26);
             this.btn_modifySetBrace.Click += new System.EventHandler(this.btn_modifySetBrace_Click);
             this.btn_legend = Place(new Button(), this.gb_draw1, "btn_legend", "범례표 / 견적서", 6, 78, 246, 26);
             this.btn_legend.Click += new System.EventHandler(this.btn_legend_Click);
@@ -142,7 +146,9 @@ namespace Elletro
             this.btn_detailView2.Click += new System.EventHandler(this.btn_detailView2_Click);
 
             this.groupBox4 = Place(new GroupBox(), this, "groupBox4", "구역", 3, 444, 258, 96);
-            this.cmb_area = Place(new ComboBox(), this.groupBox4, "cmb_area", "", 6, 18, 246, 21);
+            this.cmb_area = Place(new ComboBox(), this.groupBox4, "cmb_area", "", 6, 18, 170, 21);
+            this.btn_addArea = Place(new Button(), this.groupBox4, "btn_addArea", "구역 추가", 180, 17, 72, 23);
+            this.btn_addArea.Click += new System.EventHandler(this.btn_addArea_Click);
             this.cmb_area.DropDownStyle = ComboBoxStyle.DropDownList;
             this.cmb_area.SelectedIndexChanged += new System.EventHandler(this.cmb_area_SelectedIndexChanged);
             this.chk_showArea = Place(new CheckBox(), this.groupBox4, "chk_showArea", "구역 표시", 6, 44, 120, 22);
@@ -187,6 +193,7 @@ namespace Elletro
             this.label2 = Place(new Label(), this.tabPage2, "label2", "펌프", 6, 67, 52, 15);
             this.cmb_pumpList = Place(new ComboBox(), this.tabPage2, "cmb_pumpList", "", 60, 64, 184, 21);
             this.cmb_pumpList.DropDownStyle = ComboBoxStyle.DropDownList;
+            this.cmb_pumpList.SelectedIndexChanged += new System.EventHandler(this.cmb_pumpList_SelectedIndexChanged);
             this.btn_drawPumpRectangle = Place(new Button(), this.tabPage2, "btn_drawPumpRectangle", "펌프 영역(사각형)", 6, 92, 116, 25);
             this.btn_drawPumpRectangle.Click += new System.EventHandler(this.btn_drawPumpRectangle_Click);
             this.btn_drawPumpLine = Place(new Button(), this.tabPage2, "btn_drawPumpLine", "펌프 영역(선)", 128, 92, 116, 25);

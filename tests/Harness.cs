@@ -18,20 +18,27 @@ namespace Elletro.Tests
     {
         public static readonly string Bin = Path.GetDirectoryName(typeof(Harness).Assembly.Location);
         public static readonly string Work = Path.Combine(Path.GetTempPath(), "elletro-tests-" + Process.GetCurrentProcess().Id);
-        public static readonly string Url = "http://127.0.0.1:" + FreePort() + "/";
+        public static readonly string Url = Environment.GetEnvironmentVariable("ELLETRO_TEST_URL") ?? "http://127.0.0.1:" + FreePort() + "/";
         static Process server;
         static string strServerVersion;
         public static readonly List<string> Messages = new List<string>();
         static Forms.Timer timerDialogs;
+        /// <summary>Answers for the next message boxes that have a button of that name (e.g. Yes); others get their default.</summary>
+        public static readonly Queue<Forms.DialogResult> NextAnswers = new Queue<Forms.DialogResult>();
 
-        /// <summary>Runs the server stand-in on a data folder of the test's own (one account, the given newest version).</summary>
+        /// <summary>Runs the server stand-in on a data folder of the test's own (accounts tester, and test05 of the home company with the agency price list, the price lists served, the given newest version).</summary>
         public static void StartServer(string strVersion = "1.0.0.0")
         {
             if (server != null && !server.HasExited && strServerVersion == strVersion) return;
             StopServer();
             string strData = Path.Combine(Work, "server");
             Directory.CreateDirectory(strData);
-            File.WriteAllText(Path.Combine(strData, "accounts.json"), "[{\"id\":\"tester\",\"pw\":\"pw1\",\"user_name\":\"시험자\",\"company_name\":\"시험회사\",\"erp\":true}]");
+            File.WriteAllText(Path.Combine(strData, "accounts.json"), "[{\"id\":\"tester\",\"pw\":\"pw1\",\"user_name\":\"시험자\",\"company_name\":\"시험회사\",\"erp\":true},"
+                + "{\"id\":\"test05\",\"pw\":\"pw2\",\"user_name\":\"대리점\",\"company_name\":\"" + Constants.strCompanyName + "\",\"erp\":true}]");
+            // The price lists the server serves (GET /price/<name>).
+            Directory.CreateDirectory(Path.Combine(strData, "prices"));
+            foreach (string strFile in Directory.GetFiles(Path.GetFullPath(Path.Combine(Bin, "..", "..", "..", "..", "stubs", "Server", "data", "prices"))))
+                File.Copy(strFile, Path.Combine(strData, "prices", Path.GetFileName(strFile)), true);
             File.WriteAllText(Path.Combine(strData, "server.json"), "{\"version\":\"" + strVersion + "\",\"setup\":\"setup.bin\"}");
             File.WriteAllText(Path.Combine(strData, "setup.bin"), "installer");
             File.Delete(Path.Combine(strData, "records.json"));
@@ -85,6 +92,7 @@ namespace Elletro.Tests
             MyCommands._myPaletteSet = null;
             MyCommands._myPalette = null;
             Messages.Clear();
+            NextAnswers.Clear();
             Directory.CreateDirectory(Work);
             string strPath = Path.Combine(Work, strName + ".dwg");
             if (strDrawingJson != null) File.WriteAllText(strPath, strDrawingJson);
@@ -116,11 +124,33 @@ namespace Elletro.Tests
                 foreach (Forms.Form f in Forms.Application.OpenForms.Cast<Forms.Form>().ToList())
                     if (f.GetType().Name.Contains("MessageBox"))
                     {
-                        Messages.Add(string.Join(" ", f.Controls.Cast<Forms.Control>().Select(c => c.Text)) + " " + f.Text);
+                        // Mono's message box keeps its text in a field, not in a control.
+                        Messages.Add(string.Join(" ", f.Controls.Cast<Forms.Control>().Select(c => c.Text)) + " " + f.Text + " "
+                            + f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f));
+                        if (NextAnswers.Count > 0 && f.Controls.OfType<Forms.Button>().Any(b => b.Text == NextAnswers.Peek().ToString()))
+                            f.DialogResult = NextAnswers.Dequeue();
                         f.Close();
                     }
             };
             timerDialogs.Start();
+        }
+
+        /// <summary>Runs open, which shows a modal T; act runs on the shown form, which is then closed.</summary>
+        public static void WithDialog<T>(Action open, Action<T> act) where T : Forms.Form
+        {
+            Exception exAct = null;
+            Forms.Timer timer = new Forms.Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                T f = Forms.Application.OpenForms.OfType<T>().FirstOrDefault(x => x.Visible);
+                if (f == null) return;
+                timer.Stop();
+                try { act(f); } catch (Exception ex) { exAct = ex; }
+                f.Close();
+            };
+            timer.Start();
+            try { open(); } finally { timer.Dispose(); }
+            if (exAct != null) throw new Exception("dialog action failed", exAct);
         }
 
         public static void NoHostError()

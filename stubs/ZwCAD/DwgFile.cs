@@ -142,6 +142,14 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                         ent = mt;
                         break;
                     }
+                case "aligneddimension":
+                    {
+                        var ds = db.Table<DimStyleTable>(db.DimStyleTableId);
+                        string style = (string)e["dimstyle"] ?? "Standard";
+                        ent = new AlignedDimension(Pt(e["xline1"]), Pt(e["xline2"]), Pt(e["dimline"]), (string)e["text"] ?? "", ds.Has(style) ? ds[style] : db.Dimstyle)
+                        { Dimscale = (double?)e["dimscale"] ?? 1 };
+                        break;
+                    }
                 case "insert":
                 case "blockreference":
                     {
@@ -234,6 +242,12 @@ namespace ZwSoft.ZwCAD.DatabaseServices
                     if (mt.Width != 0) o["width"] = mt.Width;
                     o["attachment"] = mt.Attachment.ToString();
                     if (mt.TextStyleId.Object is TextStyleTableRecord ts) o["style"] = ts.Name;
+                    break;
+                case AlignedDimension ad:
+                    o["type"] = "aligneddimension"; o["xline1"] = Arr(ad.XLine1Point); o["xline2"] = Arr(ad.XLine2Point); o["dimline"] = Arr(ad.DimLinePoint);
+                    o["text"] = ad.DimensionText;
+                    if (ad.DimensionStyle.Object is DimStyleTableRecord dsr) o["dimstyle"] = dsr.Name;
+                    if (ad.Dimscale != 1) o["dimscale"] = ad.Dimscale;
                     break;
                 case BlockReference br:
                     o["type"] = "insert"; o["block"] = br.Name; o["position"] = Arr(br.Position);

@@ -1,5 +1,5 @@
 // Stand-in for the CAD API's entities (ZwSoft.ZwCAD.DatabaseServices): Line, Polyline, Circle,
-// MText, BlockReference, with real geometry and extents.
+// MText, AlignedDimension, BlockReference, with real geometry and extents.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,7 +14,10 @@ namespace ZwSoft.ZwCAD.DatabaseServices
 
     public class Entity : DBObject
     {
-        public string Layer { get; set; } = "0";
+        // A layer not set by the time the entity is appended becomes the database's current layer.
+        private string strLayer;
+        public string Layer { get => strLayer ?? "0"; set => strLayer = value; }
+        internal bool IsLayerSet => strLayer != null;
         public Color Color { get; set; } = Color.FromColorIndex(ColorMethod.ByLayer, 256);
         public int ColorIndex { get => Color.ColorIndex; set => Color = Color.FromColorIndex(ColorMethod.ByAci, (short)value); }
         public string Linetype { get; set; } = "ByLayer";
@@ -27,6 +30,9 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Extents3d GeometricExtents => Bounds ?? throw new Runtime.Exception(ErrorStatus.NullExtents);
         public void RecordGraphicsModified(bool isModified) { }
         public void SetDatabaseDefaults() { Layer = ApplicationServices.Application.DocumentManager.MdiActiveDocument?.Database.ClayerName ?? "0"; }
+        /// <summary>Only the displacement of the matrix is applied (Matrix3d.Displacement).</summary>
+        public void TransformBy(Matrix3d transform) => MoveBy(transform.vDisplacement);
+        internal virtual void MoveBy(Vector3d v) { }
 
         /// <summary>Points whose box is the entity's extents (depth guards recursive blocks).</summary>
         internal virtual IEnumerable<Point3d> ExtentPoints(int depth) => Enumerable.Empty<Point3d>();
@@ -56,6 +62,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
         public double Length => StartPoint.DistanceTo(EndPoint);
         internal override IEnumerable<Point3d> ExtentPoints(int depth) => new[] { StartPoint, EndPoint };
+        internal override void MoveBy(Vector3d v) { StartPoint += v; EndPoint += v; }
     }
 
     public class Polyline : Curve
@@ -73,6 +80,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Point2d GetPoint2dAt(int index) => listVertices[index].pt;
         public Point3d GetPoint3dAt(int index) => new Point3d(listVertices[index].pt.X, listVertices[index].pt.Y, Elevation);
         public void SetPointAt(int index, Point2d pt) { st_Vertex v = listVertices[index]; v.pt = pt; listVertices[index] = v; }
+        internal override void MoveBy(Vector3d v) { for (int i = 0; i < NumberOfVertices; i++) SetPointAt(i, new Point2d(GetPoint2dAt(i).X + v.X, GetPoint2dAt(i).Y + v.Y)); Elevation += v.Z; }
         public double GetBulgeAt(int index) => listVertices[index].dBulge;
         public double GetStartWidthAt(int index) => listVertices[index].dStartWidth;
         public double GetEndWidthAt(int index) => listVertices[index].dEndWidth;
@@ -146,6 +154,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public double Radius { get; set; }
         public double Diameter => 2 * Radius;
         public double Circumference => 2 * Math.PI * Radius;
+        internal override void MoveBy(Vector3d v) { Center += v; }
         public override Point3d StartPoint { get => new Point3d(Center.X + Radius, Center.Y, Center.Z); set { } }
         public override Point3d EndPoint { get => StartPoint; set { } }
         internal override IEnumerable<Point3d> ExtentPoints(int depth) => new[]
@@ -163,6 +172,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public AttachmentPoint Attachment { get; set; } = AttachmentPoint.TopLeft;
         public string Contents { get; set; } = "";
         public ObjectId TextStyleId { get; set; }
+        internal override void MoveBy(Vector3d v) { Location += v; }
         /// <summary>Contents without formatting codes, lines joined by \r\n.</summary>
         public string Text => string.Join("\r\n", Lines());
 
@@ -186,6 +196,22 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         }
     }
 
+    /// <summary>Aligned dimension: the two measured points, a point on the dimension line, its text ("" shows the measurement) and style.</summary>
+    public class AlignedDimension : Entity
+    {
+        public AlignedDimension() { }
+        public AlignedDimension(Point3d xLine1Point, Point3d xLine2Point, Point3d dimLinePoint, string dimensionText, ObjectId dimensionStyle)
+        { XLine1Point = xLine1Point; XLine2Point = xLine2Point; DimLinePoint = dimLinePoint; DimensionText = dimensionText ?? ""; DimensionStyle = dimensionStyle; }
+        public Point3d XLine1Point { get; set; }
+        public Point3d XLine2Point { get; set; }
+        public Point3d DimLinePoint { get; set; }
+        public string DimensionText { get; set; } = "";
+        public ObjectId DimensionStyle { get; set; }
+        public double Dimscale { get; set; } = 1;
+        public double Measurement => XLine1Point.DistanceTo(XLine2Point);
+        internal override IEnumerable<Point3d> ExtentPoints(int depth) => new[] { XLine1Point, XLine2Point, DimLinePoint };
+    }
+
     public class BlockReference : Entity
     {
         public BlockReference() { }
@@ -195,6 +221,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public Scale3d ScaleFactors { get; set; } = new Scale3d(1);
         public ObjectId BlockTableRecord { get; set; }
         public string Name => (BlockTableRecord.Object as BlockTableRecord)?.Name ?? "";
+        internal override void MoveBy(Vector3d v) { Position += v; }
 
         /// <summary>The block definition's entity extents scaled, rotated and moved; an empty block gives the insertion point.</summary>
         internal override IEnumerable<Point3d> ExtentPoints(int depth)

@@ -74,11 +74,14 @@ namespace ZwSoft.ZwCAD.Geometry
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", X, Y, Z);
     }
 
-    /// <summary>Only the scaling part of a transform is kept (the code reads GetScale from a Scale3d matrix).</summary>
+    /// <summary>Only the scaling part of a transform is kept (the code reads GetScale from a Scale3d matrix), or a displacement (Entity.TransformBy moves by it).</summary>
     public struct Matrix3d
     {
         private readonly double dSx, dSy, dSz;
-        public Matrix3d(double sx, double sy, double sz) { dSx = sx; dSy = sy; dSz = sz; }
+        internal readonly Vector3d vDisplacement;
+        public Matrix3d(double sx, double sy, double sz) { dSx = sx; dSy = sy; dSz = sz; vDisplacement = default; }
+        private Matrix3d(Vector3d v) : this(1, 1, 1) { vDisplacement = v; }
+        public static Matrix3d Displacement(Vector3d vector) => new Matrix3d(vector);
         public double GetScale() => Math.Max(Math.Abs(dSx), Math.Max(Math.Abs(dSy), Math.Abs(dSz)));
         public static Matrix3d Scaling(double scale, Point3d center) => new Matrix3d(scale, scale, scale);
     }

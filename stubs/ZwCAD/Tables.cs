@@ -75,6 +75,7 @@ namespace ZwSoft.ZwCAD.DatabaseServices
         public ObjectId AppendEntity(Entity entity)
         {
             if (Database == null) throw new Runtime.Exception(ErrorStatus.NotApplicable, "block table record is not in a database");
+            if (!entity.IsLayerSet) entity.Layer = Database.ClayerName;
             ObjectId id = Database.AddObject(entity, ObjectId);
             listEntities.Add(id);
             if (ObjectId == Database.ModelSpaceId) Database.RaiseAppended(entity);

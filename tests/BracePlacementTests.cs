@@ -1,0 +1,157 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Elletro;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using ZwSoft.ZwCAD.ApplicationServices;
+using ZwSoft.ZwCAD.DatabaseServices;
+using ZwSoft.ZwCAD.Geometry;
+
+namespace Elletro.Tests
+{
+    // Issue 6: brace placement (P10) and reverse calculation (P11) of an area, and the rules they rest on.
+    public class BracePlacementTests
+    {
+        // Area A (0,0)-(40000,20000): a 50A pipe 12000 long from the valve at (2000,5000) east, turning
+        // north into a 32A pipe 6000 long.
+        const string Pipes =
+            "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+            "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[14000,5000]]}," +
+            "{\"type\":\"polyline\",\"layer\":\"PP_32A\",\"points\":[[14000,5000],[14000,11000]]}," +
+            "{\"type\":\"insert\",\"layer\":\"BR_Head\",\"block\":\"BR_Head\",\"position\":[2000,5000]}";
+
+        public BracePlacementTests()
+        {
+            Global.nArrangeBraceIdx = 0;
+            Global.bPrimarySide = false;
+            Global.bCheckBounding = true;
+            Global.strBraceType = "ZoneVer_L";
+            Global.strBraceType2 = "ZoneVer_L4";
+            foreach (Form f in System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().ToList()) f.Dispose();
+        }
+
+        static UserControl1 Open(string strName, string strExtra = "")
+        {
+            UserControl1 palette = Harness.OpenPalette(strName, "{\"entities\":[" + Pipes + strExtra + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            return palette;
+        }
+
+        /// <summary>Clicks the palette button, confirming ReverseSetOpt with its Yes button, runs what it queued and saves.</summary>
+        static JObject Click(UserControl1 palette, string strButton)
+        {
+            Harness.WithDialog<ReverseSetOpt>(() => Harness.Get<Button>(palette, strButton).PerformClick(),
+                f => Harness.Get<Button>(f, "btn_yes").PerformClick());
+            CadHost.Execute();
+            Harness.NoHostError();
+            string strPath = Path.Combine(Harness.Work, "saved.dwg");
+            CadHost.Save(strPath);
+            return JObject.Parse(File.ReadAllText(strPath));
+        }
+
+        static List<JToken> Ents(JObject jo, string strType, Func<string, bool> layer = null) =>
+            jo["entities"].Where(e => (string)e["type"] == strType && (layer == null || layer((string)e["layer"]))).ToList();
+
+        static double[] Pt(JToken t) => t.Select(v => (double)v).ToArray();
+
+        static object BraceOf(UserControl1 palette) => Harness.Get<object>(palette, "_brace");
+        static T Dic<T>(UserControl1 palette, string strProp) => (T)BraceOf(palette).GetType().GetProperty(strProp).GetValue(BraceOf(palette));
+        static List<st_BRACE_SET_INFO> Braces(UserControl1 palette) => Dic<Dictionary<string, List<st_BRACE_SET_INFO>>>(palette, "DicTotBrace")["A"];
+        static string Brace(string strBlock, double x, double y) =>
+            $",{{\"type\":\"insert\",\"layer\":\"{strBlock}\",\"block\":\"{strBlock}\",\"position\":[{x},{y}]}}";
+
+        [Fact]
+        public void PlacementInsertsBracesZonesNumbersAndDimensions()
+        {
+            JObject jo = Click(Open("brace1"), "btn_setBrace");
+            // Four-way braces 600 from the valve and from the bend, a lateral 32A brace 1800 before the open end.
+            var braces = Ents(jo, "insert", l => l.Contains("버팀대")).Select(b => $"{b["block"]} {Pt(b["position"])[0]},{Pt(b["position"])[1]}").ToList();
+            Assert.Equal(new[] { "MS-4방향버팀대_50A 2600,5000", "MS-4방향버팀대_50A 13400,5000", "MS-횡방향버팀대_32A 14000,9200" }, braces);
+            Assert.Equal(new[] { "횡-ZONE-001", "종-ZONE-001", "횡-ZONE-002", "종-ZONE-002", "횡-ZONE-003" },
+                Ents(jo, "mtext", l => l.EndsWith("ZONE_NO")).Select(t => (string)t["text"]));
+            // Longitudinal zones of the four-way braces meet halfway between them, as hidden-line boxes.
+            var zones = Ents(jo, "polyline", l => l == Constants.strLayerVerInfluZone).Select(z => Pt(z["points"][0])[0] + "-" + Pt(z["points"][2])[0]);
+            Assert.Equal(new[] { "2000-8000", "8000-14000" }, zones);
+            // Spacing dimensions along the pipe: valve to the first brace, between the braces, the bend to the lateral brace and on to the end.
+            var dims = Ents(jo, "aligneddimension", l => l == Constants.strMSDimStyleName).Select(d => string.Join(",", Pt(d["xline1"])) + ">" + string.Join(",", Pt(d["xline2"]))).ToList();
+            Assert.Contains("2000,5000>2600,5000", dims);
+            Assert.Contains("2600,5000>13400,5000", dims);
+            Assert.Contains("14000,9200>14000,11000", dims);
+        }
+
+        [Fact]
+        public void ReverseCalculationListsMismatchedBraces()
+        {
+            UserControl1 palette = Open("brace2", Brace("MS-4방향버팀대_50A", 2600, 5000) + Brace("MS-4방향버팀대_50A", 13400, 5000)
+                + Brace("MS-횡방향버팀대_50A", 14000, 9200) + Brace("MS-횡방향버팀대_32A", 20000, 15000));
+            JObject jo = Click(palette, "btn_reverseSet");
+            Assert.Equal(4, Ents(jo, "insert", l => l.Contains("버팀대")).Count);
+            Assert.Equal(3, Braces(palette).Count);   // the calibre mismatch stays matched and is listed too
+            ReverseSetResultForm form = System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().Single();
+            var rows = Harness.Get<ListView>(form, "listView_brace").Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text + " " + i.SubItems[4].Text);
+            Assert.Equal(new[] { "MS-횡방향버팀대_50A 버팀대와 배관 관경 불일치", "MS-횡방향버팀대_32A 배관 배치 실패" }, rows);
+            Assert.Contains("횡-ZONE-001", Ents(jo, "mtext").Select(t => (string)t["text"]));
+        }
+
+        [Fact]
+        public void RunsAreChainedEndToStartAndCutAtBends()
+        {
+            // Drawn out of order: the 32A bend leg first, then a 25A straight continuation of the 50A pipe.
+            UserControl1 palette = Harness.OpenPalette("brace3", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"line\",\"layer\":\"PP_32A\",\"start\":[20000,5000],\"end\":[20000,12000]}," +
+                "{\"type\":\"line\",\"layer\":\"PP_25A\",\"start\":[12000,5000],\"end\":[20000,5000]}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[12000,5000]]}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Click(palette, "btn_setBrace");
+            var lines = Dic<Dictionary<string, List<st_LINE_INFO>>>(palette, "DicTotLineInfo")["A"];
+            Assert.Equal(new[] { "2000,5000>20000,5000 x2", "20000,5000>20000,12000 x1" },
+                lines.Select(l => $"{l.ptStart.X},{l.ptStart.Y}>{l.ptEnd.X},{l.ptEnd.Y} x{l.nUnitLineCnt}"));
+            var units = Dic<Dictionary<string, List<st_UNIT_LINE>>>(palette, "DicTotUnitLine")["A"];
+            Assert.Equal(new[] { 50, 25, 32 }, units.Select(u => u.nCaliber));
+        }
+
+        [Fact]
+        public void NearSymbolAtAnEndKeepsTheBraceCloserThanAnOpenEnd()
+        {
+            // A lone straight 50A pipe 30000 long with a near symbol at its far end and none at its start.
+            UserControl1 palette = Harness.OpenPalette("brace4", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[32000,5000]]}," +
+                "{\"type\":\"insert\",\"layer\":\"BR_Near\",\"block\":\"BR_Near\",\"position\":[32000,5000]}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Click(palette, "btn_setBrace");
+            List<double> listX = Braces(palette).Select(b => b.pt3dBrace.X).OrderBy(x => x).ToList();
+            Assert.Equal(2000 + Global.dHorDist, listX.First());
+            Assert.Equal(32000 - Global.dNearDist, listX.Last());
+            // Spacing limits: lateral braces at most dHorMaxLength apart, longitudinal (four-way) at most dVerMaxLength.
+            Assert.All(listX.Zip(listX.Skip(1), (a, b) => b - a), d => Assert.True(d <= Global.dHorMaxLength));
+            List<double> listVer = Braces(palette).Where(b => b.eBraceType != e_BRACE_TYPE.HorizontalBrace).Select(b => b.pt3dBrace.X).OrderBy(x => x).ToList();
+            Assert.All(listVer.Zip(listVer.Skip(1), (a, b) => b - a), d => Assert.True(d <= Global.dVerMaxLength));
+        }
+
+        [Fact]
+        public void HandPlacedBraceOffThePipeByMoreThanTheAllowedDistanceIsUnmatched()
+        {
+            UserControl1 palette = Open("brace5", Brace("MS-4방향버팀대_50A", 2600, 5000.5) + Brace("MS-4방향버팀대_50A", 13400, 5005));
+            Click(palette, "btn_reverseSet");
+            Assert.Equal(new[] { 2600.0 }, Braces(palette).Select(b => b.pt3dBrace.X));
+            ReverseSetResultForm form = System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().Single();
+            var rows = Harness.Get<ListView>(form, "listView_brace").Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text + " " + i.SubItems[4].Text);
+            Assert.Equal(new[] { "5.00 배관 배치 실패" }, rows);
+        }
+
+        [Fact]
+        public void AreaWithoutPipesIsRefused()
+        {
+            UserControl1 palette = Harness.OpenPalette("brace6", "{\"entities\":[{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[4000,0],[4000,2000],[0,2000]],\"closed\":true}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            JObject jo = Click(palette, "btn_setBrace");
+            Assert.Contains(Harness.Messages, m => m.Contains("구역 안에 배관이 없습니다!"));
+            Assert.Empty(Ents(jo, "insert"));
+        }
+    }
+}
