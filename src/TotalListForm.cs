@@ -1915,7 +1915,8 @@ namespace Elletro
                 nNum = 1;
                 listFilePath = new List<string>();
 
-                Parallel.For(0, 2, (i) => {
+                // Run one after the other: both passes share the counters and the file number.
+                for (int i = 0; i < 2; i++) {
                      
                     if (i == 1)
                     {
@@ -1939,7 +1940,7 @@ namespace Elletro
                     }
 
                     Thread.Sleep(300);
-                });
+                }
 
 
 

@@ -22,7 +22,7 @@ namespace Elletro.Tests
         static Process server;
         static string strServerVersion;
         public static readonly List<string> Messages = new List<string>();
-        static Forms.Timer timerDialogs;
+        static System.Threading.Timer timerDialogs;
         /// <summary>Answers for the next message boxes that have a button of that name (e.g. Yes); others get their default.</summary>
         public static readonly Queue<Forms.DialogResult> NextAnswers = new Queue<Forms.DialogResult>();
 
@@ -118,21 +118,27 @@ namespace Elletro.Tests
         static void AutoCloseDialogs()
         {
             if (timerDialogs != null) return;
-            timerDialogs = new Forms.Timer { Interval = 50 };
-            timerDialogs.Tick += (s, e) =>
+            // A background timer, so that message boxes shown on worker threads are answered too:
+            // each box is closed on its own thread.
+            var setSeen = new HashSet<Forms.Form>();
+            timerDialogs = new System.Threading.Timer(_ =>
             {
-                foreach (Forms.Form f in Forms.Application.OpenForms.Cast<Forms.Form>().ToList())
-                    if (f.GetType().Name.Contains("MessageBox"))
-                    {
-                        // Mono's message box keeps its text in a field, not in a control.
-                        Messages.Add(string.Join(" ", f.Controls.Cast<Forms.Control>().Select(c => c.Text)) + " " + f.Text + " "
-                            + f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f));
-                        if (NextAnswers.Count > 0 && f.Controls.OfType<Forms.Button>().Any(b => b.Text == NextAnswers.Peek().ToString()))
-                            f.DialogResult = NextAnswers.Dequeue();
-                        f.Close();
-                    }
-            };
-            timerDialogs.Start();
+                List<Forms.Form> listForms;
+                try { listForms = Forms.Application.OpenForms.Cast<Forms.Form>().ToList(); }
+                catch (InvalidOperationException) { return; }
+                foreach (Forms.Form f in listForms)
+                    if (f.GetType().Name.Contains("MessageBox") && f.IsHandleCreated && f.Visible && setSeen.Add(f))
+                        f.BeginInvoke((Action)(() =>
+                        {
+                            // Mono's message box keeps its text in a field, not in a control.
+                            lock (Messages)
+                                Messages.Add(string.Join(" ", f.Controls.Cast<Forms.Control>().Select(c => c.Text)) + " " + f.Text + " "
+                                    + f.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic)?.GetValue(f));
+                            if (NextAnswers.Count > 0 && f.Controls.OfType<Forms.Button>().Any(b => b.Text == NextAnswers.Peek().ToString()))
+                                f.DialogResult = NextAnswers.Dequeue();
+                            f.Close();
+                        }));
+            }, null, 50, 50);
         }
 
         /// <summary>Runs open, which shows a modal T; act runs on the shown form, which is then closed.</summary>
