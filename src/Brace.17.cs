@@ -285,14 +285,24 @@ namespace Elletro
             double dTextAngle = Global.bInfluZoneNumberFixAngle ? 0 : (nDeg > 90 && nDeg < 270 ? dAngle - Math.PI : dAngle);
             double dHeight = Constants.dInfluZoneNumberTextHeight * Global.dInfluZoneNumScale;
 
-            cmd.SetCurrentLayer(Global.bPrimarySide ? Constants.strLayerPrimarySideHorInfluZoneNo : Constants.strLayerHorInfluZoneNo, Global.bShowHorInfluZoneNo, 140);
-            string strText = string.Format("횡-ZONE-{0:000}", st.stInfluZoneInfo.nHorNo);
-            Point3d pt = GetSettingPosition(dAngle + Math.PI / 2, Global.dHorInfluZoneDist * Global.dInfluZoneNumScale, st.pt3dBrace);
-            pt = CheckBounding(st.eBraceType, strText, pt, 0, 1);
-            CreateMText(pt, dTextAngle, strText, dHeight);
-            st.stInfluZoneInfo.strHorInfluZoneNumber = strText;
-            st.stInfluZoneInfo.pt3dHorInfluZoneText = pt;
-
+            // As for the other braces: with a zone filter (the total list's checked zones) only
+            // those zones get their numbers.
+            bool bAll = _listHorInfluZoneNumber.Count == 0 && _listVerInfluZoneNumber.Count == 0;
+            int nHorIdx = _listHorInfluZoneNumber.IndexOf(st.stInfluZoneInfo.strHorInfluZoneNumber);
+            int nVerIdx = _listVerInfluZoneNumber.IndexOf(st.stInfluZoneInfo.strVerInfluZoneNumber);
+            string strText;
+            Point3d pt;
+            if (bAll || nHorIdx > -1)
+            {
+                cmd.SetCurrentLayer(Global.bPrimarySide ? Constants.strLayerPrimarySideHorInfluZoneNo : Constants.strLayerHorInfluZoneNo, Global.bShowHorInfluZoneNo, 140);
+                strText = string.Format("횡-ZONE-{0:000}", st.stInfluZoneInfo.nHorNo);
+                pt = GetSettingPosition(dAngle + Math.PI / 2, Global.dHorInfluZoneDist * Global.dInfluZoneNumScale, st.pt3dBrace);
+                pt = CheckBounding(st.eBraceType, strText, pt, 0, 1);
+                CreateMText(pt, dTextAngle, strText, dHeight);
+                st.stInfluZoneInfo.strHorInfluZoneNumber = strText;
+                st.stInfluZoneInfo.pt3dHorInfluZoneText = pt;
+            }
+            if (!bAll && nVerIdx < 0) return st;
             cmd.SetCurrentLayer(Global.bPrimarySide ? Constants.strLayerPrimarySideVerInfluZoneNo : Constants.strLayerVerInfluZoneNo, Global.bShowVerInfluZoneNo, 100);
             strText = string.Format("종-ZONE-{0:000}", st.stInfluZoneInfo.nVerNo);
             pt = GetSettingPosition(dAngle - Math.PI / 2, Global.dVerInfluZoneDist * Global.dInfluZoneNumScale, st.pt3dBrace);

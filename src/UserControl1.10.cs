@@ -101,9 +101,8 @@ namespace Elletro
 
         /// <summary>
         /// Draws the braces of the current area again with only the given influence zones (their
-        /// numbers before the total list renumbered them from 001), which the zone-number drawing
-        /// numbers by their place in these lists. The lists are emptied afterwards, so later
-        /// drawings show every zone again.
+        /// numbers before the total list renumbered them from 001) numbered. The lists are
+        /// emptied afterwards, so later drawings show every zone again.
         /// </summary>
         public void SelDrawBrace(List<string> listZoneNoH, List<string> listZoneNoV)
         {

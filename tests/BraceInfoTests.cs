@@ -272,6 +272,8 @@ namespace Elletro.Tests
             TotalListForm t = Application.OpenForms.OfType<TotalListForm>().Single();
             Assert.Equal(new[] { "-|횡-ZONE-001", "1|횡-ZONE-001" }, Harness.Get<ListView>(t, "listView_horBrace").Items.Cast<ListViewItem>().Select(i => i.Text + "|" + i.SubItems[2].Text));
             Assert.Empty(Harness.Get<ListView>(t, "listView_verBrace").Items);
+            // The drawing shows only the checked zone's number.
+            Assert.Equal(new[] { "횡-ZONE-003" }, Save()["entities"].Where(e => (string)e["type"] == "mtext" && ((string)e["text"]).Contains("ZONE")).Select(e => (string)e["text"]));
         }
 
         [Fact]
