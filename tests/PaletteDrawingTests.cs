@@ -110,6 +110,21 @@ namespace Elletro.Tests
             Assert.Equal(new[] { "0,0 1000,0", "1000,0 1000,500", "0,0 0,300" }, Ents(jo, "PP_32A").Select(Pts));
         }
 
+        [Fact]
+        public void AfterOpeningDrawingPipeRepeatedWithSpaceIsNotContinued()
+        {
+            // E2: Space repeats PLINE; its start clears the flag that would continue the pipe.
+            UserControl1 palette = Open("pd_space", null);
+            File.Delete(Path.Combine(Harness.Work, "pd_space2.dwg"));
+            CadHost.Open(Path.Combine(Harness.Work, "pd_space2.dwg"));
+            DoubleClickPipeRow(palette, 0);
+            CadHost.SendKey(Keys.Space);
+            CadHost.Execute("0,0", "1000,0", "", "1000,500");
+            Harness.NoHostError();
+            Assert.Contains("Unknown command \"1000,500\"", CadHost.Output.ToString());
+            Assert.Equal(new[] { "0,0 1000,0" }, Ents(Saved("pd_space2"), "PP_25A").Select(Pts));
+        }
+
         [Fact] // E1 once a drawing was opened with the palette up: only a pipe ended with Enter (or Space) is continued
         public void AfterOpeningDrawingOnlyPipeEndedWithEnterIsContinued()
         {
