@@ -29,7 +29,6 @@ namespace Elletro
         private const int WM_KEYDOWN = 0x100;
         private const string strPumpDataFileName = "PumpData.dat";
         private const string strBraceDataFileName = "BraceData.dat";
-        private static readonly string[] strArrPipeSize = { "25A", "32A", "40A", "50A", "65A", "80A", "100A", "125A", "150A", "200A", "250A", "300A" };
 
         private ListViewItem _curItem;
         private ListViewItem.ListViewSubItem _curSubItem;
@@ -310,13 +309,13 @@ namespace Elletro
 
             for (int i = 0; i < _arrColor.Length; i++)
             {
-                GetPrivateProfileString("MAIN_PIPE", "COLOR_" + strArrPipeSize[i], (i + 1).ToString(), sb, sb.Capacity, strPath);
+                GetPrivateProfileString("MAIN_PIPE", "COLOR_" + Constants.strArrLayerLine[i].Substring(3), (i + 1).ToString(), sb, sb.Capacity, strPath);
                 _arrColor[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByLayer, Convert.ToInt16(sb.ToString()));
                 if (_arrPicBox[i] != null) _arrPicBox[i].BackColor = _arrColor[i].ColorValue;
             }
             for (int i = 0; i < _arrColorBranch.Length; i++)
             {
-                GetPrivateProfileString("BRANCH_PIPE", "COLOR_" + strArrPipeSize[i], (i + 1).ToString(), sb, sb.Capacity, strPath);
+                GetPrivateProfileString("BRANCH_PIPE", "COLOR_" + Constants.strArrLayerBranchLine[i].Substring(3), (i + 1).ToString(), sb, sb.Capacity, strPath);
                 _arrColorBranch[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByLayer, Convert.ToInt16(sb.ToString()));
                 if (_arrPicBoxBranch[i] != null) _arrPicBoxBranch[i].BackColor = _arrColorBranch[i].ColorValue;
             }

@@ -18,7 +18,7 @@ namespace Elletro.Tests
     {
         public static readonly string Bin = Path.GetDirectoryName(typeof(Harness).Assembly.Location);
         public static readonly string Work = Path.Combine(Path.GetTempPath(), "elletro-tests-" + Process.GetCurrentProcess().Id);
-        public static readonly string Url = Environment.GetEnvironmentVariable("ELLETRO_TEST_URL") ?? "http://127.0.0.1:" + FreePort() + "/";
+        public static readonly string Url = Environment.GetEnvironmentVariable("ELLETRO_TEST_URL") ?? "http://127.0.0.1:18080/";
         static Process server;
         static string strServerVersion;
         public static readonly List<string> Messages = new List<string>();
@@ -62,15 +62,6 @@ namespace Elletro.Tests
             if (server != null && !server.HasExited) Process.Start("pkill", "-P " + server.Id).WaitForExit();
             server?.WaitForExit();
             server = null;
-        }
-
-        static int FreePort()
-        {
-            var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            int n = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
-            return n;
         }
 
         public static Newtonsoft.Json.Linq.JObject Records()

@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 using OfficeOpenXml;
+using StandIn.Office;
 
 namespace Aspose.Cells
 {
@@ -29,24 +30,11 @@ namespace Aspose.Cells
                     string strSuffix = "_" + n;
                     strName = ws.Name.Substring(0, Math.Min(ws.Name.Length, 31 - strSuffix.Length)) + strSuffix;
                 }
-                FixPrintNames(ws, sheets.Add(strName, ws));
+                SheetCopy.FixPrintNames(ws, sheets.Add(strName, ws));
             }
         }
 
         public void Save(string fileName) => pkg.SaveAs(new FileInfo(Path.GetFullPath(P(fileName))));
-
-        /// <summary>EPPlus copies a sheet's print area and print titles still pointing at the source sheet.</summary>
-        static void FixPrintNames(ExcelWorksheet src, ExcelWorksheet dst)
-        {
-            var ps = src.PrinterSettings;
-            var a = ps.PrintArea;
-            var rr = ps.RepeatRows;
-            var rc = ps.RepeatColumns;
-            foreach (string s in new[] { "_xlnm.Print_Area", "_xlnm.Print_Titles" }) if (dst.Names.ContainsKey(s)) dst.Names.Remove(s);
-            if (a != null) dst.PrinterSettings.PrintArea = dst.Cells[a.Start.Row, a.Start.Column, a.End.Row, a.End.Column];
-            if (rr != null) dst.PrinterSettings.RepeatRows = new ExcelAddress(rr.Start.Row, 1, rr.End.Row, ExcelPackage.MaxColumns);
-            if (rc != null) dst.PrinterSettings.RepeatColumns = new ExcelAddress(1, rc.Start.Column, ExcelPackage.MaxRows, rc.End.Column);
-        }
 
         static string P(string s) => Path.DirectorySeparatorChar == '/' ? s.Replace('\\', '/') : s;
     }

@@ -12,6 +12,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using OfficeOpenXml;
 using OfficeOpenXml.Style;
+using StandIn.Office;
 
 namespace Microsoft.Office.Core
 {
@@ -208,7 +209,7 @@ namespace Microsoft.Office.Interop.Excel
                 strName = strBase.Substring(0, Math.Min(strBase.Length, 31 - strSuffix.Length)) + strSuffix;
             }
             var added = sheets.Add(strName, Ws);
-            Xl.FixPrintNames(Ws, added);
+            SheetCopy.FixPrintNames(Ws, added);
             string strTarget = target.Ws.Name;
             if (Before is Worksheet) sheets.MoveBefore(strName, strTarget);
             else sheets.MoveAfter(strName, strTarget);
@@ -480,19 +481,6 @@ namespace Microsoft.Office.Interop.Excel
             }
             return nWeight == 1 ? ExcelBorderStyle.Hair : nWeight == -4138 ? ExcelBorderStyle.Medium
                  : nWeight == 4 ? ExcelBorderStyle.Thick : ExcelBorderStyle.Thin;
-        }
-
-        /// <summary>EPPlus copies a sheet's print area and print titles still pointing at the source sheet.</summary>
-        internal static void FixPrintNames(ExcelWorksheet src, ExcelWorksheet dst)
-        {
-            var ps = src.PrinterSettings;
-            var a = ps.PrintArea;
-            var rr = ps.RepeatRows;
-            var rc = ps.RepeatColumns;
-            foreach (string s in new[] { "_xlnm.Print_Area", "_xlnm.Print_Titles" }) if (dst.Names.ContainsKey(s)) dst.Names.Remove(s);
-            if (a != null) dst.PrinterSettings.PrintArea = dst.Cells[a.Start.Row, a.Start.Column, a.End.Row, a.End.Column];
-            if (rr != null) dst.PrinterSettings.RepeatRows = new ExcelAddress(rr.Start.Row, 1, rr.End.Row, ExcelPackage.MaxColumns);
-            if (rc != null) dst.PrinterSettings.RepeatColumns = new ExcelAddress(1, rc.Start.Column, ExcelPackage.MaxRows, rc.End.Column);
         }
 
         static readonly object oLock = new object();
