@@ -453,10 +453,10 @@ namespace Elletro
         /// <summary>
         /// A zone that turns at joints: one box on each side of every joint in listConnectLine
         /// (dDist1 back along dAngle1, dDist2 on along dAngle2; a side shared by two joints is drawn
-        /// once). Returns the whole zone: its ends (ptLeftMid, ptRightMid), unit lines, length and
-        /// the covered length per calibre.
+        /// once; drawn only when bDraw). Returns the whole zone: its ends (ptLeftMid, ptRightMid),
+        /// unit lines, length and the covered length per calibre.
         /// </summary>
-        public st_SQUARE_POINT CreateConnectSquare(List<st_CONNECT_LINE> listConnectLine, double dHeight, double dLineWidth, string strLineType)
+        public st_SQUARE_POINT CreateConnectSquare(List<st_CONNECT_LINE> listConnectLine, double dHeight, double dLineWidth, string strLineType, bool bDraw = true)
         {
             st_SQUARE_POINT stSquare = new st_SQUARE_POINT();
             stSquare.dArrLength = new double[12];
@@ -465,7 +465,7 @@ namespace Elletro
             MyCommands cmd = MyCommands.GetInstance();
             Point2d ptNone = new Point2d(0, 0);
             st_CONNECT_LINE stFirst = listConnectLine[0], stLast = listConnectLine[listConnectLine.Count - 1];
-            cmd.CreateSquare(stFirst.ptCenter1, stFirst.dDist1, 0, stFirst.dAngle1, dHeight, ptNone, ptNone, ptNone, false, 0, dLineWidth, strLineType);
+            if (bDraw) cmd.CreateSquare(stFirst.ptCenter1, stFirst.dDist1, 0, stFirst.dAngle1, dHeight, ptNone, ptNone, ptNone, false, 0, dLineWidth, strLineType);
             stSquare.dArrLength[ConvertCaliberToIdx(stFirst.nCaliber1)] += stFirst.dDist1;
             stSquare.nMinCaliber = stFirst.nCaliber1;
             stSquare.dLength = stFirst.dDist1;
@@ -475,7 +475,7 @@ namespace Elletro
                 // The next joint's incoming side is this joint's outgoing side, so only the last
                 // outgoing side is drawn to its own length; the others run to the next joint.
                 double dOut = i + 1 < listConnectLine.Count ? GetLength(st.ptCenter2, listConnectLine[i + 1].ptCenter1) : st.dDist2;
-                cmd.CreateSquare(st.ptCenter2, 0, dOut, st.dAngle2, dHeight, ptNone, ptNone, ptNone, false, 0, dLineWidth, strLineType);
+                if (bDraw) cmd.CreateSquare(st.ptCenter2, 0, dOut, st.dAngle2, dHeight, ptNone, ptNone, ptNone, false, 0, dLineWidth, strLineType);
                 stSquare.dArrLength[ConvertCaliberToIdx(st.nCaliber2)] += dOut;
                 stSquare.nMinCaliber = Math.Min(stSquare.nMinCaliber, st.nCaliber2);
                 stSquare.dLength += dOut;
@@ -585,8 +585,9 @@ namespace Elletro
         /// ReverseSetOpt(true), gathers the area's pipes, symbols and brace blocks, clears the
         /// earlier zones, numbers and dimensions (the blocks stay), matches the braces with the
         /// engine of the arrangement (Global.nArrangeBraceIdx 0 HorFour, 1 HorVer, otherwise
-        /// VerOnly), draws the zones, numbers and dimensions of the matched braces and lists the
-        /// unmatched braces and the pipes breaking the rules in ReverseSetResultForm.
+        /// VerOnly) and the branch braces and pipes (MatchBranch), draws the zones, numbers and
+        /// dimensions of the matched braces and lists the unmatched braces, the pipes breaking the
+        /// rules and the unmatched branch pipes in ReverseSetResultForm.
         /// </summary>
         public void ReverseSet(Dictionary<string, st_AREA> dicArea, string strAreaName)
         {
@@ -613,10 +614,12 @@ namespace Elletro
             else
                 ReverseSetBracePositionVerOnly(listBrace, listLine, listValvePt, listNearPt, out listFailedBrace);
 
+            List<st_UNMATCHED_BRANCH_LINE_INFO> listUnmatchedBranchLine = MatchBranch(strAreaName, listFailedBrace);
+            InitStandingPipeLength();
             DrawAreaBrace(true);
 
             ReverseSetResultForm frmResult = new ReverseSetResultForm();
-            frmResult.SetData(listFailedBrace, listReverseFailedLine, new List<st_UNMATCHED_BRANCH_LINE_INFO>());
+            frmResult.SetData(listFailedBrace, listReverseFailedLine, listUnmatchedBranchLine);
             frmResult.Show();
         }
         #endregion

@@ -21,7 +21,9 @@ namespace Elletro
         /// the insertion points of the blocks on their layers inside the area: valve = head symbol
         /// (BR_Head), near = near-pipe symbol (BR_Near, also the except points: one symbol kind),
         /// connect = BR_CONNECT. listBrace: the brace blocks in the area (names holding "버팀대" or
-        /// "수직사방향"). Returns false when the area is unknown or holds no pipe.
+        /// "수직사방향"). The branch pipes (Constants.strArrLayerBranchLine) are read into runs the
+        /// same way and kept as the area's branch lines and unit lines. Returns false when the area
+        /// is unknown or holds no pipe.
         /// </summary>
         public bool GatherAreaInput(Dictionary<string, st_AREA> dicArea, string strAreaName, out List<DBObjectCollection> listLine,
             out List<Point3d> listValvePt, out List<Point3d> listNearPt, out List<Point3d> listConnectPt, out List<st_BRACE_SET_INFO> listBrace)
@@ -35,7 +37,7 @@ namespace Elletro
             if (doc == null || dicArea == null || !dicArea.ContainsKey(strAreaName)) return false;
             BoundBlock2d bb2d = dicArea[strAreaName].bb2d;
 
-            List<Line> listSeg = new List<Line>();
+            List<Line> listSeg = new List<Line>(), listBranchSeg = new List<Line>();
             Database db = doc.Database;
             using (Transaction tr = db.TransactionManager.StartTransaction())
             {
@@ -45,7 +47,8 @@ namespace Elletro
                 {
                     Entity ent = tr.GetObject(id, OpenMode.ForRead) as Entity;
                     if (ent == null) continue;
-                    if (Array.IndexOf(Constants.strArrLayerLine, ent.Layer) >= 0)
+                    bool bBranch = Array.IndexOf(Constants.strArrLayerBranchLine, ent.Layer) >= 0;
+                    if (bBranch || Array.IndexOf(Constants.strArrLayerLine, ent.Layer) >= 0)
                     {
                         List<Point3d> listPt = new List<Point3d>();
                         if (ent is Line line) listPt.AddRange(new[] { line.StartPoint, line.EndPoint });
@@ -57,7 +60,7 @@ namespace Elletro
                         for (int i = 0; i + 1 < listPt.Count; i++)
                         {
                             if (IsEqualToPoint(listPt[i], listPt[i + 1], 0) || !bb2d.Contains(To2d(listPt[i])) || !bb2d.Contains(To2d(listPt[i + 1]))) continue;
-                            listSeg.Add(new Line(listPt[i], listPt[i + 1]) { Layer = ent.Layer });
+                            (bBranch ? listBranchSeg : listSeg).Add(new Line(listPt[i], listPt[i + 1]) { Layer = ent.Layer });
                         }
                     }
                     else if (ent is BlockReference br && bb2d.Contains(To2d(br.Position)))
@@ -79,6 +82,24 @@ namespace Elletro
                 foreach (Line line in listRun) coll.Add(line);
                 listLine.Add(coll);
             }
+
+            List<st_BRANCH_LINE_INFO> listBranchLine = new List<st_BRANCH_LINE_INFO>();
+            List<st_UNIT_LINE> listBranchUnit = new List<st_UNIT_LINE>();
+            foreach (List<Line> listRun in ChainRuns(listBranchSeg))
+            {
+                st_BRANCH_LINE_INFO stLine = new st_BRANCH_LINE_INFO { strAreaName = strAreaName, nLineIdx = listBranchLine.Count, nUnitLineCnt = listRun.Count,
+                    nUnitLineFirstIdx = listBranchUnit.Count, nUnitLineEndIdx = listBranchUnit.Count + listRun.Count - 1,
+                    ptStart = listRun[0].StartPoint, ptEnd = listRun[listRun.Count - 1].EndPoint };
+                foreach (Line line in listRun)
+                {
+                    stLine.dLength += line.Length;
+                    listBranchUnit.Add(new st_UNIT_LINE { strAreaName = strAreaName, nIdx = listBranchUnit.Count, nLineIdx = stLine.nLineIdx, strLayer = line.Layer, line = line,
+                        nCaliber = Convert.ToInt32(line.Layer.Substring(3, line.Layer.IndexOf("A") - 3)) });
+                }
+                listBranchLine.Add(stLine);
+            }
+            _dicTotBranchLineInfo[strAreaName] = listBranchLine;
+            _dicTotBranchUnitLine[strAreaName] = listBranchUnit;
             return listLine.Count > 0;
         }
 
@@ -154,6 +175,59 @@ namespace Elletro
         }
 
         /// <summary>
+        /// Reverse calculation of the branch pipes of area strAreaName. A brace that matched no
+        /// main pipe but lies on a branch pipe (within Global.dAllowDist, as on a main pipe) leaves
+        /// listFailedBrace and becomes a branch brace of the area, after its main braces. A branch
+        /// pipe joins the main pipes when one of its ends lies within Global.dBranchAllowDist of
+        /// one (dMinDist keeps the nearest). Returns the branch pipes that join none, with that
+        /// end and its distance, for ReverseSetResultForm.
+        /// </summary>
+        private List<st_UNMATCHED_BRANCH_LINE_INFO> MatchBranch(string strAreaName, List<st_UNMATCHED_BRACE_INFO> listFailedBrace)
+        {
+            List<st_BRANCH_LINE_INFO> listBranchLine = _dicTotBranchLineInfo[strAreaName];
+            List<st_UNIT_LINE> listBranchUnit = _dicTotBranchUnitLine[strAreaName];
+            if (!_dicTotBrace.ContainsKey(strAreaName)) _dicTotBrace[strAreaName] = new List<st_BRACE_SET_INFO>();
+            List<st_BRACE_SET_INFO> listBrace = _dicTotBrace[strAreaName];
+            for (int i = 0; i < listFailedBrace.Count; i++)
+            {
+                st_BRACE_SET_INFO st = listFailedBrace[i].stBrace;
+                int nUnit = listBranchUnit.FindIndex(u => GetShortestDistance(To2d(st.pt3dBrace), To2d(u.line.StartPoint), To2d(u.line.EndPoint)) < Global.dAllowDist);
+                if (listFailedBrace[i].bIncorrectCaliber || nUnit < 0) continue;
+                st.bBranchBrace = true;
+                st.nIdx = listBrace.Count;
+                st.nUnitLineIdx = nUnit;
+                st.nLineIdx = listBranchUnit[nUnit].nLineIdx;
+                listBrace.Add(st);
+                listFailedBrace.RemoveAt(i--);
+            }
+
+            List<st_UNMATCHED_BRANCH_LINE_INFO> listUnmatched = new List<st_UNMATCHED_BRANCH_LINE_INFO>();
+            List<st_UNIT_LINE> listUnit = GetUnitLines(strAreaName);
+            for (int i = 0; i < listBranchLine.Count; i++)
+            {
+                st_BRANCH_LINE_INFO stLine = listBranchLine[i];
+                Point3d ptNearest = stLine.ptStart;
+                stLine.dMinDist = double.MaxValue;
+                foreach (Point3d pt in new[] { stLine.ptStart, stLine.ptEnd })
+                {
+                    foreach (st_UNIT_LINE stUnit in listUnit)
+                    {
+                        double dDist = GetShortestDistance(To2d(pt), To2d(stUnit.line.StartPoint), To2d(stUnit.line.EndPoint));
+                        if (dDist < stLine.dMinDist)
+                        {
+                            stLine.dMinDist = dDist;
+                            ptNearest = pt;
+                        }
+                    }
+                }
+                listBranchLine[i] = stLine;
+                if (stLine.dMinDist >= Global.dBranchAllowDist)
+                    listUnmatched.Add(new st_UNMATCHED_BRANCH_LINE_INFO { nCaliber = listBranchUnit[stLine.nUnitLineFirstIdx].nCaliber, dMinDist = stLine.dMinDist, ptPosition = ptNearest });
+            }
+            return listUnmatched;
+        }
+
+        /// <summary>
         /// The drawing's layers holding brace blocks ("버팀대" or "수직사방향" in the name).
         /// </summary>
         private List<string> GetBraceLayers()
@@ -198,18 +272,36 @@ namespace Elletro
             else
                 SetBracePositionVerOnly(listLine, listValvePt, listNearPt, listConnectPt);
 
+            InitStandingPipeLength();
             DrawAreaBrace(false);
             return true;
         }
 
         /// <summary>
+        /// Gives each brace of the current area its riser lengths per calibre, which C8 edits:
+        /// none, but the valve brace's own calibre has the default riser (Global.
+        /// dStandingPipeLength), the value BraceInfoForm's calculation falls back to there.
+        /// </summary>
+        private void InitStandingPipeLength()
+        {
+            List<st_BRACE_SET_INFO> list = GetBraces();
+            for (int i = 0; i < list.Count; i++)
+            {
+                st_BRACE_SET_INFO st = list[i];
+                st.dArrStandingPipeLength = new double[12];
+                if (st.bValveBrace && !st.bBranchBrace)
+                    st.dArrStandingPipeLength[ConvertCaliberToIdx(GetUnitLines(null)[st.nUnitLineIdx].nCaliber)] = Global.dStandingPipeLength;
+                list[i] = st;
+            }
+        }
+
+        /// <summary>
         /// Draws the current area's braces. VerOnly areas (arrangement 2 and up) get their zones
-        /// from CreateBraceInfluZoneVerOnly. Otherwise each brace gets a lateral zone (횡, for
-        /// lateral and four-way braces) and a longitudinal zone (종, for longitudinal and four-way
-        /// braces, drawn as a hidden-line box): it reaches halfway to the nearest brace of the same
-        /// kind on its run, or to the run's end where there is none. Zone numbers follow
-        /// (CreateBraceInfluZoneTextHorVer; four-way braces carry both numbers), then the blocks
-        /// (unless bReverseSet) and the dimensions.
+        /// from CreateBraceInfluZoneVerOnly, longitudinal zones only, numbered as a longitudinal
+        /// brace's; the others get theirs from CreateBraceInfluZoneHorVer, numbered by brace type (a
+        /// four-way brace as a lateral and as a longitudinal brace). The numbers are written by
+        /// CreateBraceInfluZoneTextHorVer, then come the blocks (unless bReverseSet) and the
+        /// dimensions.
         /// </summary>
         private void DrawAreaBrace(bool bReverseSet)
         {
@@ -219,98 +311,193 @@ namespace Elletro
 
             if (Global.nArrangeBraceIdx >= 2)
             {
-                for (int i = 0; i < list.Count; i++) list[i] = CreateBraceInfluZoneVerOnly(list[i]);
+                for (int i = 0; i < list.Count; i++)
+                {
+                    if (!list[i].bBranchBrace)
+                        list[i] = CreateBraceInfluZoneTextAs(CreateBraceInfluZoneVerOnly(list[i]), e_BRACE_TYPE.VerticalBrace);
+                }
                 DrawBraceAndDimensionVerOnly(bReverseSet);
                 return;
             }
 
-            MyCommands cmd = MyCommands.GetInstance();
-            string strRegionLayer = Global.bPrimarySide ? Constants.strLayerPrimarySideVerInfluZone : Constants.strLayerVerInfluZone;
             int nHorNo = 0, nVerNo = 0;
             for (int i = 0; i < list.Count; i++)
             {
-                st_BRACE_SET_INFO st = list[i];
-                if (st.bBranchBrace) continue;
-                if (st.eBraceType != e_BRACE_TYPE.VerticalBrace)
-                {
-                    st.stInfluZoneInfo.nHorNo = ++nHorNo;
-                    st.stInfluZoneInfo.stHorInfluZone = GetZoneSquare(list, i, e_BRACE_TYPE.VerticalBrace, Global.dHorInfluZoneHeight, false);
-                }
-                if (st.eBraceType != e_BRACE_TYPE.HorizontalBrace)
-                {
-                    st.stInfluZoneInfo.nVerNo = ++nVerNo;
-                    cmd.SetCurrentLayer(strRegionLayer, Global.bShowVerInfluZone);
-                    st.stInfluZoneInfo.stVerInfluZone = GetZoneSquare(list, i, e_BRACE_TYPE.HorizontalBrace, Global.dVerInfluZoneHeight, true);
-                }
-                list[i] = st.eBraceType == e_BRACE_TYPE.FourWayBrace ? CreateFourWayZoneText(st) : CreateBraceInfluZoneTextHorVer(st);
+                if (list[i].bBranchBrace) continue;
+                st_BRACE_SET_INFO st = CreateBraceInfluZoneHorVer(list, i, ref nHorNo, ref nVerNo);
+                list[i] = st.eBraceType == e_BRACE_TYPE.FourWayBrace
+                    ? CreateBraceInfluZoneTextAs(CreateBraceInfluZoneTextAs(st, e_BRACE_TYPE.HorizontalBrace), e_BRACE_TYPE.VerticalBrace)
+                    : CreateBraceInfluZoneTextHorVer(st);
             }
             DrawBraceAndDimensionHorVer(bReverseSet);
         }
 
         /// <summary>
-        /// The zone of brace nIdx over braces of any type but eOtherType on the same run; drawn
-        /// (hidden line) when bDraw.
+        /// The zone numbers of st written as those of a brace of type eBraceType; st keeps its own type.
         /// </summary>
-        private st_SQUARE_POINT GetZoneSquare(List<st_BRACE_SET_INFO> list, int nIdx, e_BRACE_TYPE eOtherType, double dHeight, bool bDraw)
+        private st_BRACE_SET_INFO CreateBraceInfluZoneTextAs(st_BRACE_SET_INFO st, e_BRACE_TYPE eBraceType)
         {
-            st_BRACE_SET_INFO st = list[nIdx];
-            List<st_LINE_INFO> listLine = GetLines(null);
-            List<st_UNIT_LINE> listUnit = GetUnitLines(null);
-            st_LINE_INFO stLine = listLine[st.nLineIdx];
-            double dPos = GetLength(stLine.ptStart, st.pt3dBrace);
-            double dFront = dPos, dBack = stLine.dLength - dPos;
-            for (int i = 0; i < list.Count; i++)
-            {
-                if (i == nIdx || list[i].bBranchBrace || list[i].nLineIdx != st.nLineIdx || list[i].eBraceType == eOtherType) continue;
-                double d = GetLength(stLine.ptStart, list[i].pt3dBrace) - dPos;
-                if (d < 0) dFront = Math.Min(dFront, -d / 2);
-                else dBack = Math.Min(dBack, d / 2);
-            }
-            st_UNIT_LINE stUnit = listUnit[st.nUnitLineIdx];
-            if (bDraw)
-                return CreateSquare(st.pt3dBrace, dFront, dBack, st.nUnitLineIdx, stUnit.nCaliber, stUnit.line.Angle, dHeight,
-                    new Point2d(0, 0), new Point2d(0, 0), new Point2d(0, 0), false, Global.nInfluZoneConIdx, Global.dInfluZoneLineWidth, Constants.strLineTypeHidden2);
-            return GetSquarePoint(st.pt3dBrace, dFront, dBack, st.nUnitLineIdx, stUnit.nCaliber, stUnit.line.Angle, dHeight);
+            e_BRACE_TYPE eOwnType = st.eBraceType;
+            st.eBraceType = eBraceType;
+            st = CreateBraceInfluZoneTextHorVer(st);
+            st.eBraceType = eOwnType;
+            return st;
         }
 
         /// <summary>
-        /// A four-way brace's two zone numbers: "횡-ZONE-nnn" on the left of the pipe and
-        /// "종-ZONE-nnn" on the right, at the zone-number distances, on the zone-number layers.
+        /// Arrangements 0 and 1, on the model of CreateBraceInfluZoneVerOnly: the zones of brace
+        /// nIdx. A brace acting laterally (lateral, four-way) gets its lateral zone (횡) and one
+        /// acting longitudinally (longitudinal, four-way) its longitudinal zone (종, drawn as a
+        /// hidden-line box) on its own run (GetZoneRange). A brace standing at a bend (the
+        /// engines' 600-type start or end of its run) also supports the crossing run in the other
+        /// direction: its lateral action gives a longitudinal zone there and its longitudinal
+        /// action a lateral one, the previous zone on the run before the bend, the next zone on
+        /// the run after it, each running from the brace through the bend. Numbers go on from
+        /// nHorNo/nVerNo: own zone, previous, next.
         /// </summary>
-        private st_BRACE_SET_INFO CreateFourWayZoneText(st_BRACE_SET_INFO st)
+        private st_BRACE_SET_INFO CreateBraceInfluZoneHorVer(List<st_BRACE_SET_INFO> list, int nIdx, ref int nHorNo, ref int nVerNo)
         {
-            MyCommands cmd = MyCommands.GetInstance();
-            double dAngle = GetUnitLines(null)[st.nUnitLineIdx].line.Angle;
-            int nDeg = RadianToDegreeInt(dAngle);
-            double dTextAngle = Global.bInfluZoneNumberFixAngle ? 0 : (nDeg > 90 && nDeg < 270 ? dAngle - Math.PI : dAngle);
-            double dHeight = Constants.dInfluZoneNumberTextHeight * Global.dInfluZoneNumScale;
-
-            // As for the other braces: with a zone filter (the total list's checked zones) only
-            // those zones get their numbers.
+            st_BRACE_SET_INFO st = list[nIdx];
+            st_INFLU_ZONE_INFO stZone = st.stInfluZoneInfo;
+            List<st_LINE_INFO> listLine = GetLines(null);
+            int nLine = st.nLineIdx;
+            double dPos = GetLength(listLine[nLine].ptStart, st.pt3dBrace), dFrom, dTo;
             bool bAll = _listHorInfluZoneNumber.Count == 0 && _listVerInfluZoneNumber.Count == 0;
-            int nHorIdx = _listHorInfluZoneNumber.IndexOf(st.stInfluZoneInfo.strHorInfluZoneNumber);
-            int nVerIdx = _listVerInfluZoneNumber.IndexOf(st.stInfluZoneInfo.strVerInfluZoneNumber);
-            string strText;
-            Point3d pt;
-            if (bAll || nHorIdx > -1)
+            bool bHor = st.eBraceType != e_BRACE_TYPE.VerticalBrace, bVer = st.eBraceType != e_BRACE_TYPE.HorizontalBrace;
+            MyCommands.GetInstance().SetCurrentLayer(Global.bPrimarySide ? Constants.strLayerPrimarySideVerInfluZone : Constants.strLayerVerInfluZone, Global.bShowVerInfluZone);
+            if (bHor)
             {
-                cmd.SetCurrentLayer(Global.bPrimarySide ? Constants.strLayerPrimarySideHorInfluZoneNo : Constants.strLayerHorInfluZoneNo, Global.bShowHorInfluZoneNo, 140);
-                strText = string.Format("횡-ZONE-{0:000}", st.stInfluZoneInfo.nHorNo);
-                pt = GetSettingPosition(dAngle + Math.PI / 2, Global.dHorInfluZoneDist * Global.dInfluZoneNumScale, st.pt3dBrace);
-                pt = CheckBounding(st.eBraceType, strText, pt, 0, 1);
-                CreateMText(pt, dTextAngle, strText, dHeight);
-                st.stInfluZoneInfo.strHorInfluZoneNumber = strText;
-                st.stInfluZoneInfo.pt3dHorInfluZoneText = pt;
+                GetZoneRange(list, listLine, nLine, dPos, true, out dFrom, out dTo);
+                stZone.stHorInfluZone = CreateZone(st.pt3dBrace, nLine, dFrom, nLine, dTo, Global.dHorInfluZoneHeight, false);
+                stZone.nHorNo = ++nHorNo;
             }
-            if (!bAll && nVerIdx < 0) return st;
-            cmd.SetCurrentLayer(Global.bPrimarySide ? Constants.strLayerPrimarySideVerInfluZoneNo : Constants.strLayerVerInfluZoneNo, Global.bShowVerInfluZoneNo, 100);
-            strText = string.Format("종-ZONE-{0:000}", st.stInfluZoneInfo.nVerNo);
-            pt = GetSettingPosition(dAngle - Math.PI / 2, Global.dVerInfluZoneDist * Global.dInfluZoneNumScale, st.pt3dBrace);
-            pt = CheckBounding(st.eBraceType, strText, pt, 0, -1);
-            CreateMText(pt, dTextAngle, strText, dHeight);
-            st.stInfluZoneInfo.strVerInfluZoneNumber = strText;
-            st.stInfluZoneInfo.pt3dVerInfluZoneText = pt;
+            if (bVer)
+            {
+                GetZoneRange(list, listLine, nLine, dPos, false, out dFrom, out dTo);
+                stZone.stVerInfluZone = CreateZone(st.pt3dBrace, nLine, dFrom, nLine, dTo, Global.dVerInfluZoneHeight,
+                    bAll || _listVerInfluZoneNumber.Contains(stZone.strVerInfluZoneNumber));
+                stZone.nVerNo = ++nVerNo;
+            }
+
+            bool bFront = IsCrossBrace(st, listLine, true), bBack = IsCrossBrace(st, listLine, false);
+            stZone.bVerPrevZone = bFront && bHor;
+            stZone.bHorPrevZone = bFront && bVer;
+            stZone.bVerNextZone = bBack && bHor;
+            stZone.bHorNextZone = bBack && bVer;
+            if (stZone.bVerPrevZone)
+            {
+                GetZoneRange(list, listLine, nLine - 1, listLine[nLine - 1].dLength, false, out dFrom, out dTo);
+                stZone.stVerInfluPrevZone = CreateZone(st.pt3dBrace, nLine - 1, dFrom, nLine, dPos, Global.dVerInfluZoneHeight,
+                    bAll || _listVerInfluZoneNumber.Contains(stZone.strVerInfluPrevZoneNumber));
+                stZone.nPrevVerNo = ++nVerNo;
+            }
+            if (stZone.bHorPrevZone)
+            {
+                GetZoneRange(list, listLine, nLine - 1, listLine[nLine - 1].dLength, true, out dFrom, out dTo);
+                stZone.stHorInfluPrevZone = CreateZone(st.pt3dBrace, nLine - 1, dFrom, nLine, dPos, Global.dHorInfluZoneHeight, false);
+                stZone.nPrevHorNo = ++nHorNo;
+            }
+            if (stZone.bVerNextZone)
+            {
+                GetZoneRange(list, listLine, nLine + 1, 0, false, out dFrom, out dTo);
+                stZone.stVerInfluNextZone = CreateZone(st.pt3dBrace, nLine, dPos, nLine + 1, dTo, Global.dVerInfluZoneHeight,
+                    bAll || _listVerInfluZoneNumber.Contains(stZone.strVerInfluNextZoneNumber));
+                stZone.nNextVerNo = ++nVerNo;
+            }
+            if (stZone.bHorNextZone)
+            {
+                GetZoneRange(list, listLine, nLine + 1, 0, true, out dFrom, out dTo);
+                stZone.stHorInfluNextZone = CreateZone(st.pt3dBrace, nLine, dPos, nLine + 1, dTo, Global.dHorInfluZoneHeight, false);
+                stZone.nNextHorNo = ++nHorNo;
+            }
+            st.stInfluZoneInfo = stZone;
             return st;
+        }
+
+        /// <summary>
+        /// True when brace st stands at the bend that starts (bFront) or ends its run and so also
+        /// supports the run on the other side: the run goes on over that bend and the engine gave
+        /// that end a 600-type distance, which the brace keeps.
+        /// </summary>
+        private bool IsCrossBrace(st_BRACE_SET_INFO st, List<st_LINE_INFO> listLine, bool bFront)
+        {
+            st_LINE_INFO stLine = listLine[st.nLineIdx];
+            if (bFront)
+                return st.nLineIdx > 0 && !stLine.bStart && stLine.eStartDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptStart, st.pt3dBrace) <= stLine.dStartDist + 1;
+            return st.nLineIdx + 1 < listLine.Count && !stLine.bEnd && stLine.eEndDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptEnd, st.pt3dBrace) <= stLine.dEndDist + 1;
+        }
+
+        /// <summary>
+        /// The zone in one direction (bHor lateral, else longitudinal) around the point dPos along
+        /// line nLineIdx, as distances along the line: to either side it reaches halfway to the
+        /// next brace acting that way on the line (the reverse calculation checks these gaps
+        /// against the full spacing limit), else to the line's end, or halfway to it where a brace
+        /// of the run across the bend supports that end (there the reverse calculation also allows
+        /// the full spacing, Brace.2.cs).
+        /// </summary>
+        private void GetZoneRange(List<st_BRACE_SET_INFO> list, List<st_LINE_INFO> listLine, int nLineIdx, double dPos, bool bHor, out double dFrom, out double dTo)
+        {
+            st_LINE_INFO stLine = listLine[nLineIdx];
+            // Braces of eOther do not act this way on their own run; across a bend those of eCross do not.
+            e_BRACE_TYPE eOther = bHor ? e_BRACE_TYPE.VerticalBrace : e_BRACE_TYPE.HorizontalBrace;
+            e_BRACE_TYPE eCross = bHor ? e_BRACE_TYPE.HorizontalBrace : e_BRACE_TYPE.VerticalBrace;
+            bool bSharedStart = list.Exists(b => !b.bBranchBrace && b.nLineIdx == nLineIdx - 1 && b.eBraceType != eCross && IsCrossBrace(b, listLine, false));
+            bool bSharedEnd = list.Exists(b => !b.bBranchBrace && b.nLineIdx == nLineIdx + 1 && b.eBraceType != eCross && IsCrossBrace(b, listLine, true));
+            dFrom = bSharedStart ? dPos / 2 : 0;
+            dTo = bSharedEnd ? (dPos + stLine.dLength) / 2 : stLine.dLength;
+            foreach (st_BRACE_SET_INFO b in list)
+            {
+                if (b.bBranchBrace || b.nLineIdx != nLineIdx || b.eBraceType == eOther) continue;
+                double d = GetLength(stLine.ptStart, b.pt3dBrace);
+                if (d < dPos - 1) dFrom = Math.Max(dFrom, (d + dPos) / 2);
+                else if (d > dPos + 1) dTo = Math.Min(dTo, (d + dPos) / 2);
+            }
+        }
+
+        /// <summary>
+        /// The zone from dFrom along line nLineFrom to dTo along line nLineTo (the same line, or
+        /// the next one over a bend), drawn as hidden-line boxes when bDraw: one box centred on
+        /// ptBrace on a single unit line, else boxes joined at the unit lines' joints
+        /// (CreateConnectSquare), so its dimensions split at the bends.
+        /// </summary>
+        private st_SQUARE_POINT CreateZone(Point3d ptBrace, int nLineFrom, double dFrom, int nLineTo, double dTo, double dHeight, bool bDraw)
+        {
+            List<st_LINE_INFO> listLine = GetLines(null);
+            List<st_UNIT_LINE> listUnit = GetUnitLines(null);
+            Point3d pt;
+            double dOffFrom, dOffTo;
+            int nFrom = WalkUnitLines(listUnit, listLine[nLineFrom].nUnitLineFirstIdx, listLine[nLineFrom].nUnitLineEndIdx, dFrom, double.MaxValue, out dOffFrom, out pt);
+            int nTo = WalkUnitLines(listUnit, listLine[nLineTo].nUnitLineFirstIdx, listLine[nLineTo].nUnitLineEndIdx, dTo, double.MaxValue, out dOffTo, out pt);
+            if (nFrom == nTo)
+            {
+                Line line = listUnit[nFrom].line;
+                double dCenter = GetLength(line.StartPoint, ptBrace);
+                if (bDraw)
+                    return CreateSquare(ptBrace, dCenter - dOffFrom, dOffTo - dCenter, nFrom, listUnit[nFrom].nCaliber, line.Angle, dHeight,
+                        new Point2d(0, 0), new Point2d(0, 0), new Point2d(0, 0), false, Global.nInfluZoneConIdx, Global.dInfluZoneLineWidth, Constants.strLineTypeHidden2);
+                return GetSquarePoint(ptBrace, dCenter - dOffFrom, dOffTo - dCenter, nFrom, listUnit[nFrom].nCaliber, line.Angle, dHeight);
+            }
+
+            List<st_CONNECT_LINE> listConnectLine = new List<st_CONNECT_LINE>();
+            for (int i = nFrom; i < nTo; i++)
+            {
+                Line line1 = listUnit[i].line, line2 = listUnit[i + 1].line;
+                listConnectLine.Add(new st_CONNECT_LINE
+                {
+                    ptBrace = ptBrace,
+                    ptCenter1 = line1.EndPoint,
+                    ptCenter2 = line2.StartPoint,
+                    dDist1 = i == nFrom ? line1.Length - dOffFrom : line1.Length,
+                    dDist2 = i + 1 == nTo ? dOffTo : line2.Length,
+                    dAngle1 = line1.Angle,
+                    dAngle2 = line2.Angle,
+                    nCaliber1 = listUnit[i].nCaliber,
+                    nCaliber2 = listUnit[i + 1].nCaliber,
+                    nStartUnitLineIdx = i,
+                    nEndUnitLineIdx = i + 1
+                });
+            }
+            return CreateConnectSquare(listConnectLine, dHeight, Global.dInfluZoneLineWidth, Constants.strLineTypeHidden2, bDraw);
         }
     }
 }

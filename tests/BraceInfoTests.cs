@@ -91,9 +91,11 @@ namespace Elletro.Tests
         public void FormListsThePlacedBracesWithTheirLoads()
         {
             BraceInfoForm f = Open("bi1");
-            Assert.Equal(new[] { "횡-ZONE-001|50A|4방향|O|0|193.22|MS-4방향버팀대_50A", "횡-ZONE-002|50A|4방향|O|1|193.22|MS-4방향버팀대_50A",
-                                 "횡-ZONE-003|32A|횡방향|O|2|112.77|MS-횡방향버팀대_32A" }, Rows(Hor(f)));
-            Assert.Equal(new[] { "종-ZONE-001|50A|4방향|O|0|193.22|MS-4방향버팀대_50A", "종-ZONE-002|50A|4방향|O|1|193.22|MS-4방향버팀대_50A" }, Rows(Ver(f)));
+            // The valve brace's zone carries the riser; the bend brace's next zones run on along the 32A pipe.
+            Assert.Equal(new[] { "횡-ZONE-001|50A|4방향|O|0|322.03|MS-4방향버팀대_50A", "횡-ZONE-002|50A|4방향|O|1|193.22|MS-4방향버팀대_50A",
+                                 "횡-ZONE-003|50A|4방향|O|1|58.79|MS-4방향버팀대_50A", "횡-ZONE-004|32A|횡방향|O|2|73.30|MS-횡방향버팀대_32A" }, Rows(Hor(f)));
+            Assert.Equal(new[] { "종-ZONE-001|50A|4방향|O|0|322.03|MS-4방향버팀대_50A", "종-ZONE-002|50A|4방향|O|1|193.22|MS-4방향버팀대_50A",
+                                 "종-ZONE-003|50A|4방향|O|1|132.09|MS-4방향버팀대_50A" }, Rows(Ver(f)));
             Assert.Equal("사용 불가: 0", Text(f, "lbl_horCantUseCnt"));
             Assert.Equal("A", Text(f, "txt_location"));
         }
@@ -118,15 +120,15 @@ namespace Elletro.Tests
         public void SelectingABraceMarksItAndShowsItsData()
         {
             BraceInfoForm f = Open("bi3");
-            Select(Hor(f), 2);
+            Select(Hor(f), 3);
             CadHost.Execute();
             Harness.NoHostError();
             var marks = Save()["entities"].Where(e => (string)e["layer"] == Constants.strLayerAttention).ToList();
             Assert.Equal("circle", (string)Assert.Single(marks)["type"]);
             Assert.Equal(new[] { 14000.0, 9200.0 }, marks[0]["center"].Take(2).Select(v => (double)v));
-            Assert.Equal("횡-ZONE-003", Text(f, "txt_influZoneNo"));
+            Assert.Equal("횡-ZONE-004", Text(f, "txt_influZoneNo"));
             Assert.Equal("ZoneVer_L", Text(f, "cmb_braceType"));
-            Assert.Equal("112.77", Text(f, "txt_horQuakeLoad"));
+            Assert.Equal("73.30", Text(f, "txt_horQuakeLoad"));
         }
 
         [Fact]
@@ -210,16 +212,16 @@ namespace Elletro.Tests
         {
             BraceInfoForm f = Open("bi9");
             Harness.Call(f, "listView_horBrace_ColumnClick", Hor(f), new ColumnClickEventArgs(0));
-            Assert.Equal(3, Hor(f).CheckedItems.Count);
+            Assert.Equal(4, Hor(f).CheckedItems.Count);
             // The check click sorted ascending; the load column flips it to descending.
             Harness.Call(f, "listView_horBrace_ColumnClick", Hor(f), new ColumnClickEventArgs(6));
-            Assert.Equal("횡-ZONE-003", Hor(f).Items[2].SubItems[1].Text);
+            Assert.Equal("횡-ZONE-004", Hor(f).Items[2].SubItems[1].Text);
             Select(Hor(f), 0);
             Directory.CreateDirectory(AreaFolder());
             Click(f, "btn_close");
             Assert.DoesNotContain(Save()["entities"], e => (string)e["layer"] == Constants.strLayerAttention);
             string strCfg = File.ReadAllText(AreaFolder() + Constants.strConfigIniFileName);
-            Assert.Contains("HOR_LISTVIEW=0,1,2", strCfg);
+            Assert.Contains("HOR_LISTVIEW=0,1,3,2", strCfg);
         }
 
         [Fact]
@@ -247,8 +249,8 @@ namespace Elletro.Tests
             Click(f, "btn_totList");
             TotalListForm t = Application.OpenForms.OfType<TotalListForm>().Single();
             // Each brace, and first the highest load of each calibre ("-").
-            Assert.Equal(new[] { "-", "-", "1", "2", "3" }, Harness.Get<ListView>(t, "listView_horBrace").Items.Cast<ListViewItem>().Select(i => i.Text));
-            Assert.Equal(new[] { "-", "1", "2" }, Harness.Get<ListView>(t, "listView_verBrace").Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "-", "-", "1", "2", "3", "4" }, Harness.Get<ListView>(t, "listView_horBrace").Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "-", "1", "2", "3" }, Harness.Get<ListView>(t, "listView_verBrace").Items.Cast<ListViewItem>().Select(i => i.Text));
             Global.strAddress = "서울"; Global.strFloorArea = "100"; Global.strScale = "1/100"; Global.strUsage = "업무시설";
             Harness.Get<CheckBox>(t, "chk_printGapji").Checked = true;
             Click(t, "btn_excelPrint");
@@ -290,7 +292,7 @@ namespace Elletro.Tests
         {
             BraceInfoForm f = Open("bi13");
             Select(Hor(f), 0);
-            Assert.Equal("3428 > 193.22", Text(f, "txt_ratedLoadJudg"));
+            Assert.Equal("3428 > 322.03", Text(f, "txt_ratedLoadJudg"));
             Assert.Equal("사용 가능", Cal(f, true)["A_횡-ZONE-001"].strUseRatedLoadJudg);
             // The longitudinal zone has no maximum allowed load of a pipe span.
             Assert.Equal("해당 없음", Cal(f, false)["A_종-ZONE-001"].strUseMaxAllowLoadJudg);

@@ -66,33 +66,56 @@ namespace Elletro.Tests
         [Fact]
         public void PlacementInsertsBracesZonesNumbersAndDimensions()
         {
-            JObject jo = Click(Open("brace1"), "btn_setBrace");
+            UserControl1 palette = Open("brace1");
+            JObject jo = Click(palette, "btn_setBrace");
             // Four-way braces 600 from the valve and from the bend, a lateral 32A brace 1800 before the open end.
             var braces = Ents(jo, "insert", l => l.Contains("버팀대")).Select(b => $"{b["block"]} {Pt(b["position"])[0]},{Pt(b["position"])[1]}").ToList();
             Assert.Equal(new[] { "MS-4방향버팀대_50A 2600,5000", "MS-4방향버팀대_50A 13400,5000", "MS-횡방향버팀대_32A 14000,9200" }, braces);
-            Assert.Equal(new[] { "횡-ZONE-001", "종-ZONE-001", "횡-ZONE-002", "종-ZONE-002", "횡-ZONE-003" },
+            // The four-way brace at the bend also supports the 32A pipe: its next zones (종-003, 횡-003) run on over the bend.
+            Assert.Equal(new[] { "횡-ZONE-001", "종-ZONE-001", "횡-ZONE-002", "종-ZONE-003", "종-ZONE-002", "횡-ZONE-003", "횡-ZONE-004" },
                 Ents(jo, "mtext", l => l.EndsWith("ZONE_NO")).Select(t => (string)t["text"]));
-            // Longitudinal zones of the four-way braces meet halfway between them, as hidden-line boxes.
-            var zones = Ents(jo, "polyline", l => l == Constants.strLayerVerInfluZone).Select(z => Pt(z["points"][0])[0] + "-" + Pt(z["points"][2])[0]);
-            Assert.Equal(new[] { "2000-8000", "8000-14000" }, zones);
-            // Spacing dimensions along the pipe: valve to the first brace, between the braces, the bend to the lateral brace and on to the end.
+            // Longitudinal zones as hidden-line boxes: halfway between the four-way braces, and from the bend brace through the bend to the 32A end.
+            var zones = Ents(jo, "polyline", l => l == Constants.strLayerVerInfluZone).Select(z => string.Join(",", Pt(z["points"][0])) + ">" + string.Join(",", Pt(z["points"][2])));
+            Assert.Equal(new[] { "2000,4700>8000,5300", "8000,4700>14000,5300", "13400,4700>14000,5300", "14300,5000>13700,11000" }, zones);
+            // Spacing dimensions along the pipe, and the zones across the bend dimensioned in two parts.
             var dims = Ents(jo, "aligneddimension", l => l == Constants.strMSDimStyleName).Select(d => string.Join(",", Pt(d["xline1"])) + ">" + string.Join(",", Pt(d["xline2"]))).ToList();
             Assert.Contains("2000,5000>2600,5000", dims);
             Assert.Contains("2600,5000>13400,5000", dims);
             Assert.Contains("14000,9200>14000,11000", dims);
+            Assert.Contains("13400,5000>14000,5000", dims);
+            Assert.Contains("14000,5000>14000,11000", dims);
+            Assert.Contains("14000,5000>14000,7100", dims);
+            // Riser lengths (C8): the valve brace has the default riser of its calibre.
+            Assert.Equal(new[] { Global.dStandingPipeLength, 0, 0 }, Braces(palette).Select(b => b.dArrStandingPipeLength.Sum()));
+        }
+
+        [Fact]
+        public void ArrangementTwoNumbersItsLongitudinalZones()
+        {
+            UserControl1 palette = Open("brace7");
+            Global.nArrangeBraceIdx = 2;
+            JObject jo = Click(palette, "btn_setBrace");
+            Assert.Equal(new[] { "MS-4방향버팀대_50A", "MS-횡방향버팀대_50A" }, Ents(jo, "insert", l => l.Contains("버팀대")).Select(b => (string)b["block"]));
+            Assert.Equal(new[] { "종-ZONE-001", "종-ZONE-002" }, Ents(jo, "mtext", l => l.EndsWith("ZONE_NO")).Select(t => (string)t["text"]));
         }
 
         [Fact]
         public void ReverseCalculationListsMismatchedBraces()
         {
             UserControl1 palette = Open("brace2", Brace("MS-4방향버팀대_50A", 2600, 5000) + Brace("MS-4방향버팀대_50A", 13400, 5000)
-                + Brace("MS-횡방향버팀대_50A", 14000, 9200) + Brace("MS-횡방향버팀대_32A", 20000, 15000));
+                + Brace("MS-횡방향버팀대_50A", 14000, 9200) + Brace("MS-횡방향버팀대_32A", 20000, 15000)
+                // Branch pipes: one off the 50A main with a brace on it, one 5 mm short of the 32A main.
+                + ",{\"type\":\"polyline\",\"layer\":\"PB_25A\",\"points\":[[8000,5000],[8000,8000]]}" + Brace("MS-횡방향버팀대_25A", 8000, 7000)
+                + ",{\"type\":\"polyline\",\"layer\":\"PB_25A\",\"points\":[[14005,8000],[18000,8000]]}");
             JObject jo = Click(palette, "btn_reverseSet");
-            Assert.Equal(4, Ents(jo, "insert", l => l.Contains("버팀대")).Count);
-            Assert.Equal(3, Braces(palette).Count);   // the calibre mismatch stays matched and is listed too
+            Assert.Equal(5, Ents(jo, "insert", l => l.Contains("버팀대")).Count);
+            // The calibre mismatch stays matched and is listed too; the brace on the branch pipe is a branch brace.
+            Assert.Equal(new[] { false, false, false, true }, Braces(palette).Select(b => b.bBranchBrace));
             ReverseSetResultForm form = System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().Single();
             var rows = Harness.Get<ListView>(form, "listView_brace").Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text + " " + i.SubItems[4].Text);
             Assert.Equal(new[] { "MS-횡방향버팀대_50A 버팀대와 배관 관경 불일치", "MS-횡방향버팀대_32A 배관 배치 실패" }, rows);
+            var branches = Harness.Get<ListView>(form, "listView_branchLine").Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(t => t.Text)));
+            Assert.Equal(new[] { "가지 배관|25|5.00|주배관과 매치 실패" }, branches);
             Assert.Contains("횡-ZONE-001", Ents(jo, "mtext").Select(t => (string)t["text"]));
         }
 
