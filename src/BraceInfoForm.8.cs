@@ -155,7 +155,8 @@ namespace Elletro
         /// Rebuilds the brace lists of _strLocation from its braces: one row per influence zone
         /// number (the brace's own, previous and next zones; "횡" zones in the horizontal list,
         /// "종" zones in the vertical one), and a calculation entry per row keyed location_zone.
-        /// An entry already held for the same key is kept, so edits survive a rebuild. With a
+        /// An entry already held for the same key and the same brace is kept, so edits survive a
+        /// rebuild (AddBrace renumbers the zones, so a key may come to name another brace). With a
         /// single list, every brace gets its own row there. The checked rows are read back from
         /// [SELECT_ITEMS].
         /// </summary>
@@ -211,6 +212,9 @@ namespace Elletro
             return string.IsNullOrEmpty(strZoneNo) ? string.Format("{0}-ZONE-{1:000}", strPrefix, nNo > 0 ? nNo : nBraceIdx + 1) : strZoneNo;
         }
 
+        // The brace (name and position) each calculation entry was made for, keyed location_zone.
+        private Dictionary<string, string> _dicQuakeCalBrace = new Dictionary<string, string>();
+
         private void AddBraceRow(ListView listView, Dictionary<string, st_BRACE_QUAKE_CAL_INFO> dicQuakeCal, Dictionary<string, st_BRACE_QUAKE_CAL_INFO> dicPrev,
                                  string strZoneNo, bool bOwnZone, st_BRACE_SET_INFO stBrace, int nBraceIdx)
         {
@@ -227,12 +231,14 @@ namespace Elletro
             listView.Items.Add(item);
 
             st_BRACE_QUAKE_CAL_INFO info;
-            if (dicPrev == null || !dicPrev.TryGetValue(strKey, out info))
+            string strPrevBrace, strBrace = stBrace.strBraceName + "@" + stBrace.pt3dBrace;
+            if (dicPrev == null || !dicPrev.TryGetValue(strKey, out info) || !_dicQuakeCalBrace.TryGetValue(strKey, out strPrevBrace) || strPrevBrace != strBrace)
             {
                 info = new st_BRACE_QUAKE_CAL_INFO();
                 info.dArrPipeLength = new double[12];
                 info.dArrPipeWeight = new double[12];
             }
+            _dicQuakeCalBrace[strKey] = strBrace;
             info.bRealSet = bOwnZone;
             info.strInfluZoneNumber = strZoneNo;
             info.strBraceCaliber = strCaliber;

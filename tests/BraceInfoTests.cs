@@ -46,6 +46,18 @@ namespace Elletro.Tests
             return Application.OpenForms.OfType<BraceInfoForm>().Single();
         }
 
+        /// <summary>Area A (40000 x 20000) with the given pipes and Cp 0.95: braces placed from the palette, the brace info form opened.</summary>
+        static BraceInfoForm OpenHighCp(string strName, string strPipes)
+        {
+            UserControl1 palette = Harness.OpenPalette(strName, "{\"entities\":[{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}" + strPipes + "]}");
+            SetCpTop(0.95);
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Harness.WithDialog<ReverseSetOpt>(() => Harness.Get<Button>(palette, "btn_setBrace").PerformClick(), x => Harness.Get<Button>(x, "btn_yes").PerformClick());
+            CadHost.Execute();
+            Harness.Get<Button>(palette, "btn_modifySetBrace").PerformClick();
+            return Application.OpenForms.OfType<BraceInfoForm>().Single();
+        }
+
         /// <summary>Writes [SET_PROJECT] CP_TOP of area A's settings, as the setting form's Cp table does.</summary>
         static void SetCpTop(double dCp)
         {
@@ -167,15 +179,8 @@ namespace Elletro.Tests
         [Fact]
         public void AutoRearrangementTurnsABraceBesideAnOverloadedZoneIntoFourWay()
         {
-            const string strPipe = ",{\"type\":\"polyline\",\"layer\":\"PP_100A\",\"points\":[[2000,5000],[38000,5000]]}";
             // A straight 100A run; a high Cp overloads the first longitudinal zone only.
-            UserControl1 palette = Harness.OpenPalette("bi7", "{\"entities\":[{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}" + strPipe + "]}");
-            SetCpTop(0.95);
-            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
-            Harness.WithDialog<ReverseSetOpt>(() => Harness.Get<Button>(palette, "btn_setBrace").PerformClick(), x => Harness.Get<Button>(x, "btn_yes").PerformClick());
-            CadHost.Execute();
-            Harness.Get<Button>(palette, "btn_modifySetBrace").PerformClick();
-            BraceInfoForm f = Application.OpenForms.OfType<BraceInfoForm>().Single();
+            BraceInfoForm f = OpenHighCp("bi7", ",{\"type\":\"polyline\",\"layer\":\"PP_100A\",\"points\":[[2000,5000],[38000,5000]]}");
             Assert.Equal("X", Ver(f).Items[0].SubItems[4].Text);
             Assert.Equal("사용 불가: 1", Text(f, "lbl_verCantUseCnt"));
             Assert.Equal(2, Save()["entities"].Count(e => ((string)e["block"] ?? "").StartsWith("MS-4방향")));
@@ -184,6 +189,18 @@ namespace Elletro.Tests
             // The lateral braces beside the long zones became four-way braces where they stood.
             var braces = Save()["entities"].Where(e => (string)e["type"] == "insert" && ((string)e["block"]).Contains("버팀대")).Select(e => e["block"] + "@" + e["position"][0]);
             Assert.Equal(new[] { "MS-4방향버팀대_100A@3800", "MS-4방향버팀대_100A@14000", "MS-4방향버팀대_100A@26000", "MS-4방향버팀대_100A@36200" }, braces.OrderBy(b => double.Parse(b.Split('@')[1])));
+        }
+
+        [Fact]
+        public void AutoRearrangementKeepsEachZoneEntryWithItsOwnBrace()
+        {
+            // 150A then 80A: the added braces renumber the zones, and a lateral 80A brace takes a
+            // number that a four-way brace had.
+            BraceInfoForm f = OpenHighCp("bi16", ",{\"type\":\"polyline\",\"layer\":\"PP_150A\",\"points\":[[2000,5000],[38000,5000]]}" +
+                ",{\"type\":\"polyline\",\"layer\":\"PP_80A\",\"points\":[[38000,5000],[38000,19000]]}");
+            Click(f, "btn_resetBracePosition");
+            Assert.DoesNotContain(Harness.Messages, m => m.Contains("버팀대 종류가 맞지 않습니다"));
+            Assert.All(Ver(f).Items.Cast<ListViewItem>().Concat(Hor(f).Items.Cast<ListViewItem>()), i => Assert.Equal("O", i.SubItems[4].Text));
         }
 
         [Fact]
