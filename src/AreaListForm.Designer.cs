@@ -51,7 +51,7 @@ namespace Elletro
             this.label1.Name = "label1";
             this.label1.Size = new System.Drawing.Size(300, 12);
             this.label1.TabIndex = 0;
-            this.label1.Text = "같은 이름의 구역이 서버에 2개 이상 등록되어 있습니다.";
+            this.label1.Text = "같은 이름의 구역이 서버에 2개 이상 등록되어 있습니다. 사용할 구역을 더블클릭하세요.";
             // 
             // listView_area
             // 
@@ -70,6 +70,7 @@ namespace Elletro
             this.listView_area.TabIndex = 1;
             this.listView_area.UseCompatibleStateImageBehavior = false;
             this.listView_area.View = System.Windows.Forms.View.Details;
+            this.listView_area.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.listView_area_MouseDoubleClick);
             // 
             // col_areaId
             // 

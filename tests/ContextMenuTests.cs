@@ -132,5 +132,24 @@ namespace Elletro.Tests
                 Assert.Equal("A", lv.Items[0].SubItems[1].Text);
             }
         }
+
+        [Fact]
+        public void PickedServerAreaGivesTheCurrentAreaItsId()
+        {
+            Harness.OpenPalette("areapick", "{\"entities\":[{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[1000,0],[1000,800],[0,800]],\"closed\":true}]}");
+            foreach (string strPlan in new[] { "a.dwg", "b.dwg" })
+                Global.WebAccessPostData(Constants.strURLErpAreaProcess, "mode=create_area&project_id=p12&area_name=A&plan_filename=" + strPlan + "&access_mode=app");
+            JArray data = (JArray)JObject.Parse(Global.WebAccessPostData(Constants.strURLErpAreaProcess, "project_id=p12&area_name=A&access_mode=app&mode=get_area_list_same_area_name"))["data"];
+            string strCfg = (Constants.strProjectFolderPath + "areapick.dwg\\Data\\" + Global.strProjectName + "\\A\\").Replace('\\', '/');
+            Directory.CreateDirectory(strCfg);
+            AreaListForm frm = new AreaListForm(data);
+            frm.Show();
+            ListView lv = Harness.Get<ListView>(frm, "listView_area");
+            System.Drawing.Rectangle rc = lv.Items[1].Bounds;
+            Harness.Call(lv, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, rc.X + 2, rc.Y + 2, 0));
+            Assert.Equal((string)data[1]["area_id"], Global.strAreaId);
+            Assert.Contains("AREA_ID=" + data[1]["area_id"], File.ReadAllText(strCfg + Constants.strConfigIniFileName));
+            Assert.False(frm.Visible);
+        }
     }
 }
