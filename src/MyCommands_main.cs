@@ -68,6 +68,10 @@ namespace Elletro
                 _myPalette.SetCommandEndedEvent();
                 _myPalette.SetDocumentEventHandler();
                 _myPalette.SetMouseClickEvent();
+                // A drawing activated while the palette was hidden is taken as on a drawing switch.
+                Document doc = ZwSoft.ZwCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+                if (doc != null && System.IO.Path.GetFileName(doc.Window.Text.Replace(".DWG", ".dwg")) != Global.strCurFileName)
+                    _myPalette.OnDocumentActivationChanged(this, null);
             }
         }
 

@@ -57,6 +57,7 @@ namespace Elletro
             TabPadding _tabPadding = new TabPadding(this.tabControl1);
             Init();
             LoadAreaDataOfLayer();
+            LoadPumpData();
             if (_brace == null)
             {
                 _brace = new Brace(this);
@@ -141,9 +142,10 @@ namespace Elletro
         /// Global.strCurFileName is overwritten, or it would be written into the new drawing's
         /// project folder.
         /// </summary>
-        private void OnDocumentActivationChanged(object sender, ZwCad.DocumentCollectionEventArgs e)
+        public void OnDocumentActivationChanged(object sender, ZwCad.DocumentCollectionEventArgs e)
         {
-            ZwCad.Document doc = e.Document;
+            // Without event data (the palette shown again) the active drawing is taken.
+            ZwCad.Document doc = e == null ? ZwApp.DocumentManager.MdiActiveDocument : e.Document;
             if(doc != null && doc.IsActive)
             {
                 string prevFileName = Global.strCurFileName;
@@ -162,7 +164,7 @@ namespace Elletro
                 // The extension is lower-cased so ".dwg" matches in the replacements below and in
                 // project folder names. For example, "Plan.DWG" becomes "Plan.dwg", giving
                 // "Plan.ini".
-                Global.strCurFileName = System.IO.Path.GetFileName(e.Document.Window.Text.Replace(".DWG", ".dwg"));
+                Global.strCurFileName = System.IO.Path.GetFileName(doc.Window.Text.Replace(".DWG", ".dwg"));
                 string strIniPath = Constants.strProjectFolderPath + Global.strCurFileName.Replace(".dwg", ".ini");
                 System.Text.StringBuilder strReturnValue = new System.Text.StringBuilder();
                 strReturnValue.Capacity = 256;

@@ -24,7 +24,7 @@ namespace Elletro
             string strLegendTableBodyName = strBaseLegendHeaderName + "(바디)";
 
             // Only an empty drawing gets the head and body blocks. If the table already exists,
-            // ptClick stays at the origin.
+            // its head's position is taken as the click and head point.
             if (_myParent.IsExistBlock(_dicArea, Global.strLocation, strBaseLegendHeaderName, strLegendTableHeadName, out ptBase) == false)
             {
                 ptClick = _myParent.GetClickPoint();
@@ -39,6 +39,8 @@ namespace Elletro
                 ptTemp = new Point3d(ptClick.X, ptClick.Y + (712.5 * nTotCntPumpLegend * Global.dLegendScaleRate), 0);
                 _myParent.InsertBlock(strLegendTableHeadName, ptTemp, 0, Global.dLegendScaleRate, strBaseLegendHeaderName);
             }
+            else
+                ptClick = ptTemp = ptBase;
 
             int nCnt = 0;
             for (int i = 0; i < dicStopperLegendInfo.Count; i++)
@@ -54,8 +56,8 @@ namespace Elletro
                 nCnt++;
             }
 
-            // False whenever ptClick is the origin. That covers an existing table as well as a
-            // click exactly on the origin.
+            // False whenever ptClick is the origin: a cancelled pick, or a click exactly on the
+            // origin.
             if ((ptClick.X == 0) && (ptClick.Y == 0))
             {
                 return false;

@@ -246,8 +246,8 @@ namespace Elletro
         }
 
         /// <summary>
-        /// Enter confirms the in-place rename of an area and Escape cancels it. Leave then writes
-        /// the text into the list item.
+        /// Enter confirms the in-place rename of an area and Escape cancels it. RenameAreaOfLayer
+        /// renames the list item at once; Leave writes the same text when the focus moves.
         /// </summary>
         private void textBox1_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
         {
@@ -256,7 +256,7 @@ namespace Elletro
                 case Keys.Return:
                     if (RenameArea() == false) return;
                     // Read before the box is hidden. At this point _curSubItem still holds the old
-                    // name, and Leave overwrites it with the new one.
+                    // name, and RenameAreaOfLayer overwrites it with the new one.
                     string strOldLocationName = _curSubItem.Text;
                     string strOldLayerName = Constants.strAreaBeforeString + _curSubItem.Text;
                     string strOldDirPath = Constants.strProjectFolderPath + Global.strCurFileName + "\\" +
@@ -431,6 +431,8 @@ namespace Elletro
             double dbAngle = 0.0;
             Point3d pt3d;
             pt3d = SetPumpBound(strPumpName, out dbAngle);
+            // A cancelled rectangle gives no outline (the origin), and so no label.
+            if (pt3d.X == 0 && pt3d.Y == 0) return;
             _myParent.CreateMText(pt3d, dbAngle, strPumpName, 200.0, Constants.strLayerPump,0);
         }
 

@@ -78,6 +78,7 @@ namespace Elletro
         private void btn_setting_Click(object sender, EventArgs e)
         {
             new SettingForm().ShowDialog();
+            LoadConfigIni();
         }
 
         private void btn_pipe_Click(object sender, EventArgs e)
@@ -104,8 +105,21 @@ namespace Elletro
             Global.bDrawArea = false;
             _myParent.SetCurrentLayer(strPrevLayer, true);
 
+            ListViewItem[] arrItem = new ListViewItem[listView_area.Items.Count];
+            listView_area.Items.CopyTo(arrItem, 0);
             _strSelArea = Global.strLocation;
             LoadAreaDataOfLayer();
+            // The listed areas keep their order and checks on screen ([AREA_LIST] is written only on save).
+            for (int i = arrItem.Length - 1; i >= 0; i--)
+            {
+                int nIdx = cmb_area.Items.IndexOf(arrItem[i].Text);
+                if (nIdx < 0) continue;
+                listView_area.Items.RemoveAt(nIdx);
+                cmb_area.Items.RemoveAt(nIdx);
+                listView_area.Items.Insert(0, arrItem[i]);
+                cmb_area.Items.Insert(0, arrItem[i].Text);
+            }
+            cmb_area.Text = Global.strLocation;
             if (cmb_area.Items.Contains(strName))
                 cmb_area.Text = strName;
             else
@@ -208,7 +222,7 @@ namespace Elletro
         /// <summary>
         /// Key presses of the CAD windows. While a pipe is drawn, Esc ends the continued drawing,
         /// Backspace undoes the last segment, Space/Enter mark a repeated command and digits a typed
-        /// point. Two letters typed in a row insert a riser symbol (tf, tt, bf, bb, ee).
+        /// point. Two letters typed in a row insert a riser symbol (tf, tt, bf, bb, ee) once signed in.
         /// </summary>
         public void KeyboardHookHandler(object sender, PreTranslateMessageEventArgs e)
         {
@@ -238,7 +252,7 @@ namespace Elletro
             }
             Global.nPrevKey = nKey;
 
-            if (nKey < (int)Keys.A || nKey > (int)Keys.Z)
+            if (!Global.bAuth || nKey < (int)Keys.A || nKey > (int)Keys.Z)
             {
                 _strHotKey = "";
                 return;
@@ -463,7 +477,7 @@ namespace Elletro
                 Global.strLocation = strNew;
             int nIdx = cmb_area.Items.IndexOf(strOld);
             if (nIdx > -1)
-                cmb_area.Items[nIdx] = strNew;
+                cmb_area.Items[nIdx] = listView_area.Items[nIdx].Text = strNew;
             cmb_area.Text = Global.strLocation;
         }
 

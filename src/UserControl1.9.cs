@@ -144,10 +144,11 @@ namespace Elletro
         }
 
         /// <summary>
-        /// Takes the last polyline on the pump layer as an outline of the pump: its first corner is
-        /// the base point, the two edges from it give the long and short sides. The outline is added
-        /// to the pump of the current area. Returns the centre for the label; the angle follows the
-        /// long side, turned to read upright.
+        /// Takes the outline just drawn (the last entity, a polyline on the pump layer) as an outline
+        /// of the pump: its first corner is the base point, the two edges from it give the long and
+        /// short sides. The outline is added to the pump of the current area. Returns the centre for
+        /// the label; the angle follows the long side, turned to read upright. Without such an
+        /// outline (rectangle cancelled) nothing is added and the origin is returned.
         /// </summary>
         public Point3d SetPumpBound(string strPumpName, out double dAngle)
         {
@@ -155,12 +156,12 @@ namespace Elletro
             Polyline pl = null;
             Document doc = ZwApp.DocumentManager.MdiActiveDocument;
             if (doc == null) return new Point3d(0, 0, 0);
+            PromptSelectionResult psr = doc.Editor.SelectLast();
             using (Transaction tr = doc.Database.TransactionManager.StartTransaction())
             {
-                BlockTableRecord btr = tr.GetObject(doc.Database.CurrentSpaceId, OpenMode.ForRead) as BlockTableRecord;
-                foreach (ObjectId id in btr)
+                if (psr.Status == PromptStatus.OK && psr.Value.Count == 1)
                 {
-                    Polyline plTemp = tr.GetObject(id, OpenMode.ForRead) as Polyline;
+                    Polyline plTemp = tr.GetObject(psr.Value[0].ObjectId, OpenMode.ForRead) as Polyline;
                     if (plTemp != null && plTemp.Layer == Constants.strLayerPump && plTemp.NumberOfVertices >= 3) pl = plTemp;
                 }
                 tr.Commit();

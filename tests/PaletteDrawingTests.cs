@@ -70,7 +70,7 @@ namespace Elletro.Tests
             Harness.Call(palette, "listView_pipeColor_MouseDoubleClick", lv, new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0));
         }
 
-        static void RenameFirstArea(UserControl1 palette, string strNewName)
+        static void RenameFirstArea(UserControl1 palette, string strNewName, bool bLeave = true)
         {
             ListView lv = Harness.Get<ListView>(palette, "listView_area");
             var rt = lv.Items[0].Bounds;
@@ -79,7 +79,7 @@ namespace Elletro.Tests
             tb.Text = strNewName;
             Harness.Call(palette, "textBox1_PreviewKeyDown", tb, new PreviewKeyDownEventArgs(Keys.Return));
             // WinForms moves the focus off a focused control that is hidden (raising Leave); Mono does not.
-            if (!tb.Visible && tb.Focused) palette.ActiveControl = lv;
+            if (bLeave && !tb.Visible && tb.Focused) palette.ActiveControl = lv;
             Harness.NoHostError();
         }
 
@@ -234,6 +234,29 @@ namespace Elletro.Tests
             Assert.Single(Ents(Saved("pd_p8r"), "구역_A"));
         }
 
+        [Fact] // P8: saved before the focus leaves the hidden box (Mono keeps it there)
+        public void RenamedAreaKeepsItsPlaceWhenSavedAtOnce()
+        {
+            UserControl1 palette = Open("pd_p8s", Areas("A", "C"));
+            RenameFirstArea(palette, "B", false);
+            Saved("pd_p8s");
+            Assert.Equal("B", Ini(PF + "pd_p8s.ini", "AREA_LIST", "AREA_0"));
+        }
+
+        [Fact] // P7 after an unsaved P9
+        public void AddingAreaKeepsTheOrderAndChecksOnScreen()
+        {
+            UserControl1 palette = Open("pd_p7o", Areas("A", "B"));
+            ListView lv = Harness.Get<ListView>(palette, "listView_area");
+            lv.Items[1].Checked = true;
+            Click(palette, "btn_top");
+            CadHost.Input("5000,0", "6000,800");
+            Click(palette, "btn_addArea");
+            Assert.Equal(new[] { "B", "A", "구역1" }, Harness.Get<ComboBox>(palette, "cmb_area").Items.Cast<string>());
+            Assert.Equal(new[] { "B", "A", "구역1" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.True(lv.Items[0].Checked);
+        }
+
         [Fact] // P9
         public void ReorderedAreasKeepTheirOrderAfterSaveAndReopen()
         {
@@ -301,6 +324,21 @@ namespace Elletro.Tests
             Assert.Equal("pd_sw1.dwg", Global.strCurFileName);
             Assert.Equal(new[] { "A" }, Harness.Get<ComboBox>(palette, "cmb_area").Items.Cast<string>());
             Assert.Equal(4, Harness.Get<ZwSoft.ZwCAD.Colors.Color[]>(palette, "_arrColor")[1].ColorIndex);
+        }
+
+        [Fact] // E3, E8: a drawing activated while the palette was hidden is taken when it is shown
+        public void ShowingPaletteAgainTakesTheDrawingActivatedWhileHidden()
+        {
+            Open("pd_hide1", Areas("A"), "pd_hide1.ini", "[SET_PROJECT]\r\nNAME=P1\r\n", "pd_hide1.dwg\\Data\\P1\\A\\Config.ini", "[SET_BRACE]\r\nSCALE=300\r\n");
+            CadHost.Palettes[0].Visible = false;
+            File.WriteAllText(PF + "pd_hide2.ini", "[SET_PROJECT]\r\nNAME=P2\r\n");
+            File.WriteAllText(Path.Combine(Harness.Work, "pd_hide2.dwg"), Areas("Z"));
+            CadHost.Open(Path.Combine(Harness.Work, "pd_hide2.dwg"));
+            CadHost.Palettes[0].Visible = true;
+            Saved("pd_hide2");
+            Assert.Equal("P2", Ini(PF + "pd_hide2.ini", "SET_PROJECT", "NAME"));
+            Assert.Equal("Z", Ini(PF + "pd_hide2.ini", "AREA_LIST", "AREA_0"));
+            Assert.False(Directory.Exists(PF + "pd_hide2.dwg"));
         }
 
         [Fact] // E4

@@ -146,6 +146,15 @@ namespace Elletro.Tests
             Assert.Equal(1.5, Global.dBraceScaleRate);
         }
 
+        [Fact] // P2: the palette follows the saved arrangement once the form closes
+        public void ClosingFormShowsTheSavedArrangementOnThePalette()
+        {
+            UserControl1 palette = Open("sf_arrange", "배치 현장");
+            Setting(palette, f => { Harness.Get<RadioButton>(f, "rdo_arrangeBrace3").Checked = true; Click(f, "btn_saveBrace"); });
+            Assert.False(Harness.Get<GroupBox>(palette, "gb_draw1").Visible);
+            Assert.False(Harness.Get<Button>(palette, "btn_modifySetBrace").Enabled);
+        }
+
         [Fact]
         public void SaveGeneralSettingsWritesAreaConfig()
         {

@@ -63,6 +63,17 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void WrongPasswordLeavesHotkeysAndErpLocked()
+        {
+            Harness.StartServer();
+            Harness.SetLogin("tester", "wrong", true);
+            Harness.StartCad("locked2");
+            CadHost.Execute("Briredex");
+            Assert.False(Global.bErpAuth);
+            Assert.False(CadHost.SendKey(Keys.T) | CadHost.SendKey(Keys.F));
+        }
+
+        [Fact]
         public void NewerVersionKeepsPaletteClosedAndSavesInstaller()
         {
             Harness.StartServer("9.9.9.9");

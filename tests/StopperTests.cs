@@ -24,11 +24,11 @@ namespace Elletro.Tests
         static string Home => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.Personal), "Elletro");
 
         /// <summary>A drawing with one area B1 (0,0)-(40000,40000) whose drawing ini names the project.</summary>
-        static UserControl1 Open(string strName)
+        static UserControl1 Open(string strName, string strDrawing = null)
         {
             Directory.CreateDirectory(Home);
             File.WriteAllText(Path.Combine(Home, strName + ".ini"), "[SET_PROJECT]\r\nNAME=" + strProject + "\r\n");
-            UserControl1 palette = Harness.OpenPalette(strName,
+            UserControl1 palette = Harness.OpenPalette(strName, strDrawing ??
                 "{\"entities\":[{\"type\":\"polyline\",\"layer\":\"구역_B1\",\"points\":[[0,0],[40000,0],[40000,40000],[0,40000]],\"closed\":true}]}");
             Assert.Equal("B1", Global.strLocation);
             TabControl tab = Harness.Get<TabControl>(palette, "tabControl1");
@@ -157,6 +157,29 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void CancelledPumpRectangleAddsNothing()
+        {
+            UserControl1 palette = DrawPumpArea("stopper19c");
+            Harness.Get<ComboBox>(palette, "cmb_pumpList").SelectedIndex = 1;
+            Click(palette, "btn_drawPumpRectangle", "*");
+            Click(palette, "btn_setStopper");
+            JObject jo = Saved("stopper19c");
+            Assert.Equal(new[] { "P-1" }, Ents(jo, Constants.strLayerPump, "mtext").Select(e => (string)e["text"]));
+            Assert.Equal(6, Ents(jo, Constants.strLayerStopper, "insert").Length);
+        }
+
+        [Fact]
+        public void PumpsSavedWithTheDrawingAreThereAfterARestart()
+        {
+            DrawPumpArea("stopper19r");
+            string strSaved = Saved("stopper19r").ToString();
+            UserControl1 palette = Open("stopper19r", strSaved);
+            Assert.Equal(new[] { "P-1", "P-2" }, Harness.Get<ComboBox>(palette, "cmb_pumpList").Items.Cast<string>());
+            Click(palette, "btn_setStopper");
+            Assert.Equal(6, Ents(Saved("stopper19r"), Constants.strLayerStopper, "insert").Length);
+        }
+
+        [Fact]
         public void StoppersArePlacedOnTheSidesOfThePumpArea()
         {
             UserControl1 palette = DrawPumpArea("stopper20");
@@ -197,6 +220,20 @@ namespace Elletro.Tests
             Assert.Equal("P-1", (string)stopper["device_number_app"]);
             Assert.Equal("6", (string)stopper["stopper_qty_app"]);
             Assert.Contains("AREA_ID=" + (string)area["area_id"], File.ReadAllText(Path.Combine(strDir, "Config.ini")));
+        }
+
+        [Fact]
+        public void SecondLegendRunKeepsTheTableInPlaceAndUpdatesTheSchedule()
+        {
+            UserControl1 palette = DrawPumpArea("stopper21b");
+            Click(palette, "btn_outputLegend", "20000,20000");
+            Harness.Get<ComboBox>(palette, "cmb_pumpList").SelectedIndex = 1;
+            Click(palette, "btn_drawPumpRectangle", "6000,1000", "9000,2200");
+            Click(palette, "btn_outputLegend");
+            JObject jo = Saved("stopper21b");
+            // Both runs put the legend blocks above the table's head (20000,21425), not at the origin.
+            Assert.Equal(new[] { "20000,24562", "26836,24562" }, jo["entities"].Where(e => (string)e["block"] == Constants.strLayerLegendStopper).Select(Pt).Distinct().OrderBy(s => s));
+            Assert.Contains("P-2", Ents(jo, Constants.strLayerLegendStopperSchedule, "mtext").Select(e => (string)e["text"]));
         }
 
         [Fact]

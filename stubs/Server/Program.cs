@@ -15,6 +15,8 @@ namespace Server
     {
         static string strDataFolder;
         static JObject joRecords;
+        // Ids whose last sign-in succeeded; only they are granted ERP access.
+        static readonly System.Collections.Generic.HashSet<string> setSignedIn = new System.Collections.Generic.HashSet<string>();
         static readonly string[] strArrTables = { "projects", "areas", "fixtures", "joints", "stoppers", "project_info" };
 
         static void Main(string[] args)
@@ -126,7 +128,7 @@ namespace Server
                 case "login": joReply = Login(joParam); break;
                 case "erp_access":
                     JObject joAcc = FindAccount((string)joParam["id"]);
-                    joReply = Reply(joAcc != null && (bool?)joAcc["erp"] == true ? "success" : "fail", "");
+                    joReply = Reply(joAcc != null && (bool?)joAcc["erp"] == true && setSignedIn.Contains((string)joAcc["id"]) ? "success" : "fail", "");
                     break;
                 case "version": joReply = Reply("success", (string)ReadJson("server.json")["version"] ?? ""); break;
                 case "records": joReply = joRecords; break;
@@ -161,7 +163,9 @@ namespace Server
         static JObject Login(JObject joParam)
         {
             JObject joAcc = FindAccount((string)joParam["id"]);
+            setSignedIn.Remove((string)joParam["id"] ?? "");
             if (joAcc == null || (string)joAcc["pw"] != (string)joParam["pw"]) return Reply("fail", "");
+            setSignedIn.Add((string)joAcc["id"]);
             return Reply("success", new JObject { ["user_name"] = joAcc["user_name"], ["company_name"] = joAcc["company_name"] });
         }
 
