@@ -120,9 +120,9 @@ namespace Elletro
 
                         InsertBlock(strBlockName, ptInsert, 0, Global.dLegendScaleRate);
                     }
-                    // The write-back uses the name after "(절연)" was removed. When that suffix was
-                    // present, this key differs from the key the entry was read under.
-                    dicFixtureLegendInfo[strBlockName] = stLor;
+                    // The write-back uses the key the entry was read under (an insulated table is
+                    // drawn with the plain block, but keeps its own entry).
+                    dicFixtureLegendInfo[stLor.strLegendTableName] = stLor;
 
                     bDrawIsNeccessary = true;
                 }
