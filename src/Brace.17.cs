@@ -417,14 +417,17 @@ namespace Elletro
         /// <summary>
         /// True when brace st stands at the bend that starts (bFront) or ends its run and so also
         /// supports the run on the other side: the run goes on over that bend and the engine gave
-        /// that end a 600-type distance, which the brace keeps.
+        /// that end a 600-type distance, which the brace keeps, or gave the brace its own 600-type
+        /// end (a longitudinal brace of arrangement 1, as CreateBraceInfluZoneVerOnly reads it).
         /// </summary>
         private bool IsCrossBrace(st_BRACE_SET_INFO st, List<st_LINE_INFO> listLine, bool bFront)
         {
             st_LINE_INFO stLine = listLine[st.nLineIdx];
             if (bFront)
-                return st.nLineIdx > 0 && !stLine.bStart && stLine.eStartDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptStart, st.pt3dBrace) <= stLine.dStartDist + 1;
-            return st.nLineIdx + 1 < listLine.Count && !stLine.bEnd && stLine.eEndDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptEnd, st.pt3dBrace) <= stLine.dEndDist + 1;
+                return st.nLineIdx > 0 && !stLine.bStart && (stLine.eStartDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptStart, st.pt3dBrace) <= stLine.dStartDist + 1
+                    || st.eStartDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptStart, st.pt3dBrace) <= st.dFrontDist + 1);
+            return st.nLineIdx + 1 < listLine.Count && !stLine.bEnd && (stLine.eEndDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptEnd, st.pt3dBrace) <= stLine.dEndDist + 1
+                || st.eEndDistType == e_DIST_TYPE.dt600 && GetLength(stLine.ptEnd, st.pt3dBrace) <= st.dBackDist + 1);
         }
 
         /// <summary>
@@ -468,6 +471,12 @@ namespace Elletro
             double dOffFrom, dOffTo;
             int nFrom = WalkUnitLines(listUnit, listLine[nLineFrom].nUnitLineFirstIdx, listLine[nLineFrom].nUnitLineEndIdx, dFrom, double.MaxValue, out dOffFrom, out pt);
             int nTo = WalkUnitLines(listUnit, listLine[nLineTo].nUnitLineFirstIdx, listLine[nLineTo].nUnitLineEndIdx, dTo, double.MaxValue, out dOffTo, out pt);
+            // A zone that starts at a joint starts on the next unit line.
+            if (nFrom < nTo && dOffFrom >= listUnit[nFrom].line.Length - 0.001)
+            {
+                nFrom++;
+                dOffFrom = 0;
+            }
             if (nFrom == nTo)
             {
                 Line line = listUnit[nFrom].line;

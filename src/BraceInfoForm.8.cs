@@ -183,6 +183,9 @@ namespace Elletro
                 for (int i = 0; i < listBrace.Count; i++)
                 {
                     st_BRACE_SET_INFO stBrace = listBrace[i];
+                    // A brace on a branch pipe has no zone (the drawing code gives it none).
+                    if (stBrace.bBranchBrace)
+                        continue;
                     st_INFLU_ZONE_INFO stZone = stBrace.stInfluZoneInfo;
                     if (bHor)
                     {

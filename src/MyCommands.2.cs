@@ -606,8 +606,8 @@ namespace Elletro
 
                     // If the legend already exists in the area, its position is reused and bExist
                     // is cleared. Its old quantity text is then deleted so that the new numbers do
-                    // not overlap the previous ones.
-                    if (IsExistBlock(objTmp.strLegendTableName, objTmp.strLegendTableName, areabb2d, out pt))	// 도면에 기존에 그려진 범례에 대해서 범례표를 그려줌
+                    // not overlap the previous ones. An insulated table is drawn with the plain block.
+                    if (IsExistBlock(strModBraceName, strModBraceName, areabb2d, out pt))	// 도면에 기존에 그려진 범례에 대해서 범례표를 그려줌
                     {
                         objTmp.ptLegendTablePos = pt;
                         objTmp.bExist = false;

@@ -52,7 +52,10 @@ namespace Elletro
                 // head point, both scaled. With scale 1, the third entry (nCnt 2) goes at X+13672,
                 // Y+3137.5.
                 Point3d ptInsert = new Point3d(ptTemp.X + (dX * nCnt * Global.dLegendScaleRate), ptTemp.Y + (3137.5 * Global.dLegendScaleRate), 0);
-                _myParent.InsertBlock(strBlockName, ptInsert, 0, Global.dLegendScaleRate, "");
+                // A table drawn before already holds the block there (on its own layer, as InsertBlock puts it).
+                BoundBlock2d bbInsert = new BoundBlock2d(new Point2d(ptInsert.X - 1, ptInsert.Y - 1), new Point2d(ptInsert.X + 1, ptInsert.Y + 1));
+                if (_myParent.GetBlockCount(bbInsert, strBlockName, strBlockName) == 0)
+                    _myParent.InsertBlock(strBlockName, ptInsert, 0, Global.dLegendScaleRate, "");
                 nCnt++;
             }
 

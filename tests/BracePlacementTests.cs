@@ -30,7 +30,7 @@ namespace Elletro.Tests
             Global.bCheckBounding = true;
             Global.strBraceType = "ZoneVer_L";
             Global.strBraceType2 = "ZoneVer_L4";
-            foreach (Form f in System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().ToList()) f.Dispose();
+            foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f is ReverseSetResultForm || f is BraceInfoForm).ToList()) f.Dispose();
         }
 
         static UserControl1 Open(string strName, string strExtra = "")
@@ -117,6 +117,53 @@ namespace Elletro.Tests
             var branches = Harness.Get<ListView>(form, "listView_branchLine").Items.Cast<ListViewItem>().Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(t => t.Text)));
             Assert.Equal(new[] { "가지 배관|25|5.00|주배관과 매치 실패" }, branches);
             Assert.Contains("횡-ZONE-001", Ents(jo, "mtext").Select(t => (string)t["text"]));
+        }
+
+        [Fact]
+        public void BraceInfoAfterReverseCalculationLeavesBranchBracesOut()
+        {
+            UserControl1 palette = Open("brace8", Brace("MS-4방향버팀대_50A", 2600, 5000) + Brace("MS-4방향버팀대_50A", 13400, 5000)
+                + ",{\"type\":\"polyline\",\"layer\":\"PB_25A\",\"points\":[[8000,5000],[8000,9000]]}" + Brace("MS-횡방향버팀대_25A", 8000, 6000) + Brace("MS-4방향버팀대_25A", 8000, 8000));
+            Click(palette, "btn_reverseSet");
+            Assert.Equal(2, Braces(palette).Count(b => b.bBranchBrace));
+            Harness.Get<Button>(palette, "btn_modifySetBrace").PerformClick();
+            Harness.NoHostError();
+            BraceInfoForm f = System.Windows.Forms.Application.OpenForms.OfType<BraceInfoForm>().Single();
+            // Only the main braces' zones are listed, each with its load.
+            var rows = Harness.Get<ListView>(f, "listView_horBrace").Items.Cast<ListViewItem>().Select(i => i.SubItems[7].Text + " " + i.SubItems[6].Text).ToList();
+            Assert.Equal(3, rows.Count);
+            Assert.All(rows, r => Assert.Matches("^MS-4방향버팀대_50A [0-9]+\\.[0-9]{2}$", r));
+        }
+
+        [Fact]
+        public void LongitudinalBraceAtABendGetsALateralZoneOnTheCrossingRun()
+        {
+            UserControl1 palette = Open("brace9", Brace("MS-횡방향버팀대_50A", 2600, 5000) + Brace("MS-종방향버팀대_50A", 2550, 5000) + Brace("MS-횡방향버팀대_50A", 13000, 5000)
+                + Brace("MS-종방향버팀대_50A", 13600, 5000) + Brace("MS-횡방향버팀대_32A", 14000, 9200));
+            Global.nArrangeBraceIdx = 1;
+            JObject jo = Click(palette, "btn_reverseSet");
+            // The longitudinal brace 400 before the bend supports the 32A pipe laterally: zone, label and dimensions split at the bend.
+            st_BRACE_SET_INFO st = Braces(palette).Single(b => b.pt3dBrace.X == 13600);
+            Assert.True(st.stInfluZoneInfo.bHorNextZone);
+            Assert.Contains("횡-ZONE-" + st.stInfluZoneInfo.nNextHorNo.ToString("000"), Ents(jo, "mtext").Select(t => (string)t["text"]));
+            var dims = Ents(jo, "aligneddimension").Select(d => string.Join(",", Pt(d["xline1"])) + ">" + string.Join(",", Pt(d["xline2"]))).ToList();
+            Assert.Contains("13600,5000>14000,5000", dims);
+            Assert.Contains("14000,5000>14000,7100", dims);
+        }
+
+        [Fact]
+        public void ZoneStartingAtASizeJointStartsOnTheNextPipe()
+        {
+            // An 80A pipe joining a 65A pipe at 12000; the four-way braces at 2600 and 21400 split their zones exactly at the joint.
+            UserControl1 palette = Harness.OpenPalette("brace10", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_80A\",\"points\":[[2000,5000],[12000,5000]]}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_65A\",\"points\":[[12000,5000],[30000,5000]]}" +
+                Brace("MS-4방향버팀대_80A", 2600, 5000) + Brace("MS-4방향버팀대_65A", 21400, 5000) + Brace("MS-4방향버팀대_65A", 29400, 5000) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            JObject jo = Click(palette, "btn_reverseSet");
+            var zones = Ents(jo, "polyline", l => l == Constants.strLayerVerInfluZone).Select(z => string.Join(",", Pt(z["points"][0])) + ">" + string.Join(",", Pt(z["points"][2])));
+            Assert.Equal(new[] { "2000,4700>12000,5300", "12000,4700>25400,5300", "25400,4700>30000,5300" }, zones);
         }
 
         [Fact]

@@ -231,8 +231,8 @@ namespace Elletro.Tests
             Click(palette, "btn_drawPumpRectangle", "6000,1000", "9000,2200");
             Click(palette, "btn_outputLegend");
             JObject jo = Saved("stopper21b");
-            // Both runs put the legend blocks above the table's head (20000,21425), not at the origin.
-            Assert.Equal(new[] { "20000,24562", "26836,24562" }, jo["entities"].Where(e => (string)e["block"] == Constants.strLayerLegendStopper).Select(Pt).Distinct().OrderBy(s => s));
+            // Both runs put the legend blocks above the table's head (20000,21425), not at the origin, each block once.
+            Assert.Equal(new[] { "20000,24562", "26836,24562" }, jo["entities"].Where(e => (string)e["block"] == Constants.strLayerLegendStopper).Select(Pt).OrderBy(s => s));
             Assert.Contains("P-2", Ents(jo, Constants.strLayerLegendStopperSchedule, "mtext").Select(e => (string)e["text"]));
         }
 
