@@ -508,13 +508,22 @@ namespace Elletro
                         // 영향 구역 번호 고정 거리 방식
                         if (bVerInfluNext)
                         {
-                            // pt3d is built but not used in this branch. The next label is placed
-                            // from the brace point, the same way as the first label.
+                            // When the current label was placed, the next label follows its stored
+                            // point by one label width. Otherwise it is placed from the brace point,
+                            // the same way as the first label.
                             Point3d pt3d = new Point3d(stBrace.stInfluZoneInfo.pt3dHorInfluZoneText.X,
                                 stBrace.stInfluZoneInfo.pt3dHorInfluZoneText.Y, stBrace.pt3dBrace.Z);
-                            dDown = GetSettingPosition(dTextAngle - DegreeToRadian(90), dVerInfluZonfet * Global.dInfluZoneNumScale,
+                            if (bHorInfluCur)
+                            {
+                                dDown = GetSettingPosition(dTextAngle,
+                                     dHoriInfluZonfetWidth * Global.dInfluZoneNumScale, pt3d, e_BRACE_TERMINAL_POSITION.start);
+                            }
+                            else
+                            {
+                                dDown = GetSettingPosition(dTextAngle - DegreeToRadian(90), dVerInfluZonfet * Global.dInfluZoneNumScale,
                                      stBrace.pt3dBrace, e_BRACE_TERMINAL_POSITION.start);
-                            dDown = GetSettingPosition(dTextAngle, dInfluZoneFixStartDist * Global.dInfluZoneNumScale, dDown, e_BRACE_TERMINAL_POSITION.start);
+                                dDown = GetSettingPosition(dTextAngle, dInfluZoneFixStartDist * Global.dInfluZoneNumScale, dDown, e_BRACE_TERMINAL_POSITION.start);
+                            }
 
                             stBrace.stInfluZoneInfo.pt3dVerInfluNextZoneText = dDown;
                             CreateMText(dDown, dTextAngle, strText, Constants.dInfluZoneNumberTextHeight * Global.dInfluZoneNumScale);
