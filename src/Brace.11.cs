@@ -416,9 +416,9 @@ namespace Elletro
                             for (int nTemp2 = nLineStart; nTemp2 <= listBrace[nBraceCount].nUnitLineIdx; nTemp2++)
                             {
                                 // The Count check comes first so the nTemp2 + 1 index is never
-                                // read past the end of the list. On the last unit line of the
-                                // outline this forces the final dimension to the brace.
-                                if (nTemp2 + 1 >= listTotUnitLine.Count || (
+                                // read past the end of the list. On the brace's own unit line
+                                // this forces the final dimension to the brace.
+                                if (nTemp2 + 1 >= listTotUnitLine.Count || nTemp2 == listBrace[nBraceCount].nUnitLineIdx || (
                                     !CompareToRadian(listTotUnitLine[nTemp2].line.Angle, listTotUnitLine[nTemp2 + 1].line.Angle) ||
                                     !IsEqualToPoint(listTotUnitLine[nTemp2].line.EndPoint, listTotUnitLine[nTemp2 + 1].line.StartPoint))) // 추가 조건(코너부)
                                 {

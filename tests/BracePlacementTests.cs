@@ -185,6 +185,23 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void DimensionOfABraceOfAnotherTypeStartsAtItsRunStart()
+        {
+            // A straight 50A run going on into a 25A pipe, lateral braces at both ends and longitudinal ones inside them.
+            UserControl1 palette = Harness.OpenPalette("brace12", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[12000,5000]]}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_25A\",\"points\":[[12000,5000],[20000,5000]]}" +
+                Brace("MS-횡방향버팀대_50A", 2600, 5000) + Brace("MS-종방향버팀대_50A", 3000, 5000) +
+                Brace("MS-종방향버팀대_25A", 19000, 5000) + Brace("MS-횡방향버팀대_25A", 19400, 5000) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Global.nArrangeBraceIdx = 1;
+            JObject jo = Click(palette, "btn_reverseSet");
+            var dims = Ents(jo, "aligneddimension").Select(d => string.Join(",", Pt(d["xline1"])) + ">" + string.Join(",", Pt(d["xline2"])));
+            Assert.Contains("2000,5000>3000,5000", dims);
+        }
+
+        [Fact]
         public void NearSymbolAtAnEndKeepsTheBraceCloserThanAnOpenEnd()
         {
             // A lone straight 50A pipe 30000 long with a near symbol at its far end and none at its start.
