@@ -296,7 +296,7 @@ namespace Elletro
                                             {
                                                 CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, listTotUnitLine[j].line.StartPoint, "",
                                                     listTotUnitLine[j].line.Angle);
-                                                ptStart = listTotUnitLine[j].line.EndPoint;
+                                                ptStart = listTotUnitLine[j].line.StartPoint;
                                             }
                                         }
                                         CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, ptEnd, "",
@@ -408,16 +408,15 @@ namespace Elletro
                                 else if ((nEndIdx - nStartIdx) < 0)
                                 {
                                     ptStart = listTotUnitLine[nStartIdx].line.EndPoint;
-                                    // This reverse branch ends at the left mid of the next zone,
-                                    // not of the previous zone.
-                                    ptEnd = new Point3d(listTotBraceSetInfo[i].stInfluZoneInfo.stVerInfluNextZone.ptLeftMid.X, listTotBraceSetInfo[i].stInfluZoneInfo.stVerInfluNextZone.ptLeftMid.Y, 0);
+                                    // This reverse branch ends at the left mid of the previous zone.
+                                    ptEnd = new Point3d(listTotBraceSetInfo[i].stInfluZoneInfo.stVerInfluPrevZone.ptLeftMid.X, listTotBraceSetInfo[i].stInfluZoneInfo.stVerInfluPrevZone.ptLeftMid.Y, 0);
                                     for (int j = nStartIdx; j > nEndIdx; j--)//역방항
                                     {
                                         if (!CompareToRadian(listTotUnitLine[j].line.Angle, listTotUnitLine[j - 1].line.Angle))
                                         {
                                             CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, listTotUnitLine[j].line.StartPoint, "",
                                                 listTotUnitLine[j].line.Angle);
-                                            ptStart = listTotUnitLine[j].line.EndPoint;
+                                            ptStart = listTotUnitLine[j].line.StartPoint;
                                         }
                                     }
                                     CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, ptEnd, "",
@@ -648,7 +647,7 @@ namespace Elletro
                                             {
                                                 CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, listTotUnitLine[j].line.StartPoint, "",
                                                     listTotUnitLine[j].line.Angle);
-                                                ptStart = listTotUnitLine[j].line.EndPoint;
+                                                ptStart = listTotUnitLine[j].line.StartPoint;
                                             }
                                         }
                                         CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, ptEnd, "",
@@ -722,7 +721,7 @@ namespace Elletro
                                         {
                                             CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, listTotUnitLine[j].line.StartPoint, "",
                                                 listTotUnitLine[j].line.Angle);
-                                            ptStart = listTotUnitLine[j].line.EndPoint;
+                                            ptStart = listTotUnitLine[j].line.StartPoint;
                                         }
                                     }
                                     CreateDimension(e_DIM_TYPE.VerticalDim, ptStart, ptEnd, "",
