@@ -2475,7 +2475,7 @@ namespace Elletro
                         // over as a whole and counted by their total length.
                         while ((int)Math.Round(dBackDist, 2) > (int)Math.Round(dNextLineDist, 2))
                         {
-                            if (nNextLineIdx < listLocalLineInfo.Count)
+                            if (nNextLineIdx + 1 < listLocalLineInfo.Count)
                             {
                                 nNextLineIdx++;
                                 double dLength = listLocalLineInfo[nNextLineIdx].dLength;
@@ -2490,6 +2490,8 @@ namespace Elletro
                                 dNextLineDist += dLength;
                                 nULineEndIdx = listLocalLineInfo[nNextLineIdx].nUnitLineEndIdx;
                             }
+                            else
+                                break;
                         }
 
                         // A short end piece after the covered lines is folded in when the covered
@@ -3521,7 +3523,7 @@ namespace Elletro
                                 {
                                     if (i == nULineFirstIdx)
                                     {
-                                        dStartDist2 = dFrontDist;
+                                        dStartDist2 = listAllUnitLine[i].line.Length;
                                         dTotDist = dStartDist2;
                                         dAngle1 = listAllUnitLine[i].line.Angle;
                                     }
