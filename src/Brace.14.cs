@@ -93,15 +93,6 @@ namespace Elletro
                     MessageBox.Show("상쇄 배관에는 버팀대를 설치 할수 없습니다!", Constants.strProgramName);
                     return;
                 }
-                // The previous brace's back gap shrinks by dDist only when it is a normal spacing.
-                // A dt600 or dt0 end gap is fixed and is not carried over.
-                if (nSelIdx > 0 && list[nSelIdx - 1].eEndDistType == e_DIST_TYPE.dtNormal)
-                {
-                    st_BRACE_SET_INFO value = default(st_BRACE_SET_INFO);
-                    value = list[nSelIdx - 1];
-                    value.dBackDist -= dDist;
-                    list[nSelIdx - 1] = value;
-                }
                 st_BRACE_SET_INFO value2 = default(st_BRACE_SET_INFO);
                 value2 = list[nSelIdx];
                 value2.dFrontDist -= dDist;
@@ -149,6 +140,15 @@ namespace Elletro
                 value2.pt3dBrace = GetSettingPosition(angle, pfV, startPoint);
                 value2.strBraceName = GetBraceDir(list3[unitLineIndex].strLayer, value2.eBraceType, angle, out value2.dBraceAngle, out value2.strCaliber);
                 list[nSelIdx] = value2;
+                // The previous brace's back gap shrinks by dDist only when it is a normal spacing.
+                // A dt600 or dt0 end gap is fixed and is not carried over.
+                if (nSelIdx > 0 && list[nSelIdx - 1].eEndDistType == e_DIST_TYPE.dtNormal)
+                {
+                    st_BRACE_SET_INFO value = default(st_BRACE_SET_INFO);
+                    value = list[nSelIdx - 1];
+                    value.dBackDist -= dDist;
+                    list[nSelIdx - 1] = value;
+                }
                 // The next brace's front gap grows by dDist only when both sides of that gap are
                 // normal spacing. This mirrors the previous-brace update so the two gaps keep
                 // their sum.
@@ -174,13 +174,6 @@ namespace Elletro
                 {
                     MessageBox.Show("상쇄 배관에는 버팀대를 설치 할수 없습니다!", Constants.strProgramName);
                     return;
-                }
-                if (nSelIdx > 0 && list[nSelIdx - 1].eEndDistType == e_DIST_TYPE.dtNormal)
-                {
-                    st_BRACE_SET_INFO value4 = default(st_BRACE_SET_INFO);
-                    value4 = list[nSelIdx - 1];
-                    value4.dBackDist += dDist;
-                    list[nSelIdx - 1] = value4;
                 }
                 st_BRACE_SET_INFO value5 = default(st_BRACE_SET_INFO);
                 value5 = list[nSelIdx];
@@ -224,6 +217,13 @@ namespace Elletro
                 value5.pt3dBrace = GetSettingPosition(angle2, pfV2, startPoint2);
                 value5.strBraceName = GetBraceDir(list3[unitLineIndex2].strLayer, value5.eBraceType, angle2, out value5.dBraceAngle, out value5.strCaliber);
                 list[nSelIdx] = value5;
+                if (nSelIdx > 0 && list[nSelIdx - 1].eEndDistType == e_DIST_TYPE.dtNormal)
+                {
+                    st_BRACE_SET_INFO value4 = default(st_BRACE_SET_INFO);
+                    value4 = list[nSelIdx - 1];
+                    value4.dBackDist += dDist;
+                    list[nSelIdx - 1] = value4;
+                }
                 if (list[nSelIdx].eEndDistType == e_DIST_TYPE.dtNormal && nSelIdx + 1 < list.Count)
                 {
                     st_BRACE_SET_INFO value6 = default(st_BRACE_SET_INFO);
@@ -336,6 +336,7 @@ namespace Elletro
                     num3 = list2[num].dOffsetTotLength;
                 }
                 st_LINE_INFO value2 = list2[num];
+                st_BRACE_SET_INFO value3 = default(st_BRACE_SET_INFO);
                 value2.nBraceCnt++;
                 value2.nRealBraceCnt++;
                 // If the target line already has braces, this brace becomes its last one. Its
@@ -343,10 +344,9 @@ namespace Elletro
                 // list2[num], the value before the increment.
                 if (list2[num].nRealBraceCnt > 0)
                 {
-                    st_BRACE_SET_INFO value3 = list[nSelIdx - 1];
+                    value3 = list[nSelIdx - 1];
                     value3.bLineLastBrace = false;
                     value3.dBackDist -= dNearDist;
-                    list[nSelIdx - 1] = value3;
                     value.eStartDistType = e_DIST_TYPE.dtNormal;
                     value.dFrontDist = value3.dBackDist;
                 }
@@ -433,6 +433,10 @@ namespace Elletro
                 }
                 // The list and line records are written only after the unit-line lookup has
                 // succeeded. An early return therefore changes nothing.
+                if (list2[num].nRealBraceCnt > 0)
+                {
+                    list[nSelIdx - 1] = value3;
+                }
                 list[nSelIdx] = value;
                 list2[nLineIdx] = value4;
                 list2[num] = value2;
@@ -641,6 +645,7 @@ namespace Elletro
                     MessageBox.Show("상쇄 배관에는 버팀대를 설치 할수 없습니다!", Constants.strProgramName);
                     return;
                 }
+                int nSharedPrevIdx = -1;
                 if (nSelIdx > 0)
                 {
                     int prevBraceIdx = GetPrevBraceIdx(list[nSelIdx].eBraceType, list[nSelIdx].nIdx);
@@ -657,10 +662,7 @@ namespace Elletro
                     }
                     if (flag)
                     {
-                        st_BRACE_SET_INFO value = default(st_BRACE_SET_INFO);
-                        value = list[prevBraceIdx];
-                        value.dBackDist -= dDist;
-                        list[prevBraceIdx] = value;
+                        nSharedPrevIdx = prevBraceIdx;
                     }
                 }
                 st_BRACE_SET_INFO value2 = default(st_BRACE_SET_INFO);
@@ -700,6 +702,12 @@ namespace Elletro
                 value2.pt3dBrace = GetSettingPosition(angle, pfV, startPoint);
                 value2.strBraceName = GetBraceDir(list3[unitLineIndex].strLayer, value2.eBraceType, angle, out value2.dBraceAngle, out value2.strCaliber);
                 list[nSelIdx] = value2;
+                if (nSharedPrevIdx > -1)
+                {
+                    st_BRACE_SET_INFO value = list[nSharedPrevIdx];
+                    value.dBackDist -= dDist;
+                    list[nSharedPrevIdx] = value;
+                }
                 if (list[nSelIdx].eEndDistType == e_DIST_TYPE.dtNormal)
                 {
                     int nextBraceIdx = GetNextBraceIdx(list[nSelIdx].eBraceType, list[nSelIdx].nIdx);
@@ -733,26 +741,6 @@ namespace Elletro
                 {
                     MessageBox.Show("상쇄 배관에는 버팀대를 설치 할수 없습니다!", Constants.strProgramName);
                     return;
-                }
-                if (nSelIdx > 0)
-                {
-                    int prevBraceIdx2 = GetPrevBraceIdx(list[nSelIdx].eBraceType, list[nSelIdx].nIdx);
-                    bool flag3 = false;
-                    if (prevBraceIdx2 > -1 && list[prevBraceIdx2].eBraceType == e_BRACE_TYPE.HorizontalBrace && list[prevBraceIdx2].eEndDistType == e_DIST_TYPE.dtNormal)
-                    {
-                        flag3 = true;
-                    }
-                    else if (prevBraceIdx2 > -1 && list[prevBraceIdx2].eBraceType == e_BRACE_TYPE.VerticalBrace && !list[prevBraceIdx2].bVerticalEnd)
-                    {
-                        flag3 = true;
-                    }
-                    if (flag3)
-                    {
-                        st_BRACE_SET_INFO value4 = default(st_BRACE_SET_INFO);
-                        value4 = list[prevBraceIdx2];
-                        value4.dBackDist += dDist;
-                        list[prevBraceIdx2] = value4;
-                    }
                 }
                 st_BRACE_SET_INFO value5 = default(st_BRACE_SET_INFO);
                 value5 = list[nSelIdx];
@@ -791,6 +779,26 @@ namespace Elletro
                 value5.pt3dBrace = GetSettingPosition(angle2, pfV2, startPoint2);
                 value5.strBraceName = GetBraceDir(list3[unitLineIndex2].strLayer, value5.eBraceType, angle2, out value5.dBraceAngle, out value5.strCaliber);
                 list[nSelIdx] = value5;
+                if (nSelIdx > 0)
+                {
+                    int prevBraceIdx2 = GetPrevBraceIdx(list[nSelIdx].eBraceType, list[nSelIdx].nIdx);
+                    bool flag3 = false;
+                    if (prevBraceIdx2 > -1 && list[prevBraceIdx2].eBraceType == e_BRACE_TYPE.HorizontalBrace && list[prevBraceIdx2].eEndDistType == e_DIST_TYPE.dtNormal)
+                    {
+                        flag3 = true;
+                    }
+                    else if (prevBraceIdx2 > -1 && list[prevBraceIdx2].eBraceType == e_BRACE_TYPE.VerticalBrace && !list[prevBraceIdx2].bVerticalEnd)
+                    {
+                        flag3 = true;
+                    }
+                    if (flag3)
+                    {
+                        st_BRACE_SET_INFO value4 = default(st_BRACE_SET_INFO);
+                        value4 = list[prevBraceIdx2];
+                        value4.dBackDist += dDist;
+                        list[prevBraceIdx2] = value4;
+                    }
+                }
                 if (list[nSelIdx].eEndDistType == e_DIST_TYPE.dtNormal)
                 {
                     int nextBraceIdx2 = GetNextBraceIdx(list[nSelIdx].eBraceType, list[nSelIdx].nIdx);

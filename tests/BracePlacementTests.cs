@@ -202,6 +202,23 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void MoveRefusedOffThePipeLeavesTheGapsAsTheyWere()
+        {
+            UserControl1 palette = Harness.OpenPalette("brace13", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[32000,5000]]}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Click(palette, "btn_setBrace");
+            Func<string> gaps = () => string.Join(" ", Braces(palette).Select(b => b.dFrontDist + "/" + b.dBackDist));
+            string strBefore = gaps();
+            foreach (e_DIRECTION eDir in new[] { e_DIRECTION.Back, e_DIRECTION.Front })
+            {
+                palette.MoveBrace("A", 1, eDir, 50000, true);
+                Assert.Equal(strBefore, gaps());
+            }
+        }
+
+        [Fact]
         public void NearSymbolAtAnEndKeepsTheBraceCloserThanAnOpenEnd()
         {
             // A lone straight 50A pipe 30000 long with a near symbol at its far end and none at its start.
