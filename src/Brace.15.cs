@@ -105,10 +105,16 @@ namespace Elletro
             {
                 if (lineInfo.listCrossLineBraceInfo != null)
                 {                    
-                    // nCrossLineBraceIdx comes from the candidate. It was set only when the
-                    // brace's point matched an entry in the source line's cross list during the
-                    // search.
-                    lineInfo.listCrossLineBraceInfo.RemoveAt(moveLine.nCrossLineBraceIdx);
+                    // The entry to remove is the one whose point matches the brace's point in the
+                    // source line's cross list.
+                    for (int k = 0; k < lineInfo.listCrossLineBraceInfo.Count; k++)
+                    {
+                        if (IsEqualToPoint(braceInfo.pt3dBrace, lineInfo.listCrossLineBraceInfo[k].ptBrace, 0) == true)
+                        {
+                            lineInfo.listCrossLineBraceInfo.RemoveAt(k);
+                            break;
+                        }
+                    }
                 }
             }
             // Both counts drop by one for the removed brace. They must change before the start and
@@ -406,7 +412,8 @@ namespace Elletro
                     }
                 }
             }
-            else if (listBrace[nSelIdx].eEndDistType == e_DIST_TYPE.dt600)
+            else if (listBrace[nSelIdx].eEndDistType == e_DIST_TYPE.dt600
+                && listTotLineInfo[nSelLineIdx].bEnd == false)
             {
                 // An end-side 600 brace leans on the next line. On an offset run the walk goes
                 // ahead until the line marked bOffsetNextLine is found, which ends the run.
@@ -456,6 +463,7 @@ namespace Elletro
                 nFront = listBrace[nSelIdx].nCrossLineIdx;
                 if (listTotLineInfo[nFront].bOffsetPrevLine == true)
                 {
+                    nRealLineIdx = nFront;
                     while (listTotLineInfo[++nRealLineIdx].bOffsetNextLine == false) ;
 
                     nFront = nRealLineIdx;
@@ -560,9 +568,8 @@ namespace Elletro
                             }
                             moveLine.dDist = dNearDist;
                             moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nRight].ptStart, e_BRACE_TERMINAL_POSITION.start);
-                            // Records which cross-list entry belongs to this brace, matched by
-                            // position, so MoveOKVerOnly can remove that same entry from the
-                            // source line.
+                            // Records the unit line of the cross-list entry that belongs to this
+                            // brace, matched by position.
                             if (listTotLineInfo[nSelLineIdx].listCrossLineBraceInfo != null)
                             {
                                 for (int j = 0; j < listTotLineInfo[nSelLineIdx].listCrossLineBraceInfo.Count; j++)
