@@ -40,7 +40,7 @@ namespace Elletro
 
                 st_LINE_INFO stLineInfo = new st_LINE_INFO();
                 stLineInfo.strAreaName = Global.strLocation;
-                stLineInfo.nLineIdx = i;
+                stLineInfo.nLineIdx = listLineInfo.Count;
                 stLineInfo.dLength = dLineLength;
                 stLineInfo.ptStart = ptStart;
                 stLineInfo.ptEnd = ptEnd;
@@ -54,8 +54,8 @@ namespace Elletro
                 // prefix and the first "A"; for example "XXX50A..." gives 50. A name with "A" at
                 // position 3 or less makes Substring throw or fails the conversion.
                 int nCaliberIdx = strLayer.IndexOf("A");
-                // Runs whose first layer has no "A" are skipped entirely, so nLineIdx keeps the
-                // listLine index while listLineInfo positions can then drift from it.
+                // Runs whose first layer has no "A" are skipped entirely, so nLineIdx follows
+                // positions in listLineInfo, not i.
                 if (nCaliberIdx >= 0)
                 {
                     stLineInfo.nStartCaliber = Convert.ToInt32(strLayer.Substring(3, nCaliberIdx - 3));
@@ -65,7 +65,7 @@ namespace Elletro
 
                     // The very first run always opens a chain, so it is tested against valve and
                     // near points at its start only.
-                    if (i == 0)
+                    if (listLineInfo.Count == 0)
                     {
                         stLineInfo.bStart = true;
                         foreach (Point3d pt in listValvePt)
@@ -96,7 +96,7 @@ namespace Elletro
                             prevLineInfo.bEnd = true;
                             // st_LINE_INFO is a value type here, so every change to a copy has to
                             // be written back into the list to stick.
-                            listLineInfo[i - 1] = prevLineInfo;
+                            listLineInfo[listLineInfo.Count - 1] = prevLineInfo;
                             foreach (Point3d pt in listValvePt)
                             {
                                 if (IsEqualToPoint(ptStart, pt, 0))
@@ -119,7 +119,7 @@ namespace Elletro
                                 if (IsEqualToPoint(prevLineInfo.ptEnd, pt, 0))
                                 {
                                     prevLineInfo.bValveEnd = true;
-                                    listLineInfo[i - 1] = prevLineInfo;
+                                    listLineInfo[listLineInfo.Count - 1] = prevLineInfo;
                                     break;
                                 }
                             }
@@ -129,7 +129,7 @@ namespace Elletro
                                 if (IsEqualToPoint(prevLineInfo.ptEnd, pt, 0))
                                 {
                                     prevLineInfo.bNearEnd = true;
-                                    listLineInfo[i - 1] = prevLineInfo;
+                                    listLineInfo[listLineInfo.Count - 1] = prevLineInfo;
                                     break;
                                 }
                             }
@@ -143,7 +143,7 @@ namespace Elletro
                                 {
                                     stLineInfo.bStart = true;
                                     prevLineInfo.bEnd = true;
-                                    listLineInfo[i - 1] = prevLineInfo;
+                                    listLineInfo[listLineInfo.Count - 1] = prevLineInfo;
                                     break;
                                 }
                             }
@@ -163,9 +163,10 @@ namespace Elletro
                             {
                                 prevLineInfo.dStartDist = Global.dValveDist;
                             }
-                            // This write-back assumes i > 0; a single short run that is not a
-                            // start cannot reach here, since run 0 is always a start.
-                            listLineInfo[i - 1] = prevLineInfo;
+                            // This write-back assumes an earlier run was kept; a single short run
+                            // that is not a start cannot reach here, since the first kept run is
+                            // always a start.
+                            listLineInfo[listLineInfo.Count - 1] = prevLineInfo;
                         }
 
                         foreach (Point3d pt in listValvePt)
@@ -2130,6 +2131,7 @@ namespace Elletro
                         else if (stLineInfo.nRealBraceCnt > 0)
                         {
                             st_BRACE_SET_INFO stBraceInfo = listTempMatchedBrace[nBraceStartIdx];
+                            stLineInfo.nVerBraceCnt = stBraceInfo.eBraceType == e_BRACE_TYPE.VerticalBrace ? 1 : 0;
                             stBraceInfo.bLineLastBrace = true;
                             stBraceInfo.dBackDist = dLineLength - stBraceInfo.dFrontDist;
                             // Runs under 6000 need only the one support: it is classed as center
@@ -2346,7 +2348,8 @@ namespace Elletro
 
                         //치수선 뒤 브레이스가 있고 Four일 경우 앞쪽 치수선의 뒤쪽 브레이스 길이 FOUR시작점이 600이면 치수선 정보는 Module로 변경해준다.
                         if (lastLineIdx > -1 && listTempMatchedBrace[nBraceStartIdx].eBraceType == e_BRACE_TYPE.FourWayBrace
-                            && listTempMatchedBrace[nBraceStartIdx].eStartDistType == e_DIST_TYPE.dt600 && !bLineStart)
+                            && listTempMatchedBrace[nBraceStartIdx].eStartDistType == e_DIST_TYPE.dt600 && !bLineStart
+                            && listLineInfo[lastLineIdx].nRealBraceCnt > 0)
                         {
                             for (int k = listLineInfo[lastLineIdx].nBraceEndIdx; k >= listLineInfo[lastLineIdx].nBraceStartIdx; k--)
                             {

@@ -120,6 +120,21 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void BracelessRunBeforeANearFourWayBraceLeavesOtherRunsAlone()
+        {
+            // A 50A pipe with two bends: a lateral brace on the first run, none on the second, four-way braces on the third.
+            UserControl1 palette = Harness.OpenPalette("brace14", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[7000,5000],[7000,15000],[20000,15000]]}" +
+                Brace("MS-횡방향버팀대_50A", 4500, 5000) + Brace("MS-4방향버팀대_50A", 7400, 15000) + Brace("MS-4방향버팀대_50A", 19400, 15000) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Click(palette, "btn_reverseSet");
+            Assert.Equal(e_DIST_TYPE.dtCenter, Braces(palette).Single(b => b.pt3dBrace.X == 4500).eEndDistType);
+            ReverseSetResultForm form = System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().Single();
+            Assert.DoesNotContain(Harness.Get<ListView>(form, "listView_line").Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(t => t.Text.Contains("끝 인접")));
+        }
+
+        [Fact]
         public void BraceInfoAfterReverseCalculationLeavesBranchBracesOut()
         {
             UserControl1 palette = Open("brace8", Brace("MS-4방향버팀대_50A", 2600, 5000) + Brace("MS-4방향버팀대_50A", 13400, 5000)
