@@ -59,7 +59,7 @@ namespace Elletro
                 st_LINE_INFO stLineInfo = new st_LINE_INFO()
                 {
                     strAreaName = Global.strLocation,   // 블록 이름(구역)
-                    nLineIdx = i,                       // 라인 번호(루프 시 순서대로)
+                    nLineIdx = listLineInfo.Count,      // 라인 번호(루프 시 순서대로)
                     dLength = dLength,                  // 전체 길이
                     ptStart = ptStart,
                     ptEnd = ptEnd,
@@ -83,7 +83,7 @@ namespace Elletro
                     // The first run always opens a piece of pipe. Only its start can meet a valve
                     // or expansion point here; its end is checked when the next run breaks or at
                     // the last run.
-                    if (i == 0)
+                    if (listLineInfo.Count == 0)
                     {
                         stLineInfo.bStart = true;
                         foreach (var ptValve in listValvePt)
@@ -114,8 +114,8 @@ namespace Elletro
                             stLineInfo.bStart = true;
                             stLineInfoPrev.bEnd = true;
                             // Entries in listLineInfo are edited through a copy, so every change
-                            // to the previous run is stored back at i - 1.
-                            listLineInfo[i - 1] = stLineInfoPrev;
+                            // to the previous run is stored back at its own index.
+                            listLineInfo[listLineInfo.Count - 1] = stLineInfoPrev;
 
                             foreach (var ptValve in listValvePt)
                             {
@@ -144,7 +144,7 @@ namespace Elletro
                                 if (IsEqualToPoint(stLineInfoPrev.ptEnd, ptValve))
                                 {
                                     stLineInfoPrev.bValveEnd = true;
-                                    listLineInfo[i - 1] = stLineInfoPrev;
+                                    listLineInfo[listLineInfo.Count - 1] = stLineInfoPrev;
                                     break;
                                 }
                             }
@@ -154,7 +154,7 @@ namespace Elletro
                                 if (IsEqualToPoint(stLineInfoPrev.ptEnd, ptNear))
                                 {
                                     stLineInfoPrev.bNearEnd = true;
-                                    listLineInfo[i - 1] = stLineInfoPrev;
+                                    listLineInfo[listLineInfo.Count - 1] = stLineInfoPrev;
                                     break;
                                 }
                             }
@@ -170,7 +170,7 @@ namespace Elletro
                                 {
                                     stLineInfo.bStart = true;
                                     stLineInfoPrev.bEnd = true;
-                                    listLineInfo[i - 1] = stLineInfoPrev;
+                                    listLineInfo[listLineInfo.Count - 1] = stLineInfoPrev;
                                     break;
                                 }
                             }
@@ -196,7 +196,7 @@ namespace Elletro
                             }
                             // The previous entry is written back even when nothing changed, which
                             // leaves it as it was.
-                            listLineInfo[i - 1] = stLineInfoPrev;                            
+                            listLineInfo[listLineInfo.Count - 1] = stLineInfoPrev;
                         }                            
 
                         foreach (var ptValve in listValvePt)
@@ -244,7 +244,7 @@ namespace Elletro
                     // through nUnitLineFirstIdx + n - 1.
                     stLineInfo.nUnitLineEndIdx = nUnitLineIdx - 1;
                     // The stored entry must be current before stLineInfoPrev is copied from it,
-                    // because later iterations edit stLineInfoPrev and write it back to i - 1.
+                    // because later iterations edit stLineInfoPrev and write it back to the last entry.
                     listLineInfo.Add(stLineInfo);
 
                     stLineInfoPrev = stLineInfo;
@@ -1062,7 +1062,7 @@ namespace Elletro
 
                         // Braces are renumbered in place: horizontals first, then verticals, both
                         // within the run's range. Later lookups depend on this order when they
-                        // take the last entry of the range, or count back by nVerBraceCnt.
+                        // take the last entry of the range, or skip forward by nHorBraceCnt.
                         for (int j = 0; j < listHorTemp.Count; j++)
                         {
                             st_BRACE_SET_INFO stBraceInfoTemp = listHorTemp[j];
@@ -1599,7 +1599,7 @@ namespace Elletro
 
                         if (listLineInfo[nEnd].nVerBraceCnt > 0)
                         {
-                            int nIdx = listLineInfo[nEnd].nBraceEndIdx - listLineInfo[nEnd].nVerBraceCnt;
+                            int nIdx = listLineInfo[nEnd].nBraceStartIdx + listLineInfo[nEnd].nHorBraceCnt;
                             if (listTotBrace[nIdx].eBraceType == e_BRACE_TYPE.VerticalBrace)
                             {
                                 if (listTotBrace[nIdx].eStartDistType == e_DIST_TYPE.dt600)

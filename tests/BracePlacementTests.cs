@@ -135,6 +135,23 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void LongitudinalBraceNearTheStartOfTheNextRunIsFound()
+        {
+            // A 50A pipe turning north at 14000; the next run's longitudinal brace sits 400 past the bend.
+            UserControl1 palette = Harness.OpenPalette("brace15", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[14000,5000],[14000,19000]]}" +
+                Brace("MS-횡방향버팀대_50A", 2600, 5000) + Brace("MS-횡방향버팀대_50A", 8000, 5000) + Brace("MS-횡방향버팀대_50A", 14000, 8000) + Brace("MS-횡방향버팀대_50A", 14000, 18500) +
+                Brace("MS-종방향버팀대_50A", 2500, 5000) + Brace("MS-종방향버팀대_50A", 14000, 5400) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Global.nArrangeBraceIdx = 1;
+            Click(palette, "btn_reverseSet");
+            ReverseSetResultForm form = System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().Single();
+            ListViewItem row = Assert.Single(Harness.Get<ListView>(form, "listView_line").Items.Cast<ListViewItem>());
+            Assert.Contains(row.SubItems.Cast<ListViewItem.ListViewSubItem>(), t => t.Text.StartsWith("시작 인접"));
+        }
+
+        [Fact]
         public void BraceInfoAfterReverseCalculationLeavesBranchBracesOut()
         {
             UserControl1 palette = Open("brace8", Brace("MS-4방향버팀대_50A", 2600, 5000) + Brace("MS-4방향버팀대_50A", 13400, 5000)
