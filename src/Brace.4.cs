@@ -80,7 +80,7 @@ namespace Elletro
                 {
                     dTotLength += line.Length;
 
-                    string strLayer = firstline.Layer;
+                    string strLayer = line.Layer;
 
                     // The caliber is the text between index 3 and the first "A" of the layer name.
                     // For a layer "abc65A", Substring(3, 2) gives 65. If the "A" sits before index
@@ -88,8 +88,8 @@ namespace Elletro
                     int nIdx = strLayer.IndexOf("A");
                     if (nIdx >= 0)
                     {
-                        // The value is read from firstline on every pass of this loop, so the
-                        // maximum found is the first line's caliber.
+                        // The value is read from each unit line in turn, so the maximum found
+                        // is the largest caliber of the run.
                         int nLayerValue = Convert.ToInt32(strLayer.Substring(3, nIdx -3));
 
                         if(nLayerValue > nMaxLayer)
@@ -98,6 +98,8 @@ namespace Elletro
                             nMaxLayerIdx = nUnitLineIdxCnt;
                         }
                     }
+
+                    nUnitLineIdxCnt++;
                 }
 
                 st_LINE_INFO lineinfo = new st_LINE_INFO();
@@ -1469,9 +1471,9 @@ namespace Elletro
 
                                         if (lineinfoNext.bValveEnd || lineinfoNext.bNearEnd)
                                         {
-                                            // The clearance chosen here depends on this line's
-                                            // bValveEnd, not lineinfoNext's.
-                                            lineinfoNext.dEndDist = lineinfo.bValveEnd ? Global.dValveDist : Global.dNearDist;
+                                            // The clearance chosen here depends on lineinfoNext's
+                                            // bValveEnd.
+                                            lineinfoNext.dEndDist = lineinfoNext.bValveEnd ? Global.dValveDist : Global.dNearDist;
                                             lineinfoNext.eEndDistType = e_DIST_TYPE.dt600;
                                         }
 
