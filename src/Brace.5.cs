@@ -35,7 +35,7 @@ namespace Elletro
             }
 
             // Holds the previous run's info across iterations. It is a struct, so each change must
-            // be written back into listLineInfo[i - 1] to take effect.
+            // be written back into the last entry of listLineInfo to take effect.
             st_LINE_INFO stPrevLineInfo = new st_LINE_INFO();
 
             // Running index into listUnitLine over all runs. Each run's nUnitLineFirstIdx and
@@ -94,7 +94,7 @@ namespace Elletro
                 st_LINE_INFO stLineInfo = new st_LINE_INFO();
 
                 stLineInfo.strAreaName = Global.strLocation;
-                stLineInfo.nLineIdx = i;
+                stLineInfo.nLineIdx = listLineInfo.Count;
                 stLineInfo.dLength = dLineLength;
                 stLineInfo.ptStart = ptLVStart;
                 stLineInfo.ptEnd = ptLVEnd;
@@ -106,8 +106,7 @@ namespace Elletro
                 string strLVAcadLayer = lineFront.Layer;
                 int nIdx = strLVAcadLayer.IndexOf("A");
                 // A run whose first layer has no "A" is skipped entirely. It gets no line info and
-                // no unit lines, so later indices (nLineIdx = i) no longer match positions in
-                // listLineInfo.
+                // no unit lines, so nLineIdx follows positions in listLineInfo, not i.
                 if (nIdx >= 0)
                 {
                     stLineInfo.nStartCaliber = Convert.ToInt32(strLVAcadLayer.Substring(3, nIdx - 3));
@@ -121,7 +120,7 @@ namespace Elletro
                     // The first run always starts a branch. Its default start distance is the
                     // horizontal distance (dt1800), overridden below by a valve or near point at
                     // its start.
-                    if (i == 0)
+                    if (listLineInfo.Count == 0)
                     {
                         stLineInfo.bStart = true;
                         stLineInfo.dStartDist = Global.dHorDist;
@@ -180,7 +179,7 @@ namespace Elletro
                             stLineInfo.bStart = true;
 
                             stPrevLineInfo.bEnd = true;
-                            listLineInfo[i - 1] = stPrevLineInfo;
+                            listLineInfo[listLineInfo.Count - 1] = stPrevLineInfo;
                             // A closed previous run of exception length or less that was not
                             // itself a branch start is too short to carry its own end brace. The
                             // end distance moves to the run before it, or is cleared when that run
@@ -235,7 +234,7 @@ namespace Elletro
                                 stPrevLineInfo.bValveEnd = true;
                                 stPrevLineInfo.dEndDist = Global.dValveDist;
                                 stPrevLineInfo.eEndDistType = e_DIST_TYPE.dt600;
-                                listLineInfo[i - 1] = stPrevLineInfo;
+                                listLineInfo[listLineInfo.Count - 1] = stPrevLineInfo;
                                 break;
                             }
 
@@ -247,7 +246,7 @@ namespace Elletro
                                 stPrevLineInfo.bNearEnd = true;
                                 stPrevLineInfo.dEndDist = Global.dNearDist;
                                 stPrevLineInfo.eEndDistType = e_DIST_TYPE.dt600;
-                                listLineInfo[i - 1] = stPrevLineInfo;
+                                listLineInfo[listLineInfo.Count - 1] = stPrevLineInfo;
                                 break;
                             }
 
@@ -302,7 +301,7 @@ namespace Elletro
 
                                 stLineInfo.bStart = true;
                                 stPrevLineInfo.bEnd = true;
-                                listLineInfo[i - 1] = stPrevLineInfo;
+                                listLineInfo[listLineInfo.Count - 1] = stPrevLineInfo;
                                 if ((int)stPrevLineInfo.dLength > Constants.nExceptLength)
                                 {
                                     break;
@@ -348,7 +347,7 @@ namespace Elletro
                                     stPrevLineInfo.eEndDistType = e_DIST_TYPE.dt1800;
                                 }
 
-                                listLineInfo[i - 1] = stPrevLineInfo;
+                                listLineInfo[listLineInfo.Count - 1] = stPrevLineInfo;
                             }
                         }
                         else
@@ -2769,6 +2768,7 @@ namespace Elletro
                         }
 
                         nBraceCnt = 0;
+                        nRealBraceCnt = 0;
                         int nBraceCntOffset = 0;
                         double dClampLength = dLineLength;
                         // valve dist만큼을 빼고 계산처리
