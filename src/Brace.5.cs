@@ -60,19 +60,20 @@ namespace Elletro
 
                 // total line length
                 double dLineLength = 0.0;
-                int nCaliberIdx = 0;
+                int nCaliberIdx = -1;
                 // The run length is the sum of all its segment lengths, so it follows bends rather
                 // than the straight start-to-end distance.
                 foreach (ZwSoft.ZwCAD.DatabaseServices.Line line in DBObj)
                 { 
                     dLineLength += line.Length;
+                    nCaliberIdx++;
 
                     #region 최대 관경 index
                     // The caliber is read from the layer name between index 3 and the first "A".
                     // For example, a layer whose 4th to 6th characters are "100" followed by "A"
-                    // gives 100. Every pass reads lineFront.Layer, so all segments compare the
-                    // same value and nMaxCaliberIdx ends at 0, or at -1 when the name has no "A".
-                    string strLayerName = lineFront.Layer;
+                    // gives 100. Each pass reads the current segment's layer; nMaxCaliberIdx
+                    // stays -1 when no name has an "A".
+                    string strLayerName = line.Layer;
                     int idx = strLayerName.IndexOf("A");
 
                     if (idx < 0)

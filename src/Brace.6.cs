@@ -55,9 +55,8 @@ namespace Elletro
                 foreach (Line line in collection)
                 {
                     totalLength += line.Length;
-                    // The caliber is read from firstLine's layer on every pass of this loop, not
-                    // from the current line's layer.
-                    var strLayer = firstLine.Layer;
+                    // The caliber is read from the current line's layer on every pass of this loop.
+                    var strLayer = line.Layer;
                     // If the layer has no "A", this block is skipped and nMaxCaliberIdx stays -1.
                     var nIdx = strLayer.IndexOf("A");
                     if (nIdx >= 0)
@@ -71,6 +70,7 @@ namespace Elletro
                             nMaxCaliberIdx = nUnitIdx;
                         }
                     }
+                    nUnitIdx++;
                 }
                 st_LINE_INFO stLineInfo = new st_LINE_INFO();
                 stLineInfo.strAreaName = Global.strLocation;
@@ -1286,6 +1286,7 @@ namespace Elletro
                                         }
 
                                         var bCross = false;
+                                        var bCrossFront = false;
 
                                         var infoCross = new st_CROSSLINE_INFO();
                                         infoCross.ptCrossLine = stThisLineInfo.ptStart;
@@ -1322,6 +1323,7 @@ namespace Elletro
                                                 if (stLineInfo.listCrossLineInfo[0].dDistFromStart > Global.dHorMaxLength && (infoCross.dDistFromStart <= Global.dHorMaxLength || !bNextNearBrace))
                                                 {
                                                     bCross = true;
+                                                    bCrossFront = true;
                                                     stLineInfo.listCrossLineInfo.Insert(0, infoCross);
                                                     stLineInfo.listCrossLineAllInfo.Insert(0, infoCross);
                                                 }
@@ -1357,11 +1359,12 @@ namespace Elletro
                                                 stThisLineInfo.dDistFromCrossLineEnd = dDistTo;
                                                 listLineInfo[i] = stThisLineInfo;
 
-                                                // The accepted tee is the last entry in the list.
+                                                // The accepted tee is the first entry when it was
+                                                // inserted at the front, otherwise the last entry.
                                                 // The list is a reference shared with the stored
                                                 // entry, so updating it in place updates the stored
                                                 // entry as well.
-                                                var tTemp = listLineInfo[j].listCrossLineInfo.Count - 1;
+                                                var tTemp = bCrossFront ? 0 : listLineInfo[j].listCrossLineInfo.Count - 1;
                                                 infoCross.bBraceExist = true;
                                                 listLineInfo[j].listCrossLineInfo[tTemp] = infoCross;
 
@@ -1896,6 +1899,7 @@ namespace Elletro
                                         }
 
                                         var bCross = false;
+                                        var bCrossFront = false;
                                         var infoCross = new st_CROSSLINE_INFO();
                                         infoCross.ptCrossLine = stThisLineInfo.ptEnd;
                                         infoCross.dDistFromStart = dDistFrom;
@@ -1921,11 +1925,12 @@ namespace Elletro
                                             // which the start side does not do.
                                             stLineInfo.listCrossLineAllInfo.Add(infoCross);
                                             var size = stLineInfo.listCrossLineInfo.Count - 1;
-                                            if (stLineInfo.listCrossLineInfo[0].dDistFromStart > infoCross.dDistFromStart)
+                                            if (size >= 0 && stLineInfo.listCrossLineInfo[0].dDistFromStart > infoCross.dDistFromStart)
                                             {
                                                 if (stLineInfo.listCrossLineInfo[0].dDistFromStart > Global.dHorMaxLength && infoCross.dDistFromStart <= Global.dHorMaxLength)
                                                 {
                                                     bCross = true;
+                                                    bCrossFront = true;
                                                     stLineInfo.listCrossLineInfo.Insert(0, infoCross);
                                                 }
                                             }
@@ -1933,11 +1938,12 @@ namespace Elletro
                                             // Both ends are checked. A tee can be accepted as the
                                             // new nearest-to-start tee and as the nearest-to-end
                                             // tee.
-                                            if (stLineInfo.listCrossLineInfo[size].dDistFromEnd > infoCross.dDistFromEnd)
+                                            if (size < 0 || stLineInfo.listCrossLineInfo[size].dDistFromEnd > infoCross.dDistFromEnd)
                                             {
-                                                if (stLineInfo.listCrossLineInfo[size].dDistFromEnd > Global.dHorMaxLength && infoCross.dDistFromEnd <= Global.dHorMaxLength)
+                                                if (size < 0 || (stLineInfo.listCrossLineInfo[size].dDistFromEnd > Global.dHorMaxLength && infoCross.dDistFromEnd <= Global.dHorMaxLength))
                                                 {
                                                     bCross = true;
+                                                    bCrossFront = false;
                                                     stLineInfo.listCrossLineInfo.Add(infoCross);
                                                 }
                                             }
@@ -1961,7 +1967,7 @@ namespace Elletro
                                                     stThisLineInfo.dDistFromCrossLineEnd = dDistTo;
                                                     listLineInfo[i] = stThisLineInfo;
 
-                                                    var tTemp = listLineInfo[j].listCrossLineInfo.Count - 1;
+                                                    var tTemp = bCrossFront ? 0 : listLineInfo[j].listCrossLineInfo.Count - 1;
                                                     infoCross.bBraceExist = true;
                                                     listLineInfo[j].listCrossLineInfo[tTemp] = infoCross;
 
@@ -2280,7 +2286,7 @@ namespace Elletro
                                                         else
                                                         {
                                                             dDist = dDistCheck2 - 150;
-                                                            stCrossLineBrace1.nCrossLineIdx2 = stCrossLineBrace1.nCrossLineIdx;
+                                                            stCrossLineBrace1.nCrossLineIdx2 = stCrossLineInfo.nBiteLineIdx;
                                                         }
 
                                                         if ((int)dDist < 150)
@@ -2288,8 +2294,8 @@ namespace Elletro
                                                             if ((int)dDistCheck1 >= (int)dDistCheck2)
                                                             {
                                                                 dDist = dDistCheck1 + 150;
-                                                                stCrossLineBrace1.nCrossLineIdx = stCrossLineInfo.nBiteLineIdx;
                                                                 stCrossLineBrace1.nCrossLineIdx2 = stCrossLineBrace1.nCrossLineIdx;
+                                                                stCrossLineBrace1.nCrossLineIdx = stCrossLineInfo.nBiteLineIdx;
                                                             }
                                                             else
                                                             {
@@ -2304,8 +2310,8 @@ namespace Elletro
                                                         if ((int)dDistCheck1 <= (int)dDistCheck2)
                                                         {
                                                             dDist = dDistCheck2 + 150;
-                                                            stCrossLineBrace1.nCrossLineIdx = stCrossLineInfo.nBiteLineIdx;
                                                             stCrossLineBrace1.nCrossLineIdx2 = stCrossLineBrace1.nCrossLineIdx;
+                                                            stCrossLineBrace1.nCrossLineIdx = stCrossLineInfo.nBiteLineIdx;
                                                         }
                                                         else
                                                         {
@@ -2317,8 +2323,8 @@ namespace Elletro
                                                             if ((int)dDistCheck1 >= (int)dDistCheck2)
                                                             {
                                                                 dDist = dDistCheck2 - 150;
-                                                                stCrossLineBrace1.nCrossLineIdx = stCrossLineInfo.nBiteLineIdx;
                                                                 stCrossLineBrace1.nCrossLineIdx2 = stCrossLineBrace1.nCrossLineIdx;
+                                                                stCrossLineBrace1.nCrossLineIdx = stCrossLineInfo.nBiteLineIdx;
                                                             }
                                                             else
                                                             {
@@ -3028,7 +3034,7 @@ namespace Elletro
                                                 {
                                                     if ((int)listCrossLineInfo[l].dDistFromStart < (int)dCrossLineDistFromStart)
                                                     {
-                                                        dDist1 = (stLineInfoTemp.dDistFromCrossLineStart - listCrossLineInfo[l].dDistFromStart) / 2 + 0.001;
+                                                        dDist1 = (dCrossLineDistFromStart - listCrossLineInfo[l].dDistFromStart) / 2 + 0.001;
                                                         break;
                                                     }
                                                 }
@@ -3079,7 +3085,7 @@ namespace Elletro
                                                 {
                                                     if ((int)listCrossLineInfo[l].dDistFromEnd < (int)dCrossLineDistFromEnd)
                                                     {
-                                                        dDist2 = (stLineInfoTemp.dDistFromCrossLineEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + 0.001;
+                                                        dDist2 = (dCrossLineDistFromEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + 0.001;
                                                         break;
                                                     }
                                                 }
@@ -3209,9 +3215,10 @@ namespace Elletro
                                     else
                                         nDist1 = listCrossLineInfo[listCrossLineInfo.Count - 1].dDistFromEnd / 2 + 0.001;
                                     // A braced tee within dHorMaxLength already covers this span,
-                                    // so the brace is skipped. The h index is not consumed.
+                                    // so the brace is skipped and the next cross brace is taken.
                                     if ((int)nDist1 <= (int)Global.dHorMaxLength)
                                     {
+                                        nCrossIdx2++;
                                         continue;
                                     }
                                 }

@@ -216,6 +216,23 @@ namespace Elletro.Tests
             Assert.Equal(new[] { 50, 25, 32 }, units.Select(u => u.nCaliber));
         }
 
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void RunCalibreIsTheLargestOfItsPipes(int nArrange)
+        {
+            // A straight run: 25A for 4000, then 50A for 8000.
+            UserControl1 palette = Harness.OpenPalette("brace11_" + nArrange, "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"line\",\"layer\":\"PP_25A\",\"start\":[2000,5000],\"end\":[6000,5000]}," +
+                "{\"type\":\"line\",\"layer\":\"PP_50A\",\"start\":[6000,5000],\"end\":[14000,5000]}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Global.nArrangeBraceIdx = nArrange;
+            Click(palette, "btn_setBrace");
+            st_LINE_INFO line = Dic<Dictionary<string, List<st_LINE_INFO>>>(palette, "DicTotLineInfo")["A"].Single();
+            Assert.Equal("50 1", line.nUnitLineMaxCaliber + " " + line.nUnitLineMaxCaliberIdx);
+        }
+
         [Fact]
         public void DimensionOfABraceOfAnotherTypeStartsAtItsRunStart()
         {
