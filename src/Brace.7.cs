@@ -168,10 +168,15 @@ namespace Elletro
 							dInterval = Global.IntCeiling((dTotalLength - dStartDist - dEndDist) / nSegCnt, -2);
 						}
 						// One extra segment is always added, and the interval is then recomputed
-						// over the full length. Example: 12000 with 3 braces becomes 3 segments,
-						// an interval of 4000, and 4 braces.
+						// over the full length, or over the inner span when bReCal is set.
+						// Example: 12000 with 3 braces becomes 3 segments, an interval of 4000,
+						// and 4 braces.
 						nSegCnt++;
-						if (nSegCnt > 1)
+						if (bReCal)
+						{
+							dInterval = Global.IntCeiling((dTotalLength - dStartDist - dEndDist) / nSegCnt, -2);
+						}
+						else if (nSegCnt > 1)
 						{
 							dInterval = Global.IntCeiling(dTotalLength / nSegCnt, -2);
 						}
@@ -1085,9 +1090,9 @@ namespace Elletro
 										listBrace[stBrace.nIdx - 1] = stPrevBrace;
 									}
 								}
-								// The point is computed from dStartDist, not dPos, so every brace
-								// of this run is drawn at the start offset on its unit line.
-								stBrace.pt3dBrace = GetSettingPosition(dAngle, dStartDist, pt3dStart, e_BRACE_TERMINAL_POSITION.start);
+								// The point is computed from the brace's own position on its unit
+								// line.
+								stBrace.pt3dBrace = GetSettingPosition(dAngle, dUnitPos, pt3dStart, e_BRACE_TERMINAL_POSITION.start);
 								stBrace.strBraceName = GetBraceDir(line.Layer, stBrace.eBraceType, dAngle, out stBrace.dBraceAngle, out stBrace.strCaliber);
 								listBrace.Insert(stBrace.nIdx, stBrace);
 								stLineInfo.nRealBraceCnt++;
@@ -1103,7 +1108,7 @@ namespace Elletro
 							stBrace.nIdx = nBraceStartIdx;
 							if (bValveStart || bNearStart)
 							{
-								dStartDist = Global.dValveDist;
+								dStartDist = (bValveStart ? Global.dValveDist : Global.dNearDist);
 								eStartDistType = e_DIST_TYPE.dt600;
 								dEndDist = 0.0;
 								eEndDistType = e_DIST_TYPE.dt0;
@@ -1375,9 +1380,8 @@ namespace Elletro
 						stBrace.bVerticalStart = (stBrace.bVerticalEnd = true);
 						stBrace.pt3dBrace = GetSettingPosition(dAngle, dPos, pt3dStart, e_BRACE_TERMINAL_POSITION.start);
 						stBrace.strBraceName = GetBraceDir(line.Layer, stBrace.eBraceType, dAngle, out stBrace.dBraceAngle, out stBrace.strCaliber);
-						// The insert index is the end of the area list, not nBraceStartIdx, so
-						// this brace is appended after all others.
-						stBrace.nIdx = listBrace.Count;
+						// The insert index is nBraceStartIdx, the start of this run's slice.
+						stBrace.nIdx = nBraceStartIdx;
 						stLineInfo.nBraceCnt = (stLineInfo.nRealBraceCnt = 1);
 						stLineInfo.nBraceEndIdx = (stLineInfo.nBraceStartIdx = nBraceStartIdx);
 						listBrace.Insert(stBrace.nIdx, stBrace);
