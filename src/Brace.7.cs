@@ -1102,9 +1102,7 @@ namespace Elletro
 						else
 						{
 							st_BRACE_SET_INFO stBrace = default(st_BRACE_SET_INFO);
-							// The area name comes from Global.strLocation here, not from
-							// strAreaName.
-							stBrace.strAreaName = Global.strLocation;
+							stBrace.strAreaName = strAreaName;
 							stBrace.nIdx = nBraceStartIdx;
 							if (bValveStart || bNearStart)
 							{
@@ -1296,7 +1294,7 @@ namespace Elletro
 					else
 					{
 						st_BRACE_SET_INFO stBrace = default(st_BRACE_SET_INFO);
-						stBrace.strAreaName = Global.strLocation;
+						stBrace.strAreaName = strAreaName;
 						stBrace.nIdx = nBraceStartIdx;
 						int nLineIdx = i;
 						if (stLineInfo.bOffsetNextLine)

@@ -835,7 +835,7 @@ namespace Elletro
                                 for (int j = 0; j < nPosCnt; j++)
                                 {
                                     st_BRACE_SET_INFO stBrace = new st_BRACE_SET_INFO();
-                                    stBrace.strAreaName = Global.strLocation;
+                                    stBrace.strAreaName = strAreaName;
 
                                     bool bSkip = false;
                                     if (bValveStart || bNearStart)
