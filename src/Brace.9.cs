@@ -47,9 +47,10 @@ namespace Elletro
             // below. For an offset group it is moved to the group's last line, so only lines after
             // the whole group are shifted.
             int nChangeStartIdx = nDestLineIdx;
+            int nBraceShift = 0;
 
             // Only the destination line is recomputed; every other line either keeps its record or
-            // has its brace start and end indices shifted by one.
+            // has its brace start and end indices shifted by the change in the run's brace count.
             for (int i = 0; i < listTotLineInfo.Count; i++)
             {
                 st_LINE_INFO stLineInfo = listTotLineInfo[i];
@@ -100,12 +101,11 @@ namespace Elletro
                     {
                         int j = 0;
 
-                        // The loop header's j-- and the --j in the body both decrement, so each
-                        // pass steps back two indices and reads the line just below the current j.
-                        // Index 0 is never read, because the loop stops when j reaches 0.
-                        for (j = i; j > 0; j--)
+                        // Each pass steps back one index, starting from the line just below i and
+                        // going down to index 0.
+                        for (j = i - 1; j >= 0; j--)
                         {
-                            st_LINE_INFO stPrevLineInfo = listTotLineInfo[--j];
+                            st_LINE_INFO stPrevLineInfo = listTotLineInfo[j];
 
                             if (stPrevLineInfo.bOffsetPrevLine == true)
                             {
@@ -219,6 +219,10 @@ namespace Elletro
 
                         // After the loop, j is the index of the group's opening line, or 0 if no
                         // opening line was found.
+                        if (j < 0)
+                        {
+                            j = 0;
+                        }
                         st_LINE_INFO stStartLineInfo = listTotLineInfo[j];
 
                         stStartLineInfo.dStartDist = dFrontDist;
@@ -712,13 +716,12 @@ namespace Elletro
                                         {
                                             for (int n = listCrossLine.Count - 1; n >= 0; n--)
                                             {
-                                                // The comparison uses the start-side distance
-                                                // possibly taken from the group's opening line. The
-                                                // subtraction uses the destination line's own value,
-                                                // so the two can differ for offset groups.
+                                                // The comparison and the subtraction both use the
+                                                // start-side distance possibly taken from the
+                                                // group's opening line.
                                                 if ((int)listCrossLine[n].dDistFromStart < (int)dDistFromCrossLineStart)
                                                 {
-                                                    dInterCrossFrontDist = (stLineInfo.dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + 0.001;
+                                                    dInterCrossFrontDist = (dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + 0.001;
                                                     break;
                                                 }
                                             }
@@ -773,7 +776,7 @@ namespace Elletro
                                             {
                                                 if ((int)listCrossLine[n].dDistFromEnd < (int)dDistFromCrossLineEnd)
                                                 {
-                                                    dInterCrossBackDist = (stLineInfo.dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + 0.001;
+                                                    dInterCrossBackDist = (dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + 0.001;
                                                     break;
                                                 }
                                             }
@@ -958,15 +961,14 @@ namespace Elletro
                                 }
 
                                 // A half-distance over the limit jumps to the halving step.
-                                // Otherwise continue skips this brace entirely: nothing is
-                                // inserted, and nInterCrossIdx is not advanced.
+                                // Otherwise the crossing pipe's braced crossings already cover
+                                // the span: this brace is skipped and the next one is taken.
                                 if ((int)dFarChangeDist > (int)Global.dHorMaxLength)
                                 {
                                     goto goLoop;
                                 }
 
-                                // Because nInterCrossIdx is not incremented on this path, the next
-                                // pass of the loop handles the same crossing brace again.
+                                nInterCrossIdx++;
                                 continue;
                             }
 
@@ -979,11 +981,10 @@ namespace Elletro
                                 dFarChangeDist = dLineLength;
                             }
 
-                            // This tests stBraceInfo.dFrontDist, which is still 0 for a new brace
-                            // here, so the halving below only runs if something set it earlier.
+                            // A far distance still over the limit is halved once more.
                             goLoop:
                             //U와 U사이에 UNIT이 그려져서 수평관에수직직관이 붙는 경우
-                            if ((int)stBraceInfo.dFrontDist > (int)Global.dHorMaxLength)
+                            if ((int)dFarChangeDist > (int)Global.dHorMaxLength)
                             {
                                 dFarChangeDist = dFarChangeDist / 2.0 + 0.001;
                             }
@@ -1441,9 +1442,10 @@ namespace Elletro
 
                         double dBraceDist = dCalcedDist;
 
-                        // The brace is indexed by its slot j in the plan, so skipped slots leave
-                        // gaps. The final pass renumbers every brace by its position in the list.
-                        stBraceInfo.nIdx = nStartChangeIdx + j;
+                        // The brace is indexed by the number of braces already placed in this run,
+                        // so skipped slots leave no gaps. The final pass renumbers every brace by
+                        // its position in the list.
+                        stBraceInfo.nIdx = nStartChangeIdx + nRealBraceCnt;
                         stBraceInfo.nHorBraceIdx = stBraceInfo.nIdx + 1;
 
                         // Converts the distance along the line into a unit line index and a
@@ -1470,18 +1472,18 @@ namespace Elletro
                             stBraceInfo.strBraceName = GetBraceDir(listTotUnitLine[nUnitLineIdx].strLayer
                                 , stBraceInfo.eBraceType, dFirstAngle, out stBraceInfo.dBraceAngle, out stBraceInfo.strCaliber);
 
-                            // Insert at nIdx keeps the run's braces contiguous. A gap from an
-                            // earlier skipped slot can make nIdx larger than the list count, and
-                            // Insert then throws.
+                            // Insert at nIdx keeps the run's braces contiguous.
                             listTotBrace.Insert(stBraceInfo.nIdx, stBraceInfo);
 
                             nRealBraceCnt++;
                         }
                     }
                     
-                    // When no brace was placed, the record keeps its old count and range, even
-                    // though those braces were removed above.
-                    if (nRealBraceCnt > 0)
+                    nBraceShift = nRealBraceCnt - nOldTotBraceCnt;
+
+                    // The record is updated whenever the run had or gains braces; with none
+                    // placed, its range becomes empty.
+                    if (nRealBraceCnt > 0 || nOldTotBraceCnt > 0)
                     {
                         stOffsetNextLineInfo.nRealBraceCnt = nRealBraceCnt;
                         stOffsetNextLineInfo.nBraceCnt = nCalcBraceCnt;
@@ -1494,12 +1496,12 @@ namespace Elletro
                 }
                 else
                 {
-                    // Lines after the changed run move back by one slot. The shift is one
-                    // regardless of how many braces the run gained or lost.
+                    // Lines after the changed run shift by the number of braces the run gained
+                    // or lost.
                     if (i > nChangeStartIdx && stLineInfo.nBraceCnt > 0)
                     {
-                        stLineInfo.nBraceStartIdx++;
-                        stLineInfo.nBraceEndIdx++;
+                        stLineInfo.nBraceStartIdx += nBraceShift;
+                        stLineInfo.nBraceEndIdx += nBraceShift;
 
                         listTotLineInfo[i] = stLineInfo;
                     }
@@ -1523,7 +1525,7 @@ namespace Elletro
                 stBraceInfo.stInfluZoneInfo = new st_INFLU_ZONE_INFO();
 
                 // A change of line index marks the previous brace as the last brace of its line.
-                // The very last brace in the list is never flagged by this pass.
+                // The very last brace in the list is flagged after the loop.
                 if (nPrevLineInfoIdx != stBraceInfo.nLineIdx && (i - 1) > -1)
                 {
                     st_BRACE_SET_INFO stPrevBraceInfo = listTotBrace[i - 1];
@@ -1547,6 +1549,13 @@ namespace Elletro
                 nPrevLineInfoIdx = stBraceInfo.nLineIdx;
 
                 listTotBrace[i] = stBraceInfo;
+            }
+
+            if (listTotBrace.Count > 0)
+            {
+                st_BRACE_SET_INFO stLastBraceInfo = listTotBrace[listTotBrace.Count - 1];
+                stLastBraceInfo.bLineLastBrace = true;
+                listTotBrace[listTotBrace.Count - 1] = stLastBraceInfo;
             }
 
             // With braces left, the list is stored back under the area name; otherwise the area's
