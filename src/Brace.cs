@@ -2032,6 +2032,8 @@ namespace Elletro
 
                                                 nTempIdx++;
                                             }
+                                            bEnd = listTotLine[nTempIdx].bEnd;
+                                            ptEnd = listTotLine[nTempIdx].ptEnd;
                                             //마지막까지 추가
                                             if (listTotLine[nTempIdx].listCrossLineAllInfo != null)
                                             {
@@ -2370,11 +2372,11 @@ namespace Elletro
                                                         // as half the gap.
                                                         if ((int)listBraceCheck1[pp].dDistFromStart < (int)dDistFromCrossLineStart)
                                                         {
-                                                            dBackDist1 = ((stAllLineInfo.dDistFromCrossLineStart - listBraceCheck1[pp].dDistFromStart) / 2.0 + 0.01);
+                                                            dBackDist1 = ((dDistFromCrossLineStart - listBraceCheck1[pp].dDistFromStart) / 2.0 + 0.01);
                                                         }
                                                         else if ((int)listBraceCheck1[pp].dDistFromEnd < (int)dDistFromCrossLineEnd)
                                                         {
-                                                            dBackDist2 = ((stAllLineInfo.dDistFromCrossLineEnd - listBraceCheck1[pp].dDistFromEnd) / 2.0 + 0.01);
+                                                            dBackDist2 = ((dDistFromCrossLineEnd - listBraceCheck1[pp].dDistFromEnd) / 2.0 + 0.01);
                                                         }
                                                     }
                                                 }
@@ -3585,6 +3587,8 @@ namespace Elletro
                                     stBrace.eStartDistType = e_DIST_TYPE.dtNormal;
                                     stBrace.eEndDistType = e_DIST_TYPE.dtNormal;
 
+                                    if ((int)stCrossBrace.dDist != 0)
+                                    {
                                     int nCrossUnitLineStartIdx2 = stCrossBrace.nCrossLineIdx;
                                     st_LINE_INFO stCrossLine = listTotLine[nCrossUnitLineStartIdx2];
 
@@ -3662,9 +3666,8 @@ namespace Elletro
                                     //아래 4way 구간에 걸린 브레이스가 하나라도 있는 경우 브레이스의 크로스라인의 위치로 계산
                                     int nCrossDist = (int)Math.Abs(GetLength(stCrossBrace.ptBrace, stCrossBrace.ptCrossLine));
 
-                                    // A position of 0 means the brace coincides with the crossing
-                                    // or none was found. The crossing side then takes the computed
-                                    // spacing.
+                                    // A position of 0 means the brace coincides with the crossing.
+                                    // The crossing side then takes the computed spacing.
                                     if ((int)stCrossBrace.eCrossLinePosition == 0)
                                     {
                                         //20240124 dHor에 따라 위치 를 임시저장, 최종값은 채울라인 브레이스 해당 교차선의 값을 기준으로 함.
@@ -3744,6 +3747,7 @@ namespace Elletro
 
                                     stBrace.ptCrossPoint = stCrossBrace.ptCrossLine;
                                     stBrace.bCrossPointStart = stCrossBrace.bCrossPointStart;
+                                    }
                                 }
                             }
 
