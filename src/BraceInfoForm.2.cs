@@ -649,7 +649,6 @@ namespace Elletro
                 if (quakeCal.strAllowLoad == "해당 없음")
                 {
                     quakeCal.strUseAllowLoadJudg = "해당 없음";
-                    bTemp = true;
                 }
                 else if (quakeCal.strAllowLoad != null && quakeCal.strAllowLoad != "")
                 {
@@ -956,9 +955,9 @@ namespace Elletro
                 // 콘크리트 + copy 인 경우 계산 불가
                 if (this.txt_combinLoad.Text == "입력확인")
                 {
-                    this.txt_combinLoadJudg.Text = this.txt_combinLoad.Text + " > " + dHorQuake.ToString();
-                    this.lbl_combinLoadJudg.Text = "사용 가능";
-                    this.lbl_combinLoadJudg.ForeColor = Color.LawnGreen;
+                    this.txt_combinLoadJudg.Text = this.txt_combinLoad.Text;
+                    this.lbl_combinLoadJudg.Text = "사용 불가";
+                    this.lbl_combinLoadJudg.ForeColor = Color.OrangeRed;
                 }
                 else if (this.txt_combinLoad.Text == "")
                 {

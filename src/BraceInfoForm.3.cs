@@ -223,11 +223,9 @@ namespace Elletro
             // 복합응력 판정
             if (txt_combinLoad.Text == "입력확인")
             {
-                // The text "입력확인" counts as usable without any numeric compare, and it is written
-                // into the result as "입력확인 > load".
-                txt_combinLoadJudg.Text             = txt_combinLoad.Text + " > " + dHorQuakeLoad.ToString();
-                lbl_combinLoadJudg.Text             = "사용 가능";
-                lbl_combinLoadJudg.ForeColor        = Color.LawnGreen;
+                txt_combinLoadJudg.Text             = txt_combinLoad.Text;
+                lbl_combinLoadJudg.Text             = "사용 불가";
+                lbl_combinLoadJudg.ForeColor        = Color.OrangeRed;
             }
             else if (txt_combinLoad.Text == "")
             {

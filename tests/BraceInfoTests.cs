@@ -325,6 +325,25 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void RatedLoadFailureStaysWhenTheAllowedLoadDoesNotApply()
+        {
+            BraceInfoForm f = Open("bi17");
+            f.Close();
+            SetCpTop(5);
+            Harness.Get<Button>(MyCommands._myPalette, "btn_modifySetBrace").PerformClick();
+            f = Application.OpenForms.OfType<BraceInfoForm>().Single(x => x.Visible);
+            Select(Ver(f), 0);
+            Choose(f, "cmb_anchorStandard", "M16(85mm)");
+            Choose(f, "cmb_supportFixtureType", "KS D 3562 #40 20A");
+            Choose(f, "cmb_supportFixtureLength", "양방향");
+            Ver(f).Items[0].Checked = true;
+            Click(f, "btn_apply");
+            st_BRACE_QUAKE_CAL_INFO info = Cal(f, false)["A_종-ZONE-001"];
+            Assert.Equal("해당 없음 사용 가능 사용 불가", info.strUseAllowLoadJudg + " " + info.strUseCombinLoadJudg + " " + info.strUseRatedLoadJudg);
+            Assert.Equal("X", Ver(f).Items[0].SubItems[4].Text);
+        }
+
+        [Fact]
         public void AnchorWithoutLoadDataMakesTheBraceUnusable()
         {
             BraceInfoForm f = Open("bi14");
