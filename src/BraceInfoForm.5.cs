@@ -495,6 +495,46 @@ namespace Elletro
                                     _parent.Calculate = false;
                                     return;
                                 }
+
+                                if (_dicTotHorBraceQuakeCal.ContainsKey(strLocationKey) == true)
+                                {
+                                    var aryQuakeCal = _dicTotHorBraceQuakeCal[strLocationKey];
+
+                                    foreach (var quakeCalInfo in aryQuakeCal.Values)
+                                    {
+                                        string keyValue = quakeCalInfo.strLocation + @"_" + quakeCalInfo.strInfluZoneNumber;
+
+                                        dicHorBraceQuakeCal.Add(keyValue, quakeCalInfo);
+
+                                        if (quakeCalInfo.strUseAllowLoadJudg == "사용 불가" ||
+                                            quakeCalInfo.strUseCombinLoadJudg == "사용 불가" ||
+                                            quakeCalInfo.strUseMaxAllowLoadJudg == "사용 불가" ||
+                                            quakeCalInfo.strUseRatedLoadJudg == "사용 불가")
+                                        {
+                                            bUse = false;
+                                        }
+                                    }
+                                }
+
+                                if (_dicTotVerBraceQuakeCal.ContainsKey(strLocationKey) == true)
+                                {
+                                    var aryQuakeCal = _dicTotVerBraceQuakeCal[strLocationKey];
+
+                                    foreach (var quakeCalInfo in aryQuakeCal.Values)
+                                    {
+                                        string keyValue = quakeCalInfo.strLocation + @"_" + quakeCalInfo.strInfluZoneNumber;
+
+                                        dicVerBraceQuakeCal.Add(keyValue, quakeCalInfo);
+
+                                        if (quakeCalInfo.strUseAllowLoadJudg == "사용 불가" ||
+                                            quakeCalInfo.strUseCombinLoadJudg == "사용 불가" ||
+                                            quakeCalInfo.strUseMaxAllowLoadJudg == "사용 불가" ||
+                                            quakeCalInfo.strUseRatedLoadJudg == "사용 불가")
+                                        {
+                                            bUse = false;
+                                        }
+                                    }
+                                }
                             }
                         }
                     }
