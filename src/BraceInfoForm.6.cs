@@ -13,7 +13,8 @@ namespace Elletro
         /// Rearranges the braces of one location whose allowable load is exceeded. Each pass takes
         /// one pending position and applies the first rule that matches the vibration direction and
         /// brace type. It then recalculates and rebuilds the pending lists. The loop ends when
-        /// nothing is pending, when the pass count is used up, or when branch-pipe data is missing.
+        /// nothing is pending, when the pass count is used up, when no rule applies to the taken
+        /// position, or when branch-pipe data is missing.
         /// </summary>
         private void ResetBrace(string strLocation)
         {
@@ -78,6 +79,7 @@ namespace Elletro
                 // later cases for the same position are skipped. It is reset here and is used for
                 // horizontal placements as well.
                 bool bVerSwitch = false;
+                bool bNoChange = false;
                 string strPosition = "";
                 int nBraceIdx = -1;
 
@@ -201,11 +203,12 @@ namespace Elletro
                                             _parent.ChangeBrace(strLocation, nStartIdx, e_BRACE_TYPE.FourWayBrace, joint, startJointType, startBoltSize, bPrevail);
                                             joint = false;
                                             startJointType = lstBraceSetInfo[nStartIdx + 1].eStartDistType;
-                                            _parent.ChangeBrace(strLocation, nStartIdx, e_BRACE_TYPE.HorizontalBrace, joint, startJointType, startBoltSize, bPrevail);
+                                            _parent.ChangeBrace(strLocation, nStartIdx + 1, e_BRACE_TYPE.HorizontalBrace, joint, startJointType, startBoltSize, bPrevail);
 
                                             startJointType = lstBraceSetInfo[nStartIdx + 2].eEndDistType;
-                                            _parent.ChangeBrace(strLocation, nStartIdx, e_BRACE_TYPE.FourWayBrace, joint, startJointType, startBoltSize, bPrevail);
+                                            _parent.ChangeBrace(strLocation, nStartIdx + 2, e_BRACE_TYPE.FourWayBrace, joint, startJointType, startBoltSize, bPrevail);
                                         }
+                                        else bNoChange = true;
                                     }
                                     else if (nBraceIdx - 1 >= nStartIdx && lstBraceSetInfo[nBraceIdx - 1].eBraceType == e_BRACE_TYPE.HorizontalBrace)
                                     {
@@ -915,6 +918,7 @@ namespace Elletro
                                                 _parent.AddBrace(strLocation, nBraceIdx, nextBoltSize, e_BRACE_TYPE.VerticalBrace, 0, bPrevail);
                                             }
                                         }
+                                        else bNoChange = true;
                                     }
                                     else
                                     {
@@ -1000,6 +1004,7 @@ namespace Elletro
                                             _parent.AddBrace(strLocation, nBraceIdx, nextBoltSize, e_BRACE_TYPE.VerticalBrace, 0, bPrevail);
                                         }
                                     }
+                                    else bNoChange = true;
                                 }
                                 else
                                 {
@@ -1283,6 +1288,8 @@ namespace Elletro
                     }
                     #endregion
                 }
+
+                if (bNoChange) break;
 
                 // The layout is recalculated so the pending lists reflect this pass. Its result is
                 // not checked here, unlike the calculation before the loop.
