@@ -509,7 +509,7 @@ namespace Elletro
         }
         else
         {
-          _dicHorBraceQuakeCal.Clear();
+          _dicHorBraceQuakeCal = new Dictionary<string, st_BRACE_QUAKE_CAL_INFO>();
         }
 
         if( _dicTotVerBraceQuakeCal.ContainsKey( strLocation ) == true )
@@ -518,7 +518,7 @@ namespace Elletro
         }
         else
         {
-          _dicVerBraceQuakeCal.Clear();
+          _dicVerBraceQuakeCal = new Dictionary<string, st_BRACE_QUAKE_CAL_INFO>();
         }
 
         if( ( nHorBraceCnt > 0 && nHorBraceCnt != nPrevHorBraceCnt ) ||
