@@ -201,6 +201,8 @@ namespace Elletro
                             stLine.nRealBraceCnt += 1;
                             stLine.nBraceCnt += 1;
 
+                            List<st_BRACE_SET_INFO> lstBraceBackup = new List<st_BRACE_SET_INFO>(lstBraceSetInfo);
+
                             // The new brace is inserted into the list inside this loop, so every
                             // element after nSelIdx moves up by one while the loop runs.
                             // nSaleBraceCnt was raised by one so the loop also reaches the shifted
@@ -446,13 +448,15 @@ namespace Elletro
 
                                     // This returns the unit line that holds the point
                                     // dTotCorrectionLength along the line, the distance along that
-                                    // unit line, and any extra shift. A negative result skips the
-                                    // rest of this brace, so no position or name is set.
+                                    // unit line, and any extra shift. A negative result restores
+                                    // the brace list and returns without adding a brace.
                                     nUnitLineIdx = GetUnitLineIndex(stBraceSetInfoTemp, nUnitLineIdxTemp, dTotCorrectionLength, out dTotLength, out dCorrectionLength);
 
                                     if (nUnitLineIdx < 0)
                                     {
-                                        continue;
+                                        lstBraceSetInfo.Clear();
+                                        lstBraceSetInfo.AddRange(lstBraceBackup);
+                                        return;
                                     }
 
                                     stBraceSetInfoTemp.nUnitLineIdx = nUnitLineIdx;
@@ -508,8 +512,8 @@ namespace Elletro
                                     // The insert has to come after every field of the new brace is
                                     // set, because the list is not written again at nSelIdx for
                                     // this entry (see the check at the end of the loop). If
-                                    // GetUnitLineIndex fails above, continue skips this insert and
-                                    // no brace is added.
+                                    // GetUnitLineIndex fails above, the method returns before this
+                                    // insert and no brace is added.
                                     lstBraceSetInfo.Insert(nSelIdx, stBraceSetInfoTemp);
                                 }
 
@@ -2067,7 +2071,7 @@ namespace Elletro
 
                             if (nUnitLineIdx < 0)
                             {
-                                continue;
+                                return;
                             }
 
                             stBraceSetInfoTemp.nUnitLineIdx = nUnitLineIdx;
