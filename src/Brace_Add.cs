@@ -356,7 +356,7 @@ namespace Elletro
                                 {
                                     stReSetBraceSetInfo.nHorBraceIdx = nHorBraceNumber++;
                                 }
-                                else if (eBraceType == e_BRACE_TYPE.VerticalBrace)
+                                else if (stReSetBraceSetInfo.eBraceType == e_BRACE_TYPE.VerticalBrace)
                                 {
                                     stReSetBraceSetInfo.nVerBraceIdx = nVerBraceNumber++;
                                 }
