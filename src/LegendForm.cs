@@ -659,7 +659,10 @@ namespace Elletro
                 // does not advance.
                 SaveFormatNo();
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                MessageBox.Show("엑셀 저장 중 오류가 발생했습니다.\r\n\r\n" + ex.Message, Constants.strProgramName);
+            }
         }
 
         /// <summary>
@@ -671,11 +674,12 @@ namespace Elletro
             // Reads a tab-separated price list with product name, spec, unit and price. A row with
             // fewer than four fields, or a price that is neither "견적문의" nor a number, throws. The
             // catch then stops reading and keeps the rows loaded so far.
+            StreamReader sr = null;
             try
             {
                 _dicEstimateInfo.Clear();
 
-                StreamReader sr = new StreamReader(strFile, Encoding.Default);
+                sr = new StreamReader(strFile, Encoding.Default);
                 // Reads and drops the header line; the loop below starts at the first data row.
                 String strLine  = sr.ReadLine();
 
@@ -719,7 +723,13 @@ namespace Elletro
                 sr.Close();
 
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                if (sr != null)
+                {
+                    sr.Close();
+                }
+            }
         }
 
         /// <summary>
@@ -1034,7 +1044,7 @@ namespace Elletro
                                     if (dicTotEstimateInfo.ContainsKey(strKey))
                                     {
                                         _infoEstimateTotal = dicTotEstimateInfo[strKey];
-                                        _infoEstimateTotal.nCount += infoEstimate.nCount;
+                                        _infoEstimateTotal.nCount += infoBrace.nArrSupportFixtureCnt[i];
                                         dicTotEstimateInfo[strKey] = _infoEstimateTotal;
                                     }
                                     else
@@ -1075,7 +1085,7 @@ namespace Elletro
                                     if (dicTotEstimateInfo.ContainsKey(strKey))
                                     {
                                         _infoEstimateTotal = dicTotEstimateInfo[strKey];
-                                        _infoEstimateTotal.nCount += infoEstimate.nCount;
+                                        _infoEstimateTotal.nCount += infoBrace.nArrAnchorCnt[i];
                                         dicTotEstimateInfo[strKey] = _infoEstimateTotal;
                                     }
                                     else
@@ -1484,6 +1494,7 @@ namespace Elletro
             if (strLegendTableName == Constants.strLayerLegendLL4 ||
                 strLegendTableName == Constants.strLayerLegendLL4Ver ||
                 strLegendTableName == Constants.strLayerLegendVL ||
+                strLegendTableName == Constants.strLayerLegendVLInsulator ||
                 strLegendTableName == Constants.strLayerLegendLL4PC ||
                 strLegendTableName == Constants.strLayerLegendLL4PCVer ||
                 strLegendTableName == Constants.strLayerLegendLL4Insulator ||
@@ -1500,6 +1511,7 @@ namespace Elletro
                 strLegendTableName == Constants.strLayerLegendSPHor ||
                 strLegendTableName == Constants.strLayerLegendSP ||
                 strLegendTableName == Constants.strLayerLegendVS ||
+                strLegendTableName == Constants.strLayerLegendVSInsulator ||
                 strLegendTableName == Constants.strLayerLegendSS4Insulator ||
                 strLegendTableName == Constants.strLayerLegendSS4VerInsulator)
             {
