@@ -318,6 +318,8 @@ namespace Elletro
                     if (bt == null)
                         return;
                     
+                    HashSet<string> doneBlockNames = new HashSet<string>();
+                    HashSet<Tuple<string, double>> doneCircleKeys = new HashSet<Tuple<string, double>>();
                     foreach (ObjectId id in ss.GetObjectIds())
                     {
                         Entity entity = tr.GetObject(id, OpenMode.ForRead) as Entity;
@@ -332,6 +334,9 @@ namespace Elletro
                         {
                             Circle cir = tr.GetObject(id, OpenMode.ForRead) as Circle;
                             if (cir == null)
+                                continue;
+
+                            if (!doneCircleKeys.Add(Tuple.Create(cir.Layer, cir.Radius)))
                                 continue;
 
                             LayerTable lt = tr.GetObject(db.LayerTableId, OpenMode.ForRead) as LayerTable;
@@ -395,6 +400,8 @@ namespace Elletro
                             // A selected block stands for every reference of its definition, so
                             // picking one head gathers all heads of that name in the area.
                             var strBlockName = blockRef.Name;
+                            if (!doneBlockNames.Add(strBlockName))
+                                continue;
                             if (!bt.Has(strBlockName))
                             {
                                 // This returns from the whole method, skipping the count alert,
@@ -407,9 +414,8 @@ namespace Elletro
                             if (blockTableRecord != null)
                             {
                                 ObjectIdCollection blockRefIds = blockTableRecord.GetBlockReferenceIds(false, true);
-                                // Nothing removes repeats: picking several circles of one layer
-                                // and radius, or several references of one block, adds the same
-                                // heads once per pick.
+                                // Each circle layer and radius, and each block name, is gathered
+                                // once, however many of its items are picked.
                                 foreach (ObjectId blockId in blockRefIds)
                                 {
                                     BlockReference tmpBlockRef = tr.GetObject(blockId, OpenMode.ForRead) as BlockReference;
