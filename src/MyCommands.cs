@@ -60,15 +60,11 @@ namespace Elletro
                         BlockReference bref = tr.GetObject(blkRef.ObjectId, OpenMode.ForWrite) as BlockReference;
                         if (bref != null)
                         {
-                            // Scale은 스케일 행렬의 스케일 부분을 추출해서 현재 사용중의 스케일 부분을 변경해줍니다.
-                            Matrix3d scaleMatrix = bref.ScaleFactors.GetMatrix();
-                            // GetScale yields one factor for the whole matrix, and the new value
-                            // is set on all three axes. Different per-axis factors therefore
-                            // become a single uniform value. For example, a current scale of 2
-                            // with an input of 1.5 gives 3.
-                            double newScale = scaleMatrix.GetScale() * scaleFactor;
-
-                            bref.ScaleFactors = new Scale3d(newScale);
+                            // Each axis factor is multiplied by the input, so signs and per-axis
+                            // differences are kept. For example, a current scale of 2 with an
+                            // input of 1.5 gives 3.
+                            Scale3d curScale = bref.ScaleFactors;
+                            bref.ScaleFactors = new Scale3d(curScale.X * scaleFactor, curScale.Y * scaleFactor, curScale.Z * scaleFactor);
                         }
                     }
                     tr.Commit();

@@ -74,16 +74,12 @@ namespace ZwSoft.ZwCAD.Geometry
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", X, Y, Z);
     }
 
-    /// <summary>Only the scaling part of a transform is kept (the code reads GetScale from a Scale3d matrix), or a displacement (Entity.TransformBy moves by it).</summary>
+    /// <summary>Only a displacement is kept (Entity.TransformBy moves by it).</summary>
     public struct Matrix3d
     {
-        private readonly double dSx, dSy, dSz;
         internal readonly Vector3d vDisplacement;
-        public Matrix3d(double sx, double sy, double sz) { dSx = sx; dSy = sy; dSz = sz; vDisplacement = default; }
-        private Matrix3d(Vector3d v) : this(1, 1, 1) { vDisplacement = v; }
+        private Matrix3d(Vector3d v) { vDisplacement = v; }
         public static Matrix3d Displacement(Vector3d vector) => new Matrix3d(vector);
-        public double GetScale() => Math.Max(Math.Abs(dSx), Math.Max(Math.Abs(dSy), Math.Abs(dSz)));
-        public static Matrix3d Scaling(double scale, Point3d center) => new Matrix3d(scale, scale, scale);
     }
 
     public struct Scale3d
@@ -93,7 +89,6 @@ namespace ZwSoft.ZwCAD.Geometry
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
-        public Matrix3d GetMatrix() => new Matrix3d(X, Y, Z);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0},{1},{2})", X, Y, Z);
     }
 
