@@ -539,6 +539,8 @@ namespace Elletro
 
                     // "-1차측" goes before the first hyphen, so "X-Y" becomes "X-1차측-Y".
                     int nIndex = strBraceName.IndexOf("-");
+                    if (nIndex < 0)
+                        continue;
                     strChName = strBraceName.Insert(nIndex, "-1차측");
                 }
                 else if (eBraceLayer == e_BRACE_LAYER.SecondarySide)
