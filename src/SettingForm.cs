@@ -294,7 +294,6 @@ namespace Elletro
                                 // next save comes back to this prompt.
                                 Global.strProjectId = tempProjectId;
 
-                                Global.strProjectName = txt_projectName.Text.TrimEnd();
                                 Global.strAddress = txt_address.Text.TrimEnd();
                                 Global.strUsage = txt_usage.Text.TrimEnd();
                                 Global.strScale = txt_scale.Text.TrimEnd();
@@ -318,7 +317,7 @@ namespace Elletro
                         {
                             param = "project_id=" + Global.strProjectId
                                 + "&worker=" + Global.strUserName
-                                + "&note=" + Global.strProjectNote
+                                + "&note=" + txt_note.Text
                                 + "&department_id=1"
                                 + "&mode=update_note"
                                 + "&access_mode=app";

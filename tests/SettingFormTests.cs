@@ -98,10 +98,11 @@ namespace Elletro.Tests
             Setting(palette, f =>
             {
                 Assert.Equal("서울시 1", Harness.Get<TextBox>(f, "txt_address").Text);
-                Set(f, "txt_address", "서울시 2");
+                Set(f, "txt_address", "서울시 2", "txt_note", "메모 2");
                 Click(f, "btn_saveProject");
             });
             Assert.Equal("서울시 2", (string)Projects("시험 현장").Single()["address"]);
+            Assert.Equal("메모 2", (string)Projects("시험 현장").Single()["note"]);
             Assert.Equal("서울시 2", Ini(strInfo, "SET_PROJECT", "ADDRESS"));
             Assert.Contains(Harness.Messages, m => m.Contains("프로젝트 정보가 수정 되었습니다."));
         }
