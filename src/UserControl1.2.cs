@@ -315,7 +315,7 @@ namespace Elletro
                             // its color array. The five leading spaces are tolerated by
                             // Convert.ToInt32 when the text is read back.
                             listView_pipeColor.Items[i].SubItems[1].Text = "     " + colorIndex;
-                            _arrColor[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByLayer, nColorIndex);
+                            _arrColor[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByAci, nColorIndex);
                             //이미 그린 선인 경우 색 변경을 해준다.
                             string strLayerName = listView_pipeColor.Items[i].SubItems[0].Text;
                             _myParent.SetLayerColor(strLayerName, _arrColor[i]);
@@ -330,7 +330,7 @@ namespace Elletro
                         if (pb == _arrPicBoxBranch[i])
                         {
                             listView_pipeColor.Items[i].SubItems[1].Text = "     " + colorIndex;
-                            _arrColorBranch[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByLayer, nColorIndex);
+                            _arrColorBranch[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByAci, nColorIndex);
                             //이미 그린 선인 경우 색 변경을 해준다.
                             string strLayerName = listView_pipeColor.Items[i].SubItems[0].Text;
                             _myParent.SetLayerColor(strLayerName, _arrColorBranch[i]);

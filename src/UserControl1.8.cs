@@ -324,13 +324,13 @@ namespace Elletro
             for (int i = 0; i < _arrColor.Length; i++)
             {
                 GetPrivateProfileString("MAIN_PIPE", "COLOR_" + Constants.strArrLayerLine[i].Substring(3), (i + 1).ToString(), sb, sb.Capacity, strPath);
-                _arrColor[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByLayer, Convert.ToInt16(sb.ToString()));
+                _arrColor[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByAci, Convert.ToInt16(sb.ToString()));
                 if (_arrPicBox[i] != null) _arrPicBox[i].BackColor = _arrColor[i].ColorValue;
             }
             for (int i = 0; i < _arrColorBranch.Length; i++)
             {
                 GetPrivateProfileString("BRANCH_PIPE", "COLOR_" + Constants.strArrLayerBranchLine[i].Substring(3), (i + 1).ToString(), sb, sb.Capacity, strPath);
-                _arrColorBranch[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByLayer, Convert.ToInt16(sb.ToString()));
+                _arrColorBranch[i] = ZwSoft.ZwCAD.Colors.Color.FromColorIndex(ZwSoft.ZwCAD.Colors.ColorMethod.ByAci, Convert.ToInt16(sb.ToString()));
                 if (_arrPicBoxBranch[i] != null) _arrPicBoxBranch[i].BackColor = _arrColorBranch[i].ColorValue;
             }
 
