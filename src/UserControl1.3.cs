@@ -102,10 +102,10 @@ namespace Elletro
                     int nPos = strTableName.IndexOf(strFind);
                     // The text before "(수동)" is the base sheet key, e.g. "A01(수동)2" gives "A01".
                     string strNewFile = strTableName.Substring(0, nPos);
-                    // Collects every key whose first nPos characters equal the base key, then
-                    // keeps only the manual variants. Keys shorter than nPos are compared whole.
+                    // Collects every key that starts with the base key followed by "(수동)", then
+                    // keeps only the manual variants.
                     var orig = _dicFixtureLegend
-                                    .Where(kv => (kv.Key.Length >= nPos ? kv.Key.Substring(0, nPos) : kv.Key) == strNewFile)
+                                    .Where(kv => kv.Key.StartsWith(strNewFile + strFind, StringComparison.Ordinal))
                                     .ToDictionary(kv => kv.Key, kv => kv.Value)
                                     .OrderByDescending(kv => kv.Key)
                                     .Where(kv => kv.Key.Contains(strFind))
@@ -529,8 +529,8 @@ namespace Elletro
                     {
                         // Two-line text is set smaller, 300 instead of 400.
                         dInterval = 300 * Global.dLegendScaleRate;
-                        nCnt = (st_FixtureLegend.nArrCnt[j] / 2) * Global.nQuantity;
-                        str = string.Format("{0}*2\n={1}", nCnt, st_FixtureLegend.nArrCnt[j]);
+                        nCnt = ((st_FixtureLegend.nArrCnt[j] + 1) / 2) * Global.nQuantity;
+                        str = string.Format("{0}*2\n={1}", nCnt, nCnt * 2);
                     }
                     else
                     {
