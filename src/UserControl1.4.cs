@@ -657,10 +657,10 @@ namespace Elletro
             // 1; after removal C,D remain; inserting B then A at 1 gives C,A,B,D.
             nIdx = nIdx - listAddItem.Count + 2;
             // Clamp so a selection ending on the last row is appended. With D checked in A,B,C,D:
-            // 3 - 1 + 2 = 4, clamped to 3, which equals the remaining count of 3.
-            if(nIdx > nTotCount)
+            // 3 - 1 + 2 = 4, clamped to the remaining count of 3.
+            if(nIdx > listView_area.Items.Count)
             {
-                nIdx = nTotCount;
+                nIdx = listView_area.Items.Count;
             }
 
             for (int i = 0; i < listAddItem.Count; i++)

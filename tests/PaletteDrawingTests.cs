@@ -271,6 +271,18 @@ namespace Elletro.Tests
             Assert.Equal("A", Global.strLocation);
         }
 
+        [Fact] // P9
+        public void MovingTheLastAreasDownKeepsThemLast()
+        {
+            UserControl1 palette = Open("pd_p9d", Areas("A", "B", "C", "D"));
+            ListView lv = Harness.Get<ListView>(palette, "listView_area");
+            lv.Items[2].Checked = true;
+            lv.Items[3].Checked = true;
+            Click(palette, "btn_down");
+            Assert.Equal(new[] { "A", "B", "C", "D" }, lv.Items.Cast<ListViewItem>().Select(i => i.Text));
+            Assert.Equal(new[] { "A", "B", "C", "D" }, Harness.Get<ComboBox>(palette, "cmb_area").Items.Cast<string>());
+        }
+
         [Fact] // P13
         public void RiserButtonInsertsSymbolAtPickedPointAtLegendScale()
         {
