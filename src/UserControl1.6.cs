@@ -234,8 +234,8 @@ namespace Elletro
                     #endregion
 
                     // The equipment number in the usage parentheses is the key, so two sheets with
-                    // the same number make Add throw, the catch swallows it, and nothing is stored
-                    // even though bRtn may still be true.
+                    // the same number make Add throw, the catch sets bRtn to false, and nothing is
+                    // stored.
                     dicPumpInfo.Add(stPumpInfo.strPumpName, stPumpInfo);
                 }
                 // Only a full pass without any break replaces the stored pumps for this location;
@@ -254,6 +254,7 @@ namespace Elletro
             }
             catch (Exception)
             {
+                bRtn = false;
             }
             finally
             {
@@ -274,9 +275,8 @@ namespace Elletro
                 Global.ReleaseExcelObject(xlWorkbooks);
                 Global.ReleaseExcelObject(xlApp);
             }
-            // An exception from a cast or Convert on an empty or non-numeric cell is swallowed,
-            // and the method then returns whatever bRtn held, which can be true even though no
-            // pumps were stored.
+            // An exception from a cast or Convert on an empty or non-numeric cell is caught,
+            // and the method then returns false.
             return bRtn;
         }
     }
