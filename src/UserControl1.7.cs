@@ -449,11 +449,11 @@ namespace Elletro
                     // Each model takes a column 6836 units apart, starting at 3715. The count goes
                     // 374 units above the legend insert point and the model name goes 2994 units
                     // above it, both scaled.
-                    Point3d ptTmp = new Point3d(ptInsert.X + (3715 + dSpace * nTableIndex) * Global.dLegendScaleRate, ptInsStopper.Y + (374) * Global.dLegendScaleRate, 0);
+                    Point3d ptTmp = new Point3d(ptInsStopper.X + (3715 + dSpace * nTableIndex) * Global.dLegendScaleRate, ptInsStopper.Y + (374) * Global.dLegendScaleRate, 0);
                     _myParent.CreateMText(ptTmp, 0, strStopperCnt, dFontSize, strLayerScheduleName, 3);
 
                     string strStopperModel = item.strStopperModel;
-                    ptTmp = new Point3d(ptInsert.X + (3715 + dSpace * nTableIndex) * Global.dLegendScaleRate, ptInsStopper.Y + (2994) * Global.dLegendScaleRate, 0);
+                    ptTmp = new Point3d(ptInsStopper.X + (3715 + dSpace * nTableIndex) * Global.dLegendScaleRate, ptInsStopper.Y + (2994) * Global.dLegendScaleRate, 0);
                     _myParent.CreateMText(ptTmp, 0, strStopperModel, dFontSize, strLayerScheduleName, 3);
                     nTableIndex++;
                 }
