@@ -120,6 +120,38 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void BracelessRunBeforeANearFourWayBraceLeavesOtherRunsAlone()
+        {
+            // A 50A pipe with two bends: a lateral brace on the first run, none on the second, four-way braces on the third.
+            UserControl1 palette = Harness.OpenPalette("brace14", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[7000,5000],[7000,15000],[20000,15000]]}" +
+                Brace("MS-횡방향버팀대_50A", 4500, 5000) + Brace("MS-4방향버팀대_50A", 7400, 15000) + Brace("MS-4방향버팀대_50A", 19400, 15000) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Click(palette, "btn_reverseSet");
+            Assert.Equal(e_DIST_TYPE.dtCenter, Braces(palette).Single(b => b.pt3dBrace.X == 4500).eEndDistType);
+            ReverseSetResultForm form = System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().Single();
+            Assert.DoesNotContain(Harness.Get<ListView>(form, "listView_line").Items.Cast<ListViewItem>(), i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Any(t => t.Text.Contains("끝 인접")));
+        }
+
+        [Fact]
+        public void LongitudinalBraceNearTheStartOfTheNextRunIsFound()
+        {
+            // A 50A pipe turning north at 14000; the next run's longitudinal brace sits 400 past the bend.
+            UserControl1 palette = Harness.OpenPalette("brace15", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[14000,5000],[14000,19000]]}" +
+                Brace("MS-횡방향버팀대_50A", 2600, 5000) + Brace("MS-횡방향버팀대_50A", 8000, 5000) + Brace("MS-횡방향버팀대_50A", 14000, 8000) + Brace("MS-횡방향버팀대_50A", 14000, 18500) +
+                Brace("MS-종방향버팀대_50A", 2500, 5000) + Brace("MS-종방향버팀대_50A", 14000, 5400) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Global.nArrangeBraceIdx = 1;
+            Click(palette, "btn_reverseSet");
+            ReverseSetResultForm form = System.Windows.Forms.Application.OpenForms.OfType<ReverseSetResultForm>().Single();
+            ListViewItem row = Assert.Single(Harness.Get<ListView>(form, "listView_line").Items.Cast<ListViewItem>());
+            Assert.Contains(row.SubItems.Cast<ListViewItem.ListViewSubItem>(), t => t.Text.StartsWith("시작 인접"));
+        }
+
+        [Fact]
         public void BraceInfoAfterReverseCalculationLeavesBranchBracesOut()
         {
             UserControl1 palette = Open("brace8", Brace("MS-4방향버팀대_50A", 2600, 5000) + Brace("MS-4방향버팀대_50A", 13400, 5000)
@@ -182,6 +214,57 @@ namespace Elletro.Tests
                 lines.Select(l => $"{l.ptStart.X},{l.ptStart.Y}>{l.ptEnd.X},{l.ptEnd.Y} x{l.nUnitLineCnt}"));
             var units = Dic<Dictionary<string, List<st_UNIT_LINE>>>(palette, "DicTotUnitLine")["A"];
             Assert.Equal(new[] { 50, 25, 32 }, units.Select(u => u.nCaliber));
+        }
+
+        [Theory]
+        [InlineData(1)]
+        [InlineData(2)]
+        public void RunCalibreIsTheLargestOfItsPipes(int nArrange)
+        {
+            // A straight run: 25A for 4000, then 50A for 8000.
+            UserControl1 palette = Harness.OpenPalette("brace11_" + nArrange, "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"line\",\"layer\":\"PP_25A\",\"start\":[2000,5000],\"end\":[6000,5000]}," +
+                "{\"type\":\"line\",\"layer\":\"PP_50A\",\"start\":[6000,5000],\"end\":[14000,5000]}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Global.nArrangeBraceIdx = nArrange;
+            Click(palette, "btn_setBrace");
+            st_LINE_INFO line = Dic<Dictionary<string, List<st_LINE_INFO>>>(palette, "DicTotLineInfo")["A"].Single();
+            Assert.Equal("50 1", line.nUnitLineMaxCaliber + " " + line.nUnitLineMaxCaliberIdx);
+        }
+
+        [Fact]
+        public void DimensionOfABraceOfAnotherTypeStartsAtItsRunStart()
+        {
+            // A straight 50A run going on into a 25A pipe, lateral braces at both ends and longitudinal ones inside them.
+            UserControl1 palette = Harness.OpenPalette("brace12", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[12000,5000]]}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_25A\",\"points\":[[12000,5000],[20000,5000]]}" +
+                Brace("MS-횡방향버팀대_50A", 2600, 5000) + Brace("MS-종방향버팀대_50A", 3000, 5000) +
+                Brace("MS-종방향버팀대_25A", 19000, 5000) + Brace("MS-횡방향버팀대_25A", 19400, 5000) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Global.nArrangeBraceIdx = 1;
+            JObject jo = Click(palette, "btn_reverseSet");
+            var dims = Ents(jo, "aligneddimension").Select(d => string.Join(",", Pt(d["xline1"])) + ">" + string.Join(",", Pt(d["xline2"])));
+            Assert.Contains("2000,5000>3000,5000", dims);
+        }
+
+        [Fact]
+        public void MoveRefusedOffThePipeLeavesTheGapsAsTheyWere()
+        {
+            UserControl1 palette = Harness.OpenPalette("brace13", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[32000,5000]]}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Click(palette, "btn_setBrace");
+            Func<string> gaps = () => string.Join(" ", Braces(palette).Select(b => b.dFrontDist + "/" + b.dBackDist));
+            string strBefore = gaps();
+            foreach (e_DIRECTION eDir in new[] { e_DIRECTION.Back, e_DIRECTION.Front })
+            {
+                palette.MoveBrace("A", 1, eDir, 50000, true);
+                Assert.Equal(strBefore, gaps());
+            }
         }
 
         [Fact]
