@@ -1,7 +1,7 @@
 namespace Elletro.Briredex.Settes
 {
     /// <summary>
-    /// Imported with "using static" by Brace.13.cs. Its unqualified helpers are Brace's own members,
+    /// Imported with "using static" by Brace.InfluenceZoneVerOnly.cs. Its unqualified helpers are Brace's own members,
     /// so nothing is read from here.
     /// </summary>
     public static class Format
@@ -11,5 +11,5 @@ namespace Elletro.Briredex.Settes
 
 namespace Elletro._7_BraceRelate
 {
-    // Named by a using directive in Brace.8.cs; no type lives here.
+    // Named by a using directive in Brace.RearrangeHorVer.cs; no type lives here.
 }

@@ -436,7 +436,7 @@ namespace Elletro
         /// next brace acting that way on the line (the reverse calculation checks these gaps
         /// against the full spacing limit), else to the line's end, or halfway to it where a brace
         /// of the run across the bend supports that end (there the reverse calculation also allows
-        /// the full spacing, Brace.2.cs).
+        /// the full spacing, Brace.ReverseSetHorFour.cs).
         /// </summary>
         private void GetZoneRange(List<st_BRACE_SET_INFO> list, List<st_LINE_INFO> listLine, int nLineIdx, double dPos, bool bHor, out double dFrom, out double dTo)
         {
