@@ -8,7 +8,7 @@ namespace Elletro
 {
     /// <summary>
     /// The area's input for the placement engine and the reverse calculation (pipe runs, symbol
-    /// points, hand-placed braces), the placement job (P10) and the drawing of an area's braces.
+    /// points, hand-placed braces), the automatic placement and the drawing of an area's braces.
     /// </summary>
     internal partial class Brace
     {
@@ -249,7 +249,7 @@ namespace Elletro
         }
 
         /// <summary>
-        /// P10: places the braces of area strAreaName. Gathers the area's input, clears the
+        /// Places the braces of area strAreaName. Gathers the area's input, clears the
         /// area's earlier braces, zones and dimensions, plans with the engine of the arrangement
         /// (Global.nArrangeBraceIdx 0 HorFour, 1 HorVer, otherwise VerOnly) and draws. Returns
         /// false, with a message, when the area holds no pipe.
@@ -278,7 +278,7 @@ namespace Elletro
         }
 
         /// <summary>
-        /// Gives each brace of the current area its riser lengths per calibre, which C8 edits:
+        /// Gives each brace of the current area its riser lengths per calibre, which the riser-length form edits:
         /// none, but the valve brace's own calibre has the default riser (Global.
         /// dStandingPipeLength), the value BraceInfoForm's calculation falls back to there.
         /// </summary>

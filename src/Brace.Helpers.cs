@@ -581,7 +581,7 @@ namespace Elletro
             DrawAreaBrace(false);
         }
         /// <summary>
-        /// P11 reverse calculation of the braces placed by hand in area strAreaName: asks
+        /// Reverse calculation of the braces placed by hand in area strAreaName: asks
         /// ReverseSetOpt(true), gathers the area's pipes, symbols and brace blocks, clears the
         /// earlier zones, numbers and dimensions (the blocks stay), matches the braces with the
         /// engine of the arrangement (Global.nArrangeBraceIdx 0 HorFour, 1 HorVer, otherwise

@@ -266,7 +266,7 @@ namespace Elletro
         }
 
         /// <summary>
-        /// B12: legend tables of the current location (UserControl1.DrawLegendTable) from the braces
+        /// Legend tables of the current location (UserControl1.DrawLegendTable) from the braces
         /// of its calculation (own zones only, a four-way brace counted once) and its branch
         /// fixtures, then the automatic estimate EST_DIR\<project>\<location>_qty(n)_견적new.dat in
         /// the layout LegendForm imports (LoadEstQuantity): braces, fixtures, seismic joints.

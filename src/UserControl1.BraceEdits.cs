@@ -17,7 +17,7 @@ namespace Elletro
     public partial class UserControl1 : UserControl
     {
         /// <summary>
-        /// Turns the brace nSelIdx of the area into eBraceType in place (auto re-arrangement, B6).
+        /// Turns the brace nSelIdx of the area into eBraceType in place (auto re-arrangement).
         /// eDistType becomes the distance type of the line end the brace stands at: the start for
         /// the first brace of its line, the end for the last, the nearer end for a lone brace; a
         /// brace between others keeps its types. The type numbers of this and the following braces

@@ -7,7 +7,7 @@ namespace Elletro
     {
         #region 버팀대 배치 버튼 Event
         /// <summary>
-        /// P10: places the braces of the chosen area after ReverseSetOpt(false) is confirmed ("예"
+        /// Places the braces of the chosen area after ReverseSetOpt(false) is confirmed ("예"
         /// or "예(1차측)" for primary-side braces), keeping the current layer as the reverse
         /// calculation does.
         /// </summary>

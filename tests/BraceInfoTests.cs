@@ -11,7 +11,7 @@ using Application = System.Windows.Forms.Application;
 
 namespace Elletro.Tests
 {
-    // Issue 8: the brace info form (P12, B1-B12) after placement, the total list (T0-T2), and the load rules.
+    // The brace info form after placement, the total list, and the load rules.
     public class BraceInfoTests
     {
         // Area A: a 50A pipe 12000 long from the valve east, turning north into a 32A pipe 6000 long.

@@ -12,7 +12,7 @@ using ZwSoft.ZwCAD.Geometry;
 
 namespace Elletro.Tests
 {
-    // Issue 6: brace placement (P10) and reverse calculation (P11) of an area, and the rules they rest on.
+    // Brace placement and reverse calculation of an area, and the rules they rest on.
     public class BracePlacementTests
     {
         // Area A (0,0)-(40000,20000): a 50A pipe 12000 long from the valve at (2000,5000) east, turning
@@ -85,7 +85,7 @@ namespace Elletro.Tests
             Assert.Contains("13400,5000>14000,5000", dims);
             Assert.Contains("14000,5000>14000,11000", dims);
             Assert.Contains("14000,5000>14000,7100", dims);
-            // Riser lengths (C8): the valve brace has the default riser of its calibre.
+            // Riser lengths: the valve brace has the default riser of its calibre.
             Assert.Equal(new[] { Global.dStandingPipeLength, 0, 0 }, Braces(palette).Select(b => b.dArrStandingPipeLength.Sum()));
         }
 

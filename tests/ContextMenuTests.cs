@@ -9,7 +9,7 @@ using ZwSoft.ZwCAD.ApplicationServices;
 
 namespace Elletro.Tests
 {
-    // Issue 11: the entity right-click menu "블록 유틸리티" and the forms its items open.
+    // The entity right-click menu "블록 유틸리티" and the forms its items open.
     public class ContextMenuTests
     {
         const string strTitle = "블록 유틸리티";

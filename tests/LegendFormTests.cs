@@ -12,7 +12,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace Elletro.Tests
 {
-    // Issue 10: the legend and estimate window (P15, L0-L6) as the palette opens it.
+    // The legend and estimate window as the palette opens it.
     public class LegendFormTests
     {
         const string strProject = "시험현장";
@@ -73,7 +73,7 @@ namespace Elletro.Tests
             return new[] { strBrace, strStopper };
         }
 
-        /// <summary>Imports both files and runs L3, which loads their quantities into the palette's legend
+        /// <summary>Imports both files and draws the total legend tables (btn_output), which loads their quantities into the palette's legend
         /// dictionaries and then draws the tables through InsertBlockPickPoint; that method names the WPF
         /// MessageBox and cannot load under Mono.</summary>
         static void LoadQuantities(LegendForm form)
@@ -82,7 +82,7 @@ namespace Elletro.Tests
             try { Harness.Get<Button>(form, "btn_output").PerformClick(); } catch (FileNotFoundException) { }
         }
 
-        /// <summary>Runs the quotation (L4); returns the xlsx path of the quote number shown before.</summary>
+        /// <summary>Runs the quotation; returns the xlsx path of the quote number shown before.</summary>
         static string Quote(LegendForm form)
         {
             string strXlsx = Path.Combine(strEstDir, strProject, Constants.strEstimateFileName + "_" + strProject + "(" + Harness.Get<TextBox>(form, "txt_formatNo").Text + ").xlsx");

@@ -9,7 +9,7 @@ using ZwSoft.ZwCAD.ApplicationServices;
 
 namespace Elletro.Tests
 {
-    // Issue 5: drawing jobs of the palette (pipes, layer colours, areas, symbols, keys) and each drawing's data.
+    // Drawing jobs of the palette (pipes, layer colours, areas, symbols, keys) and each drawing's data.
     public class PaletteDrawingTests
     {
         // Read after the server stand-in has written the program settings (Constants reads its address once).
@@ -83,7 +83,7 @@ namespace Elletro.Tests
             Harness.NoHostError();
         }
 
-        [Fact] // P3
+        [Fact]
         public void PipeButtonTogglesBranchListAndCreatesItsLayers()
         {
             UserControl1 palette = Open("pd_p3", null);
@@ -95,7 +95,7 @@ namespace Elletro.Tests
             Assert.Equal(12, Harness.Get<ListView>(palette, "listView_pipeColor").Items.Count);
         }
 
-        [Fact] // P4, E1, E6, E7 (Esc)
+        [Fact]
         public void PipeRowDoubleClickDrawsContinuedPlinesOnItsLayerUntilEsc()
         {
             UserControl1 palette = Open("pd_p4", null);
@@ -113,7 +113,7 @@ namespace Elletro.Tests
         [Fact]
         public void AfterOpeningDrawingPipeRepeatedWithSpaceIsNotContinued()
         {
-            // E2: Space repeats PLINE; its start clears the flag that would continue the pipe.
+            // Space repeats PLINE; its start clears the flag that would continue the pipe.
             UserControl1 palette = Open("pd_space", null);
             File.Delete(Path.Combine(Harness.Work, "pd_space2.dwg"));
             CadHost.Open(Path.Combine(Harness.Work, "pd_space2.dwg"));
@@ -125,7 +125,7 @@ namespace Elletro.Tests
             Assert.Equal(new[] { "0,0 1000,0" }, Ents(Saved("pd_space2"), "PP_25A").Select(Pts));
         }
 
-        [Fact] // E1 once a drawing was opened with the palette up: only a pipe ended with Enter (or Space) is continued
+        [Fact] // once a drawing was opened with the palette up: only a pipe ended with Enter (or Space) is continued
         public void AfterOpeningDrawingOnlyPipeEndedWithEnterIsContinued()
         {
             UserControl1 palette = Open("pd_lock", null);
@@ -140,7 +140,7 @@ namespace Elletro.Tests
             Assert.Equal(new[] { "0,0 1000,0", "1000,0 1000,500" }, Ents(Saved("pd_lock2"), "PP_25A").Select(Pts));
         }
 
-        [Fact] // E7 (Backspace)
+        [Fact]
         public void BackspaceWhileDrawingUndoesTheLastPipe()
         {
             UserControl1 palette = Open("pd_back", null);
@@ -151,7 +151,7 @@ namespace Elletro.Tests
             Assert.Equal(new[] { "0,0 1000,0" }, Ents(Saved("pd_back"), "PP_40A").Select(Pts));
         }
 
-        [Fact] // P5
+        [Fact]
         public void ColourBoxDoubleClickRecoloursLayerAndKeepsItInDrawingIni()
         {
             UserControl1 palette = Open("pd_p5", null);
@@ -162,7 +162,7 @@ namespace Elletro.Tests
             Assert.Equal("3", Ini(PF + "pd_p5.ini", "MAIN_PIPE", "COLOR_25A"));
         }
 
-        [Fact] // P6
+        [Fact]
         public void SelectingAreaMakesItCurrentAndShowsItsLayerAndPipeWidths()
         {
             string strDrawing = Areas("A", "B").Replace("]}", ",{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[0,0],[900,0]]}]}");
@@ -179,7 +179,7 @@ namespace Elletro.Tests
             Assert.Equal("True", Ini(PF + "pd_p6.ini", "AREA", "GLOBAL_WIDTH"));
         }
 
-        [Fact] // P7
+        [Fact]
         public void AddAreaButtonDrawsRectangleOnNewAreaLayerAndMakesItCurrent()
         {
             UserControl1 palette = Open("pd_p7", Areas("A"));
@@ -193,7 +193,7 @@ namespace Elletro.Tests
             Assert.Equal("구역1", Ini(PF + "pd_p7.ini", "AREA_LIST", "AREA_1"));
         }
 
-        [Fact] // P7 rule: a cancelled rectangle adds no area
+        [Fact] // a cancelled rectangle adds no area
         public void CancelledAreaRectangleLeavesNoAreaOrLayer()
         {
             UserControl1 palette = Open("pd_p7c", null);
@@ -203,7 +203,7 @@ namespace Elletro.Tests
             Assert.Null(Layer(Saved("pd_p7c"), "구역_구역1"));
         }
 
-        [Fact] // P8
+        [Fact]
         public void RenamingAreaMovesItsFolderAndLayerAndTellsServer()
         {
             Harness.StartServer();
@@ -222,7 +222,7 @@ namespace Elletro.Tests
             Assert.Equal("B", (string)Harness.Records()["areas"].Single(a => (string)a["area_id"] == strId)["area_name"]);
         }
 
-        [Fact] // P8 rules: forbidden characters and duplicate names are refused
+        [Fact] // forbidden characters and duplicate names are refused
         public void RenameRefusesForbiddenCharacterAndDuplicateName()
         {
             UserControl1 palette = Open("pd_p8r", Areas("A", "C"));
@@ -234,7 +234,7 @@ namespace Elletro.Tests
             Assert.Single(Ents(Saved("pd_p8r"), "구역_A"));
         }
 
-        [Fact] // P8: saved before the focus leaves the hidden box (Mono keeps it there)
+        [Fact] // saved before the focus leaves the hidden box (Mono keeps it there)
         public void RenamedAreaKeepsItsPlaceWhenSavedAtOnce()
         {
             UserControl1 palette = Open("pd_p8s", Areas("A", "C"));
@@ -243,7 +243,7 @@ namespace Elletro.Tests
             Assert.Equal("B", Ini(PF + "pd_p8s.ini", "AREA_LIST", "AREA_0"));
         }
 
-        [Fact] // P7 after an unsaved P9
+        [Fact] // after a reorder that was not saved
         public void AddingAreaKeepsTheOrderAndChecksOnScreen()
         {
             UserControl1 palette = Open("pd_p7o", Areas("A", "B"));
@@ -257,7 +257,7 @@ namespace Elletro.Tests
             Assert.True(lv.Items[0].Checked);
         }
 
-        [Fact] // P9
+        [Fact]
         public void ReorderedAreasKeepTheirOrderAfterSaveAndReopen()
         {
             UserControl1 palette = Open("pd_p9", Areas("A", "B", "C"));
@@ -271,7 +271,7 @@ namespace Elletro.Tests
             Assert.Equal("A", Global.strLocation);
         }
 
-        [Fact] // P9
+        [Fact]
         public void MovingTheLastAreasDownKeepsThemLast()
         {
             UserControl1 palette = Open("pd_p9d", Areas("A", "B", "C", "D"));
@@ -283,7 +283,7 @@ namespace Elletro.Tests
             Assert.Equal(new[] { "A", "B", "C", "D" }, Harness.Get<ComboBox>(palette, "cmb_area").Items.Cast<string>());
         }
 
-        [Fact] // P13
+        [Fact]
         public void RiserButtonInsertsSymbolAtPickedPointAtLegendScale()
         {
             UserControl1 palette = Open("pd_p13", Areas("A"), "pd_p13.dwg\\Data\\\\A\\Config.ini", "[SET_BRACE]\r\nSCALE=400\r\nARRANGE_BRACE_INDEX=3\r\n");
@@ -295,7 +295,7 @@ namespace Elletro.Tests
             Assert.Equal(2.0, (double)ins["scale"]);
         }
 
-        [Fact] // E7 (hotkeys)
+        [Fact]
         public void TwoLetterHotkeyInsertsRiserSymbol()
         {
             Open("pd_key", null);
@@ -307,7 +307,7 @@ namespace Elletro.Tests
             Assert.Equal("BR_BFN", (string)Ents(Saved("pd_key"), "BR_BFN").Single()["block"]);
         }
 
-        [Fact] // P14
+        [Fact]
         public void HeadButtonInsertsHeadSymbolAtBraceScale()
         {
             UserControl1 palette = Open("pd_p14", Areas("A"), "pd_p14.dwg\\Data\\\\A\\Config.ini", "[SET_BRACE]\r\nSCALE=400\r\n");
@@ -317,7 +317,7 @@ namespace Elletro.Tests
             Assert.Equal(1.5, (double)ins["scale"]);
         }
 
-        [Fact] // E3
+        [Fact]
         public void SwitchingDrawingsSavesOneAndLoadsTheOther()
         {
             UserControl1 palette = Open("pd_sw1", Areas("A"));
@@ -338,7 +338,7 @@ namespace Elletro.Tests
             Assert.Equal(4, Harness.Get<ZwSoft.ZwCAD.Colors.Color[]>(palette, "_arrColor")[1].ColorIndex);
         }
 
-        [Fact] // E3, E8: a drawing activated while the palette was hidden is taken when it is shown
+        [Fact] // a drawing activated while the palette was hidden is taken when it is shown
         public void ShowingPaletteAgainTakesTheDrawingActivatedWhileHidden()
         {
             Open("pd_hide1", Areas("A"), "pd_hide1.ini", "[SET_PROJECT]\r\nNAME=P1\r\n", "pd_hide1.dwg\\Data\\P1\\A\\Config.ini", "[SET_BRACE]\r\nSCALE=300\r\n");
@@ -353,7 +353,7 @@ namespace Elletro.Tests
             Assert.False(Directory.Exists(PF + "pd_hide2.dwg"));
         }
 
-        [Fact] // E4
+        [Fact]
         public void SaveAsNewNameCopiesProjectFolderAndWritesItsIni()
         {
             Open("pd_sa1", Areas("A"), "pd_sa1.ini", "[SET_PROJECT]\r\nNAME=P1\r\n", "pd_sa1.dwg\\Data\\P1\\A\\Config.ini", "[SET_BRACE]\r\nSCALE=300\r\n");

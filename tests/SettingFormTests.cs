@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Elletro.Tests
 {
-    // Issue 9: the settings form the palette's 설정 button opens (jobs S1-S4).
+    // The settings form the palette's 설정 button opens.
     public class SettingFormTests
     {
         const string strArea = "{\"entities\":[{\"type\":\"polyline\",\"layer\":\"구역_A1\",\"points\":[[0,0],[1000,0],[1000,800],[0,800]],\"closed\":true}]}";
@@ -147,7 +147,7 @@ namespace Elletro.Tests
             Assert.Equal(1.5, Global.dBraceScaleRate);
         }
 
-        [Fact] // P2: the palette follows the saved arrangement once the form closes
+        [Fact] // the palette follows the saved arrangement once the form closes
         public void ClosingFormShowsTheSavedArrangementOnThePalette()
         {
             UserControl1 palette = Open("sf_arrange", "배치 현장");

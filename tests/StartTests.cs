@@ -7,7 +7,7 @@ using ZwSoft.ZwCAD.ApplicationServices;
 
 namespace Elletro.Tests
 {
-    // Issue 4: the host loads the plug-in, the palette command checks for updates and opens the palette, which signs in.
+    // The host loads the plug-in, the palette command checks for updates and opens the palette, which signs in.
     public class StartTests
     {
         [Fact]

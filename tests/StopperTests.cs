@@ -10,7 +10,7 @@ using ZwSoft.ZwCAD.ApplicationServices;
 
 namespace Elletro.Tests
 {
-    // Issues 7 and 12: pump stoppers (stopper workbook, pump data, pump areas, stoppers, legend, PDF) and the detail view.
+    // Pump stoppers (stopper workbook, pump data, pump areas, stoppers, legend, PDF) and the detail view.
     public class StopperTests
     {
         const string strProject = "시험현장";
@@ -47,7 +47,7 @@ namespace Elletro.Tests
             Harness.NoHostError();
         }
 
-        /// <summary>P17 with the pump count, then the user's part: each pump sheet filled and saved as Excel would.</summary>
+        /// <summary>The stopper calculation with the pump count, then the user's part: each pump sheet filled and saved as Excel would.</summary>
         static void WriteBill(UserControl1 palette, string strName, int nPumps, double dWall = 150)
         {
             Harness.Get<TextBox>(palette, "txt_pumpCnt").Text = nPumps.ToString();
@@ -74,7 +74,7 @@ namespace Elletro.Tests
             }
         }
 
-        /// <summary>P17 and P18: two pumps read back into the pump list.</summary>
+        /// <summary>Stopper calculation and loading: two pumps read back into the pump list.</summary>
         static UserControl1 LoadPumps(string strName)
         {
             UserControl1 palette = Open(strName);
@@ -95,7 +95,7 @@ namespace Elletro.Tests
 
         static string Pt(JToken e) => Math.Round((double)e["position"][0]) + "," + Math.Round((double)e["position"][1]);
 
-        /// <summary>P17, P18 and P19: the outline of pump P-1 drawn as a rectangle (1000,1000)-(4000,2200).</summary>
+        /// <summary>Stopper calculation, loading and the pump area: the outline of pump P-1 drawn as a rectangle (1000,1000)-(4000,2200).</summary>
         static UserControl1 DrawPumpArea(string strName)
         {
             UserControl1 palette = LoadPumps(strName);
