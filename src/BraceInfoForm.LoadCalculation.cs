@@ -378,7 +378,7 @@ namespace Elletro
             ///////////////////////////////////////////////////////////////////////////////////////////
 
             int idx = System.Convert.ToInt32(listView.Items[nIdx].SubItems[5].Text);
-            int flag = 0;
+            int nMatchedZone = 0;
             // There are 12 slots, one per pipe caliber index as produced by ConvertCaliberToIdx.
             // The same slot number keys the weight-per-length table.
             double[] arrTempPipeLength = new double[12];
@@ -400,11 +400,11 @@ namespace Elletro
 
                 int nMinCaliber = listTotBrace[idx].stInfluZoneInfo.stHorInfluZone.nMinCaliber;
                 // A zone number matching the previous or next zone takes that zone's minimum
-                // caliber and total lengths. flag records which one matched, and 0 means the
+                // caliber and total lengths. nMatchedZone records which one matched, and 0 means the
                 // brace's own zone.
                 if (quakeCal.strInfluZoneNumber == listTotBrace[idx].stInfluZoneInfo.strHorInfluPrevZoneNumber)
                 {
-                    flag = 1;
+                    nMatchedZone = 1;
                     nMinCaliber = listTotBrace[idx].stInfluZoneInfo.stHorInfluPrevZone.nMinCaliber;
                     for (int i = 0; i < arrTempPipeLength.Length; i++)
                     {
@@ -413,7 +413,7 @@ namespace Elletro
                 }
                 else if (quakeCal.strInfluZoneNumber == listTotBrace[idx].stInfluZoneInfo.strHorInfluNextZoneNumber)
                 {
-                    flag = 2;
+                    nMatchedZone = 2;
                     nMinCaliber = listTotBrace[idx].stInfluZoneInfo.stHorInfluNextZone.nMinCaliber;
                     for (int i = 0; i < arrTempPipeLength.Length; i++)
                     {
@@ -465,14 +465,14 @@ namespace Elletro
                     }
                 }
 
-                if (flag == 1)
+                if (nMatchedZone == 1)
                 {
                     // Previous zone: twice dPrevDist is converted, e.g. 3000 becomes 6000 before
                     // ConvertHorBraceSupportDist.
                     double dPipeLength = listTotBrace[idx].stInfluZoneInfo.dPrevDist * 2;
                     quakeCal.strHorBraceDist = ConvertHorBraceSupportDist(dPipeLength).ToString();
                 }
-                else if (flag == 2)
+                else if (nMatchedZone == 2)
                 {
                     // Next zone: twice dNextDist, or once when the following brace starts with
                     // dt1800. For the last brace in the list, the front/back distance above stays.
@@ -512,7 +512,7 @@ namespace Elletro
                 {
                     if (quakeCal.strInfluZoneNumber == listTotBrace[idx].stInfluZoneInfo.strVerInfluPrevZoneNumber)
                     {
-                        flag = 1;
+                        nMatchedZone = 1;
                         for (int i = 0; i < arrTempPipeLength.Length; i++)
                         {
                             arrTempPipeLength[i] = listTotBrace[idx].stInfluZoneInfo.stVerInfluPrevZone.dArrLength[i];
@@ -520,7 +520,7 @@ namespace Elletro
                     }
                     else if (quakeCal.strInfluZoneNumber == listTotBrace[idx].stInfluZoneInfo.strVerInfluNextZoneNumber)
                     {
-                        flag = 2;
+                        nMatchedZone = 2;
                         for (int i = 0; i < arrTempPipeLength.Length; i++)
                         {
                             arrTempPipeLength[i] = listTotBrace[idx].stInfluZoneInfo.stVerInfluNextZone.dArrLength[i];
@@ -559,7 +559,7 @@ namespace Elletro
                     }
                 }
 
-                if (flag == 0)
+                if (nMatchedZone == 0)
                 {
                     for (int i = 0; i < arrTempPipeLength.Length; i++)
                     {

@@ -30,7 +30,7 @@ namespace Elletro
             Editor acEd = acDoc.Editor;
             Database acCurDb = acDoc.Database;
 
-            bool flag = false;
+            bool bCreated = false;
 
             // Start a transaction
             using (acDoc.LockDocument())
@@ -71,7 +71,7 @@ namespace Elletro
                                     // Commit the transaction
                                     acTrans.Commit();
 
-                                    flag = true;
+                                    bCreated = true;
                             }
 
                         }
@@ -85,7 +85,7 @@ namespace Elletro
                 }
             }
 
-            return flag;
+            return bCreated;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Elletro
             Editor acEd = acDoc.Editor;
             Database acCurDb = acDoc.Database;
 
-            bool flag = false;
+            bool bExist = false;
 
             // Start a transaction
             using (acDoc.LockDocument())
@@ -119,7 +119,7 @@ namespace Elletro
                         {
                             if (acLyrTbl.Has(strLayerName))
                             {
-                                flag = true;
+                                bExist = true;
 
                                 LayerTableRecord acLyrTblRec;
                                 acLyrTblRec = acTrans.GetObject(acLyrTbl[strLayerName], OpenMode.ForRead) as LayerTableRecord;
@@ -138,7 +138,7 @@ namespace Elletro
                 }
             }
 
-            return flag;
+            return bExist;
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace Elletro
             Editor acEd = acDoc.Editor;
             Database acCurDb = acDoc.Database;
 
-            bool flag = false;
+            bool bExist = false;
 
             // Start a transaction
             using (acDoc.LockDocument())
@@ -169,7 +169,7 @@ namespace Elletro
                         {
                             if (acLyrTbl.Has(strLayerName))
                             {
-                                flag = true;
+                                bExist = true;
                             }
                         }
                     }
@@ -180,7 +180,7 @@ namespace Elletro
                 }
             }
 
-            return flag;
+            return bExist;
         }
 
         /// <summary>
