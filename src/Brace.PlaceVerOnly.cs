@@ -2689,8 +2689,8 @@ namespace Elletro
                                     if (bEnd && (int)(braceDist - dBraceDist) <= Constants.nStandardNearDist && nCrossIdx == 1 && eBraceDistEnd == e_DIST_TYPE.dt600)
                                     {
                                         stBraceInfo.eEndDistType = e_DIST_TYPE.dt600;
-                                        var nDist1 = 0.0;
-                                        var nDist2 = 0.0;
+                                        var dInfluStartDist = 0.0;
+                                        var dInfluEndDist = 0.0;
                                         var nCrossLineIdx = stLineInfoTemp.nCrossLineIdx;
                                         var nCrossLineIdx1 = nCrossLineIdx;
                                         var nCrossLineIdx2 = nCrossLineIdx;
@@ -2741,12 +2741,12 @@ namespace Elletro
                                                 // gap.
                                                 if ((int)listCrossLineInfo[l].dDistFromStart < (int)stLineInfoTemp.dDistFromCrossLineStart)
                                                 {
-                                                    nDist1 = (stLineInfoTemp.dDistFromCrossLineStart - listCrossLineInfo[l].dDistFromStart) / 2 + 0.001;
+                                                    dInfluStartDist = (stLineInfoTemp.dDistFromCrossLineStart - listCrossLineInfo[l].dDistFromStart) / 2 + 0.001;
                                                     break;
                                                 }
                                             }
                                         }
-                                        if (nDist1 == 0)
+                                        if (dInfluStartDist == 0)
                                         {
                                             if (!bCrossLineStart)
                                             {
@@ -2754,7 +2754,7 @@ namespace Elletro
                                                 // the reach is half the distance to the start.
                                                 if (listLineInfo[nCrossLineIdx3].eEndDistType == e_DIST_TYPE.dt600)
                                                 {
-                                                    nDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
+                                                    dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
                                                 }
                                                 else
                                                 {
@@ -2774,22 +2774,22 @@ namespace Elletro
                                                     // again.
                                                     if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                     {
-                                                        nDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
+                                                        dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
                                                     }
                                                     else
                                                     {
-                                                        nDist1 = stLineInfoTemp.dDistFromCrossLineStart;
+                                                        dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart;
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                nDist1 = stLineInfoTemp.dDistFromCrossLineStart;
+                                                dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart;
                                             }
                                         }
-                                        if ((int)nDist1 > (int)Global.dHorMaxLength)
+                                        if ((int)dInfluStartDist > (int)Global.dHorMaxLength)
                                         {
-                                            nDist1 = nDist1 / 2 + 0.001;
+                                            dInfluStartDist = dInfluStartDist / 2 + 0.001;
                                         }
                                         if (listCrossLineInfo.Count > 0)
                                         {
@@ -2797,18 +2797,18 @@ namespace Elletro
                                             {
                                                 if ((int)listCrossLineInfo[l].dDistFromEnd < (int)stLineInfoTemp.dDistFromCrossLineEnd)
                                                 {
-                                                    nDist2 = (stLineInfoTemp.dDistFromCrossLineEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + 0.001;
+                                                    dInfluEndDist = (stLineInfoTemp.dDistFromCrossLineEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + 0.001;
                                                     break;
                                                 }
                                             }
                                         }
-                                        if (nDist2 == 0)
+                                        if (dInfluEndDist == 0)
                                         {
                                             if (!bCrossLineEnd)
                                             {
                                                 if (listLineInfo[nCrossLineIdx4].eStartDistType == e_DIST_TYPE.dt600)
                                                 {
-                                                    nDist2 = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
+                                                    dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
                                                 }
                                                 else
                                                 {
@@ -2825,33 +2825,33 @@ namespace Elletro
 
                                                     if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                     {
-                                                        nDist2 = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
+                                                        dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
                                                     }
                                                     else
                                                     {
-                                                        nDist2 = stLineInfoTemp.dDistFromCrossLineEnd;
+                                                        dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd;
                                                     }
                                                 }
                                             }
                                             else
                                             {
-                                                nDist2 = stLineInfoTemp.dDistFromCrossLineEnd;
+                                                dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd;
                                             }
                                         }
-                                        if ((int)nDist2 > (int)Global.dHorMaxLength)
+                                        if ((int)dInfluEndDist > (int)Global.dHorMaxLength)
                                         {
-                                            nDist2 = nDist2 / 2 + 0.001;
+                                            dInfluEndDist = dInfluEndDist / 2 + 0.001;
                                         }
                                         stBraceInfo.nCrossLineIdx = nCrossLineIdx;
                                         stBraceInfo.ptCrossPoint = ptEnd;
                                         stBraceInfo.dDistFromCrossLineStart = stLineInfoTemp.dDistFromCrossLineStart;
                                         stBraceInfo.dDistFromCrossLineEnd = stLineInfoTemp.dDistFromCrossLineEnd;
-                                        stBraceInfo.dDistFromInfluStart = nDist1;
-                                        stBraceInfo.dDistFromInfluEnd = nDist2;
-                                        stBraceInfo.dCrossLineInfluTotDist = nDist1 + nDist2;
+                                        stBraceInfo.dDistFromInfluStart = dInfluStartDist;
+                                        stBraceInfo.dDistFromInfluEnd = dInfluEndDist;
+                                        stBraceInfo.dCrossLineInfluTotDist = dInfluStartDist + dInfluEndDist;
                                         // GetUnitLinePrevIndex receives the reach distance and the
                                         // tee point and fills in ptInfluStart.
-                                        stBraceInfo.nInfluStartUnitLineIdx = GetUnitLinePrevIndex(stLineInfoTemp.nCrossUnitIdx, stBraceInfo.ptCrossPoint, nDist1, out stBraceInfo.ptInfluStart);
+                                        stBraceInfo.nInfluStartUnitLineIdx = GetUnitLinePrevIndex(stLineInfoTemp.nCrossUnitIdx, stBraceInfo.ptCrossPoint, dInfluStartDist, out stBraceInfo.ptInfluStart);
                                     }
                                 }
                                 else
@@ -3207,16 +3207,16 @@ namespace Elletro
                                         }
                                     }
                                 }
-                                var nDist1 = 0.0;
+                                var dCrossReach = 0.0;
                                 if (listCrossLineInfo.Count > 0)
                                 {
                                     if (listCrossBraceInfo[nCrossIdx2].bCrossPointStart)
-                                        nDist1 = listCrossLineInfo[0].dDistFromStart / 2 + 0.001;
+                                        dCrossReach = listCrossLineInfo[0].dDistFromStart / 2 + 0.001;
                                     else
-                                        nDist1 = listCrossLineInfo[listCrossLineInfo.Count - 1].dDistFromEnd / 2 + 0.001;
+                                        dCrossReach = listCrossLineInfo[listCrossLineInfo.Count - 1].dDistFromEnd / 2 + 0.001;
                                     // A braced tee within dHorMaxLength already covers this span,
                                     // so the brace is skipped and the next cross brace is taken.
-                                    if ((int)nDist1 <= (int)Global.dHorMaxLength)
+                                    if ((int)dCrossReach <= (int)Global.dHorMaxLength)
                                     {
                                         nCrossIdx2++;
                                         continue;
@@ -3226,11 +3226,11 @@ namespace Elletro
                                 {
                                     if ((int)dCrossLineDist > (int)Global.dHorMaxLength)
                                     {
-                                        nDist1 = dCrossLineDist / 2 + 0.001;
+                                        dCrossReach = dCrossLineDist / 2 + 0.001;
                                     }
                                     else
                                     {
-                                        nDist1 = dCrossLineDist;
+                                        dCrossReach = dCrossLineDist;
                                         // A run whose start and end both tee into the crossed
                                         // line. Cross braces that referred to this group on the
                                         // end-side run are detached, or removed when they have no
@@ -3285,19 +3285,17 @@ namespace Elletro
                                     }
                                 }
 
-                                var nDist2 = nDist1;
-                                var nDist3 = dDistCheck;
                                 // Front places the crossing reach ahead of the brace. Back and Mid
                                 // place it behind.
-                                if ((int)listCrossBraceInfo[nCrossIdx2].eCrossLinePosition == (int)e_DIRECTION.Front)
+                                if (listCrossBraceInfo[nCrossIdx2].eCrossLinePosition == e_DIRECTION.Front)
                                 {
-                                    stBraceInfo.dFrontDist = nDist2;
-                                    stBraceInfo.dBackDist = nDist3;
+                                    stBraceInfo.dFrontDist = dCrossReach;
+                                    stBraceInfo.dBackDist = dDistCheck;
                                 }
                                 else
                                 {
-                                    stBraceInfo.dFrontDist = nDist3;
-                                    stBraceInfo.dBackDist = nDist2;
+                                    stBraceInfo.dFrontDist = dDistCheck;
+                                    stBraceInfo.dBackDist = dCrossReach;
                                 }
                                 if (listCrossBraceInfo[nCrossIdx2].bCrossLine2)
                                 {
