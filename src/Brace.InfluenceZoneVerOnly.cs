@@ -383,7 +383,7 @@ namespace Elletro
                                 if (nNextUnitLineIdx < listLocalLineInfo.Count && 
                                     !listLocalLineInfo[nNextUnitLineIdx].bStart && listLocalLineInfo[nNextUnitLineIdx].eStartDistType == e_DIST_TYPE.dt600)
                                 {
-                                    dFrontDist = dUnitLineDist2 / 2 + 0.001;
+                                    dFrontDist = dUnitLineDist2 / 2 + Constants.dMinMove;
                                     dEndDist = dFrontDist + dBackDist;
                                 }
                             }
@@ -553,7 +553,7 @@ namespace Elletro
                                     nPrevUnitLineIdx = listLocalLineInfo[nCrossLineIdx].nOffsetPrevLineIdx - 1;
                                 if (listLocalLineInfo[nPrevUnitLineIdx].eEndDistType == e_DIST_TYPE.dt600)
                                 {
-                                    dFrontDist = dUnitLineDist2 / 2 + 0.001;
+                                    dFrontDist = dUnitLineDist2 / 2 + Constants.dMinMove;
                                     dEndDist = dFrontDist + dBackDist;
                                 }
                             }
@@ -715,7 +715,7 @@ namespace Elletro
                                 if (nNextUnitLineIdx < listLocalLineInfo.Count &&
                                     !listLocalLineInfo[nNextUnitLineIdx].bStart && listLocalLineInfo[nNextUnitLineIdx].eStartDistType == e_DIST_TYPE.dt600)
                                 {
-                                    dBackDist = dUnitLinDist / 2 + 0.001;
+                                    dBackDist = dUnitLinDist / 2 + Constants.dMinMove;
                                     dEndDist = dFrontDist + dBackDist;
                                 }
                             }
@@ -801,7 +801,7 @@ namespace Elletro
                                     nPrevUnitLineIdx = listLocalLineInfo[nCrossLineIdx].nOffsetPrevLineIdx - 1;
                                 if (listLocalLineInfo[nPrevUnitLineIdx].eEndDistType == e_DIST_TYPE.dt600)
                                 {
-                                    dBackDist = dUnitLinDist / 2 + 0.001;
+                                    dBackDist = dUnitLinDist / 2 + Constants.dMinMove;
                                     dEndDist = dFrontDist + dBackDist;
                                 }
                             }
@@ -1919,13 +1919,13 @@ namespace Elletro
                             }
                         }
                         if (listBraceCrossLine.Count > 0)
-                            dBackDist = listBraceCrossLine[listBraceCrossLine.Count - 1].dDistFromStart / 2 + 0.001;
+                            dBackDist = listBraceCrossLine[listBraceCrossLine.Count - 1].dDistFromStart / 2 + Constants.dMinMove;
                         else if ((int)dBackDist > (int)Global.dHorMaxLength)
-                            dBackDist = dBackDist / 2 + 0.001;
+                            dBackDist = dBackDist / 2 + Constants.dMinMove;
                         // A second halving applies when the back side is still over the maximum
                         // after the rule above.
                         if ((int)dBackDist > (int)Global.dHorMaxLength)
-                            dBackDist = dBackDist / 2 + 0.001;
+                            dBackDist = dBackDist / 2 + Constants.dMinMove;
                         int nLastLineIdx = nOffsetNextLineIdx + 1;
                         // A short end piece after the crossing line is absorbed into the back
                         // side.
@@ -1955,14 +1955,14 @@ namespace Elletro
                                     !listLocalLineInfo[nNextUnitLineIdx].bStart &&
                                     listLocalLineInfo[nNextUnitLineIdx].eStartDistType == e_DIST_TYPE.dt600)
                                 {
-                                    dBackDist = dBackDist / 2 + 0.001;
+                                    dBackDist = dBackDist / 2 + Constants.dMinMove;
                                     dEndDist = dFrontDist + dBackDist;
                                 }
                                 else if ((int)dBackDist > Global.dHorMaxLength &&
                                     listLocalLineInfo[nOffsetNextLineIdx].listCrossLineAllInfo != null &&
                                     listLocalLineInfo[nOffsetNextLineIdx].listCrossLineAllInfo.Count > 0)
                                 {
-                                    dBackDist = listLocalLineInfo[nOffsetNextLineIdx].listCrossLineAllInfo[0].dDistFromStart / 2 + 0.001;
+                                    dBackDist = listLocalLineInfo[nOffsetNextLineIdx].listCrossLineAllInfo[0].dDistFromStart / 2 + Constants.dMinMove;
                                     dEndDist = dFrontDist + dBackDist;
                                 }
                             }
@@ -2200,7 +2200,7 @@ namespace Elletro
                                     // the start unit line.
                                     if (stBrace.nLineIdx == stCrossLine.nBiteLineIdx)
                                     {
-                                        dFrontDist = stCrossLine.dDistFromStart / 2 + 0.001;
+                                        dFrontDist = stCrossLine.dDistFromStart / 2 + Constants.dMinMove;
                                         dBackDist = stCrossLine.dDistFromEnd;
                                         dRestDist = dCrossLineDist - (dFrontDist + stCrossLine.dDistFromEnd);
                                         bBiteLineFound = true;
@@ -2210,7 +2210,7 @@ namespace Elletro
                             }
                             else
                             {
-                                dFrontDist = dFrontDist / 2 + 0.001;
+                                dFrontDist = dFrontDist / 2 + Constants.dMinMove;
                                 dRestDist = dCrossLineDist - dFrontDist;
                             }
                             // The start unit line is the one holding the point dRestDist into the
@@ -2235,7 +2235,7 @@ namespace Elletro
                                             !listLocalLineInfo[nBiteLineIdx].bValveStart && !listLocalLineInfo[nBiteLineIdx].bNearStart ||
                                             listLocalLineInfo[nBiteLineIdx].bBiteLineEnd && listLocalLineInfo[nBiteLineIdx].bEnd)
                                         {
-                                            double dHalfDist = listLocalLineInfo[nBiteLineIdx].dDistFromCrossLineEnd / 2 + 0.001;
+                                            double dHalfDist = listLocalLineInfo[nBiteLineIdx].dDistFromCrossLineEnd / 2 + Constants.dMinMove;
                                             // The zone starts where half the bite line's distance
                                             // to the crossing end remains before the end.
                                             nULineFirstIdx = FindUnitLineIndex(dFrontDist - dHalfDist, nOffsetPrevLineIdx, nOffsetNextLineIdx, out ptUnitLineStart);

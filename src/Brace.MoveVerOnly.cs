@@ -333,7 +333,7 @@ namespace Elletro
                         double dNearDist = Global.dNearDist;
                         if (listTotLineInfo[nLeft].dLength < (Global.dNearDist + 150))
                         {
-                            dNearDist = listTotLineInfo[nLeft].dLength / 2 + 0.001;
+                            dNearDist = listTotLineInfo[nLeft].dLength / 2 + Constants.dMinMove;
                         }
                         moveLine.dDist = dNearDist;
                         // The angle comes from the unit segment at the end being used, so the mark
@@ -373,7 +373,7 @@ namespace Elletro
                         double dNearDist = Global.dNearDist;
                         if (listTotLineInfo[nLeft].dLength < (Global.dNearDist + 150))
                         {
-                            dNearDist = listTotLineInfo[nLeft].dLength / 2 + 0.001;
+                            dNearDist = listTotLineInfo[nLeft].dLength / 2 + Constants.dMinMove;
                         }
                         moveLine.dDist = dNearDist;
                         moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nLeft].ptEnd, e_BRACE_TERMINAL_POSITION.end);
@@ -404,7 +404,7 @@ namespace Elletro
                         double dNearDist = Global.dNearDist;
                         if (listTotLineInfo[nRight].dLength < (Global.dNearDist + 150))
                         {
-                            dNearDist = listTotLineInfo[nRight].dLength / 2 + 0.001;
+                            dNearDist = listTotLineInfo[nRight].dLength / 2 + Constants.dMinMove;
                         }
                         moveLine.dDist = dNearDist;
                         moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nRight].ptStart, e_BRACE_TERMINAL_POSITION.start);
@@ -449,7 +449,7 @@ namespace Elletro
                         double dNearDist = Global.dNearDist;
                         if (listTotLineInfo[nRight].dLength < (Global.dNearDist + 150))
                         {
-                            dNearDist = listTotLineInfo[nRight].dLength / 2 + 0.001;
+                            dNearDist = listTotLineInfo[nRight].dLength / 2 + Constants.dMinMove;
                         }
                         moveLine.dDist = dNearDist;
                         moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nRight].ptStart, e_BRACE_TERMINAL_POSITION.start);
@@ -486,7 +486,7 @@ namespace Elletro
                         double dNearDist = Global.dNearDist;
                         if (listTotLineInfo[nLeft].dLength < (Global.dNearDist + 150))
                         {
-                            dNearDist = listTotLineInfo[nLeft].dLength / 2 + 0.001;
+                            dNearDist = listTotLineInfo[nLeft].dLength / 2 + Constants.dMinMove;
                         }
                         moveLine.dDist = dNearDist;
                         moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nLeft].ptEnd, e_BRACE_TERMINAL_POSITION.end);
@@ -513,7 +513,7 @@ namespace Elletro
                         double dNearDist = Global.dNearDist;
                         if (listTotLineInfo[nRight].dLength < (Global.dNearDist + 150))
                         {
-                            dNearDist = listTotLineInfo[nRight].dLength / 2 + 0.001;
+                            dNearDist = listTotLineInfo[nRight].dLength / 2 + Constants.dMinMove;
                         }
                         moveLine.dDist = dNearDist;
                         moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nRight].ptStart, e_BRACE_TERMINAL_POSITION.start);
@@ -564,7 +564,7 @@ namespace Elletro
                             double dNearDist = Global.dNearDist;
                             if (listTotLineInfo[nRight].dLength < (Global.dNearDist + 150))
                             {
-                                dNearDist = listTotLineInfo[nRight].dLength / 2 + 0.001;
+                                dNearDist = listTotLineInfo[nRight].dLength / 2 + Constants.dMinMove;
                             }
                             moveLine.dDist = dNearDist;
                             moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nRight].ptStart, e_BRACE_TERMINAL_POSITION.start);
@@ -609,7 +609,7 @@ namespace Elletro
                             double dNearDist = Global.dNearDist;
                             if (listTotLineInfo[nLeft].dLength < (Global.dNearDist + 150))
                             {
-                                dNearDist = listTotLineInfo[nLeft].dLength / 2 + 0.001;
+                                dNearDist = listTotLineInfo[nLeft].dLength / 2 + Constants.dMinMove;
                             }
                             moveLine.dDist = dNearDist;
                             moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, listTotLineInfo[nLeft].ptEnd, e_BRACE_TERMINAL_POSITION.end);
@@ -695,7 +695,7 @@ namespace Elletro
                                 {
                                     if (dDist < (dNearDist + 150))
                                     {
-                                        dNearDist = dDist / 2 + 0.001;
+                                        dNearDist = dDist / 2 + Constants.dMinMove;
                                     }
 
                                     moveLine.ptDestPos = GetSettingPosition(dAngle, dNearDist, cinfo.ptCrossLine, e_BRACE_TERMINAL_POSITION.start);
@@ -721,7 +721,7 @@ namespace Elletro
                                 {
                                     if (dDist < (dNearDist + 150))
                                     {
-                                        dNearDist = dDist / 2 + 0.001;
+                                        dNearDist = dDist / 2 + Constants.dMinMove;
                                     }
                                     moveLine1.ptDestPos = GetSettingPosition(dAngle, dNearDist, cinfo.ptCrossLine, e_BRACE_TERMINAL_POSITION.end);
                                     moveLine1.dDist = cinfo.dDistFromStart - dNearDist;
@@ -806,7 +806,7 @@ namespace Elletro
                         // the room on one segment, to shrink the distance.
                         if (dLength < (dNearDist + 150))
                         {
-                            dNearDist = dLength / 2 + 0.001;
+                            dNearDist = dLength / 2 + Constants.dMinMove;
                         }
                         moveLine1.ptDestPos = GetSettingPosition(dAngle, dNearDist, cinfo.ptCrossLine, moveLine1.eDestTerminal);
                         moveLine1.dDist = dNearDist;

@@ -948,7 +948,7 @@ namespace Elletro
                                                     // closing line takes the horizontal end clearance if
                                                     // it is longer than the horizontal distance plus
                                                     // 300. Otherwise the brace goes just past its
-                                                    // midpoint, for example 1500 / 2 + 0.001.
+                                                    // midpoint, for example 1500 / 2 + Constants.dMinMove.
                                                     if ((int)lineinfoTemp.dLength > (int)Global.dHorDist + 300)
                                                     {
                                                         lineinfoTemp.dEndDist = Global.dHorDist;
@@ -1126,7 +1126,7 @@ namespace Elletro
                                             // midpoint. For example, 700 gives 350.001 each.
                                             if ((int)lineinfo.dLength <= (int)dValveLength + 150)
                                             {
-                                                lineinfo.dEndDist = lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                                lineinfo.dEndDist = lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
 
                                                 if ((int)lineinfo.dEndDist <= Constants.nStandardNearDist && lineinfo.nEndCaliber >= lineinfoNext.nStartCaliber)
                                                 {
@@ -1399,7 +1399,7 @@ namespace Elletro
 
                                         if ((int)lineinfo.dLength <= (int)Global.dValveDist + 150)
                                         {
-                                            lineinfo.dEndDist = lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                            lineinfo.dEndDist = lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
 
                                             if ((int)lineinfo.dEndDist <= Constants.nStandardNearDist && lineinfo.nEndCaliber >= lineinfoNext.nStartCaliber)
                                             {
@@ -1417,9 +1417,9 @@ namespace Elletro
                                         // A short chain start with no valve point gets a single
                                         // brace just past its middle. For example, 4000 gives
                                         // 2000.001 for both sides.
-                                        lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                        lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                         lineinfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                        lineinfo.dEndDist = lineinfo.dLength / 2 + 0.001;
+                                        lineinfo.dEndDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                         lineinfo.eEndDistType = e_DIST_TYPE.dtCenter;
                                     }
                                 }
@@ -1429,9 +1429,9 @@ namespace Elletro
 
                                     if ((lineinfo.eStartDistType == e_DIST_TYPE.dt1800 || (int)lineinfoBefore.dLength <= Constants.nExceptLength) && (int)lineinfo.dLength < 6000)
                                     {
-                                        lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                        lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                         lineinfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                        lineinfo.dEndDist = lineinfo.dLength / 2 + 0.001;
+                                        lineinfo.dEndDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                         lineinfo.eEndDistType = e_DIST_TYPE.dtCenter;
                                     }
                                 }
@@ -1463,9 +1463,9 @@ namespace Elletro
                                         }
                                         else
                                         {
-                                            lineinfoNext.dStartDist = lineinfoNext.dLength / 2 + 0.001;
+                                            lineinfoNext.dStartDist = lineinfoNext.dLength / 2 + Constants.dMinMove;
                                             lineinfoNext.eStartDistType = e_DIST_TYPE.dtCenter;
-                                            lineinfoNext.dEndDist = lineinfoNext.dLength / 2 + 0.001;
+                                            lineinfoNext.dEndDist = lineinfoNext.dLength / 2 + Constants.dMinMove;
                                             lineinfoNext.eEndDistType = e_DIST_TYPE.dtCenter;
                                         }
 
@@ -1538,7 +1538,7 @@ namespace Elletro
                                                             continue;
                                                         }
 
-                                                        lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                                        lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                                         lineinfo.eStartDistType = e_DIST_TYPE.dtCenter;
                                                         // The end side is computed as length minus start, so
                                                         // the two sides always add up to the line length.
@@ -1578,7 +1578,7 @@ namespace Elletro
                                                         continue;
                                                     }
 
-                                                    lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                                    lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                                     lineinfo.eStartDistType = e_DIST_TYPE.dtCenter;
                                                     lineinfo.dEndDist = lineinfo.dLength - lineinfo.dStartDist;
                                                     lineinfo.eEndDistType = e_DIST_TYPE.dtCenter;
@@ -1619,7 +1619,7 @@ namespace Elletro
 
                                                 if (lineinfoNext.bValveEnd || lineinfoNext.bNearEnd)
                                                 {
-                                                    lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                                    lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                                     lineinfo.eStartDistType = e_DIST_TYPE.dtCenter;
                                                     lineinfo.dEndDist = lineinfo.dLength - lineinfo.dStartDist;
                                                     lineinfo.eEndDistType = e_DIST_TYPE.dtCenter;
@@ -1676,7 +1676,7 @@ namespace Elletro
                                                     continue;
                                                 }
 
-                                                lineinfo.dStartDist = lineinfo.dLength / 2 + 0.001;
+                                                lineinfo.dStartDist = lineinfo.dLength / 2 + Constants.dMinMove;
                                                 lineinfo.eStartDistType = e_DIST_TYPE.dtCenter;
                                                 lineinfo.dEndDist = lineinfo.dLength - lineinfo.dStartDist;
                                                 lineinfo.eEndDistType = e_DIST_TYPE.dtCenter;
@@ -2250,7 +2250,7 @@ namespace Elletro
                         // the last brace just past that line's midpoint.
                         if ((bValveEndTemp || bNearEndTemp) && (int)listTotLineInfo[lineinfo.nLineIdx].dLength <= 650)
                         {
-                            dBackDistTemp = listTotLineInfo[lineinfo.nLineIdx].dLength / 2 + 0.001;
+                            dBackDistTemp = listTotLineInfo[lineinfo.nLineIdx].dLength / 2 + Constants.dMinMove;
                         }
 
                         bool bChangeLen = false;
@@ -2313,7 +2313,7 @@ namespace Elletro
                                 {
                                     if(j == 0)
                                     {
-                                        dFrontDistTemp = listTotLineInfo[lineinfo.nOffsetPrevLineIdx].dLength / 2 + 0.001;
+                                        dFrontDistTemp = listTotLineInfo[lineinfo.nOffsetPrevLineIdx].dLength / 2 + Constants.dMinMove;
                                         nBranceCnt = (int)(dTotLength - dFrontDistTemp - dBackDistTemp) / (int)Global.dHorMaxLength;
 
                                         if ((int)(dTotLength - dFrontDistTemp - dBackDistTemp) % (int)Global.dHorMaxLength <= 0)
@@ -2323,7 +2323,7 @@ namespace Elletro
                                     }
                                     else if(j == nBraceCnt - 1)
                                     {
-                                        dBackDistTemp = listTotLineInfo[lineinfo.nLineIdx].dLength / 2 + 0.001;
+                                        dBackDistTemp = listTotLineInfo[lineinfo.nLineIdx].dLength / 2 + Constants.dMinMove;
 
                                         nBranceCnt = (int)(dTotLength - dFrontDistTemp - dBackDistTemp) / (int)Global.dHorMaxLength;
 
@@ -2487,7 +2487,7 @@ namespace Elletro
 
                                                 if ((int)listTotLineInfo[nLineIdx].dLength < 400)
                                                 {
-                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -2500,7 +2500,7 @@ namespace Elletro
 
                                                 if((int)listTotLineInfo[nLineIdx].dLength < 400)
                                                 {
-                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -2515,7 +2515,7 @@ namespace Elletro
 
                                                 if((int)listTotLineInfo[nLineIdx].dLength < 400)
                                                 {
-                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                                 }
                                             }
                                             else
@@ -2526,7 +2526,7 @@ namespace Elletro
 
                                                 if((int)listTotLineInfo[nLineIdx].dLength < 400)
                                                 {
-                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                    dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                                 }
                                             }
 
@@ -2855,7 +2855,7 @@ namespace Elletro
 
                                                     if ((int)listTotLineInfo[nLineIdx].dLength < 400)
                                                     {
-                                                        dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                        dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                                     }
                                                 }
                                                 else
@@ -2866,7 +2866,7 @@ namespace Elletro
 
                                                     if ((int)listTotLineInfo[nLineIdx].dLength < 400)
                                                     {
-                                                        dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                        dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                                     }
                                                 }
                                             }
@@ -3282,7 +3282,7 @@ namespace Elletro
                             // brace just past the line's midpoint. For example, 600 gives 300.001.
                             if (listTotLineInfo[nLineIdx].dLength <= 650)
                             {
-                                dBackDistTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                dBackDistTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                             }
 
                             dPosTemp = listTotLineInfo[nLineIdx].dLength - dBackDistTemp;
@@ -3309,7 +3309,7 @@ namespace Elletro
 
                                             if ((int)listTotLineInfo[nLineIdx].dLength < 400)
                                             {
-                                                dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         else
@@ -3320,7 +3320,7 @@ namespace Elletro
 
                                             if ((int)listTotLineInfo[nLineIdx].dLength < 400)
                                             {
-                                                dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + 0.001;
+                                                dPosTemp = listTotLineInfo[nLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
 
@@ -3479,12 +3479,12 @@ namespace Elletro
                             // near clearance, the brace goes just past that unit line's midpoint.
                             if (line1.Length < dValveLength + 150)
                             {
-                                dFrontDistTemp = line1.Length / 2 + 0.001;
+                                dFrontDistTemp = line1.Length / 2 + Constants.dMinMove;
                             }
                         }
                         else if(bStartTemp)
                         {
-                            dFrontDistTemp = dTotLength / 2 + 0.001;
+                            dFrontDistTemp = dTotLength / 2 + Constants.dMinMove;
                         }
                         else if(bValveEndTemp || bNearEndTemp)
                         {
@@ -3496,14 +3496,14 @@ namespace Elletro
 
                             if (line2.Length < dValveLength + 150)
                             {
-                                dFrontDistTemp = line2.Length / 2 + 0.001;
+                                dFrontDistTemp = line2.Length / 2 + Constants.dMinMove;
                             }
                         }
                         else
                         {
                             if(dTotLength < dFrontDistTemp)
                             {
-                                dFrontDistTemp = dTotLength / 2 + 0.001;
+                                dFrontDistTemp = dTotLength / 2 + Constants.dMinMove;
                             }
                         }
 

@@ -697,10 +697,10 @@ namespace Elletro
                                                     // midpoint. The (int) casts then still round to the
                                                     // midpoint when start and end are compared. Example:
                                                     // length 3000 gives 1500.001 at each end.
-                                                    stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
+                                                    stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                                     stLineNext.eStartDistType = e_DIST_TYPE.dtCenter;
 
-                                                    stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                                    stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                                     stLineNext.eEndDistType = e_DIST_TYPE.dtCenter;
                                                 }
                                                 #endregion
@@ -811,10 +811,10 @@ namespace Elletro
                                                 #region 최대 설치 길이 보정보다 큰 경우
                                                 else
                                                 {
-                                                    stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                                    stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                     stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
 
-                                                    stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                                    stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                     stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
                                                 }
                                                 #endregion
@@ -837,10 +837,10 @@ namespace Elletro
                                                      stLineInfo.eEndDistType != e_DIST_TYPE.dt600)
                                                 {
                                                     #region 중앙
-                                                    stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                                    stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                     stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
 
-                                                    stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                                    stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                     stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
                                                     #endregion
                                                 }
@@ -1085,7 +1085,7 @@ namespace Elletro
                                                     }
                                                     else
                                                     {
-                                                        stLineInfoInner.dEndDist = stLineInfoInner.dLength / 2 + 0.001;
+                                                        stLineInfoInner.dEndDist = stLineInfoInner.dLength / 2 + Constants.dMinMove;
                                                     }
                                                     stLineInfoInner.eEndDistType = e_DIST_TYPE.dt1800;
                                                 }
@@ -1112,7 +1112,7 @@ namespace Elletro
                                                         else
                                                         {
                                                             stLineInfoInner.dEndDist =
-                                                                listUnitLine[nUnitIdx + nUnitCnt].line.Length / 2 + 0.001;
+                                                                listUnitLine[nUnitIdx + nUnitCnt].line.Length / 2 + Constants.dMinMove;
                                                         }
                                                         stLineInfoInner.eEndDistType = e_DIST_TYPE.dt600;
                                                     }
@@ -1231,7 +1231,7 @@ namespace Elletro
                                             // a 150 margin, so the brace goes at the middle.
                                             if ((int)stLineInfo.dLength <= (int)dValveDist + 150)
                                             {
-                                                stLineInfo.dEndDist = stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                                stLineInfo.dEndDist = stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
 
                                                 if ((int)stLineInfo.dEndDist <= Constants.nStandardNearDist &&
                                                     stLineInfo.nEndCaliber >= stLineNext.nStartCaliber)
@@ -1420,10 +1420,10 @@ namespace Elletro
                                                     // 다음라인의 길이가 6M 미만이고 닫치가 작아지는 상황
                                                     if ((int)stLineNext.dLength < 6000)
                                                     {
-                                                        stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
+                                                        stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                                         stLineNext.eStartDistType = e_DIST_TYPE.dtCenter;
 
-                                                        stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                                        stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                                         stLineNext.eEndDistType = e_DIST_TYPE.dtCenter;
                                                     }
                                                 }
@@ -1518,9 +1518,9 @@ namespace Elletro
                                             }
                                             else
                                             {
-                                                stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
+                                                stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                                 stLineNext.eStartDistType = e_DIST_TYPE.dtCenter;
-                                                stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                                stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                                 stLineNext.eEndDistType = e_DIST_TYPE.dtCenter;
                                             }
                                             listLineInfo[i + 1] = stLineNext;
@@ -1549,9 +1549,9 @@ namespace Elletro
                                             }
                                             else
                                             {
-                                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                 stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                 stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
 
                                                 stLineNext.dStartDist = 0;
@@ -1568,9 +1568,9 @@ namespace Elletro
                                 {
                                     if ((int)stLineInfo.dLength < 6000)
                                     {
-                                        stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                        stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                         stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                        stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                        stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                         stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
                                     }
 
@@ -1636,9 +1636,9 @@ namespace Elletro
                                         }
                                         else
                                         {
-                                            stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
+                                            stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                             stLineNext.eStartDistType = e_DIST_TYPE.dtCenter;
-                                            stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                            stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                             stLineNext.eEndDistType = e_DIST_TYPE.dtCenter;
                                         }
 
@@ -1656,9 +1656,9 @@ namespace Elletro
                                         {
                                             if (stLineNext.bValveEnd || stLineNext.bNearEnd)
                                             {
-                                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                 stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                                 stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
 
                                                 stLineNext.dStartDist = 0;
@@ -1668,8 +1668,8 @@ namespace Elletro
                                             }
                                             else
                                             {
-                                                stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
-                                                stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                                stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
+                                                stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                                 if ((int)stLineNext.dStartDist <= Constants.nStandardNearDist)
                                                 {
                                                     stLineNext.eStartDistType = e_DIST_TYPE.dt600;
@@ -1684,9 +1684,9 @@ namespace Elletro
                                         }
                                         else if (stLineNext.bValveEnd || stLineNext.bNearEnd)
                                         {
-                                            stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                            stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                             stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                            stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                            stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                             stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
 
                                             stLineNext.dStartDist = 0;
@@ -1709,9 +1709,9 @@ namespace Elletro
                                     {
                                         if (stLineNext.bValveEnd || stLineNext.bNearEnd)
                                         {
-                                            stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                            stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                             stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                            stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                            stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                             stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
 
                                             stLineNext.dStartDist = 0;
@@ -1726,8 +1726,8 @@ namespace Elletro
                                             stLineInfo.dEndDist = Global.dNearDist;
                                             stLineInfo.eEndDistType = e_DIST_TYPE.dt600;
 
-                                            stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
-                                            stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                            stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
+                                            stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                             if ((int)stLineNext.dStartDist <= Constants.nStandardNearDist)
                                             {
                                                 stLineNext.eStartDistType = e_DIST_TYPE.dt600;
@@ -1745,8 +1745,8 @@ namespace Elletro
                                     }
                                     else
                                     {
-                                        stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
-                                        stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                        stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
+                                        stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                         if ((int)stLineInfo.dStartDist <= Constants.nStandardNearDist)
                                         {
                                             stLineInfo.eStartDistType = e_DIST_TYPE.dt600;
@@ -1767,9 +1767,9 @@ namespace Elletro
                                         }
                                         else if (stLineInfo.bStart == false && listLineInfo[i - 1].eEndDistType == e_DIST_TYPE.dt600)
                                         {
-                                            stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
+                                            stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                             stLineNext.eStartDistType = e_DIST_TYPE.dtCenter;
-                                            stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                            stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                             stLineNext.eEndDistType = e_DIST_TYPE.dtCenter;
                                         }
                                         else
@@ -1820,8 +1820,8 @@ namespace Elletro
                                     }
                                     else
                                     {
-                                        stLineNext.dStartDist = stLineNext.dLength / 2 + 0.001;
-                                        stLineNext.dEndDist = stLineNext.dLength / 2 + 0.001;
+                                        stLineNext.dStartDist = stLineNext.dLength / 2 + Constants.dMinMove;
+                                        stLineNext.dEndDist = stLineNext.dLength / 2 + Constants.dMinMove;
                                         if ((int)stLineNext.dStartDist <= Constants.nStandardNearDist)
                                         {
                                             stLineNext.eStartDistType = e_DIST_TYPE.dt600;
@@ -1944,8 +1944,8 @@ namespace Elletro
                                      (stLineInfo.eStartDistType == e_DIST_TYPE.dt600 ||
                                       listLineInfo[i - 1].eEndDistType == e_DIST_TYPE.dt600))
                             {
-                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
-                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
+                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                 if ((int)stLineInfo.dStartDist <= Constants.nStandardNearDist)
                                 {
                                     stLineInfo.eStartDistType = e_DIST_TYPE.dt600;
@@ -2130,9 +2130,9 @@ namespace Elletro
                                      ((int)stLineInfo.dLength <= Constants.nExceptLength ||
                                       stLineInfo.eStartDistType == e_DIST_TYPE.dt0))
                             {
-                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + 0.001;
+                                stLineInfo.dStartDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                 stLineInfo.eStartDistType = e_DIST_TYPE.dtCenter;
-                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + 0.001;
+                                stLineInfo.dEndDist = stLineInfo.dLength / 2 + Constants.dMinMove;
                                 stLineInfo.eEndDistType = e_DIST_TYPE.dtCenter;
                                 listLineInfo[i] = stLineInfo;
                             }
@@ -2276,7 +2276,7 @@ namespace Elletro
                                     ((int)dUnitStart < (int)dMaxLength + 150 ||
                                      (int)dLineLength < (int)dMaxLength + 150))
                                 {
-                                    dMaxLength = dUnitStart / 2 + 0.001;
+                                    dMaxLength = dUnitStart / 2 + Constants.dMinMove;
                                 }
                                 #endregion
 
@@ -2327,7 +2327,7 @@ namespace Elletro
                         if ((bValveEnd || bNearEnd) &&
                             (int)listLineInfo[stLineInfo.nLineIdx].dLength <= 650)
                         {
-                            dMinLength = listLineInfo[stLineInfo.nLineIdx].dLength / 2 + 0.001;
+                            dMinLength = listLineInfo[stLineInfo.nLineIdx].dLength / 2 + Constants.dMinMove;
                         }
 
                         // Horizontal spans are counted by rounding up. Example: length 20000, 1800
@@ -2375,13 +2375,13 @@ namespace Elletro
                                     bool bRecalc = true;
                                     if (j == 0)
                                     {
-                                        dMaxLength = listLineInfo[stLineInfo.nOffsetPrevLineIdx].dLength / 2 + 0.001;
+                                        dMaxLength = listLineInfo[stLineInfo.nOffsetPrevLineIdx].dLength / 2 + Constants.dMinMove;
                                         nBraceCnt = (int)(dLineLength - dMaxLength - dMinLength) / (int)Global.dHorMaxLength;
                                         bRecalc = (int)(dLineLength - dMaxLength - dMinLength) % (int)Global.dHorMaxLength > 0;
                                     }
                                     else if (j == nRealBraceCnt - 1)
                                     {
-                                        dMinLength = listLineInfo[stLineInfo.nLineIdx].dLength / 2 + 0.001;
+                                        dMinLength = listLineInfo[stLineInfo.nLineIdx].dLength / 2 + Constants.dMinMove;
                                         nBraceCnt = (int)(dLineLength - dMaxLength - dMinLength) / (int)Global.dHorMaxLength;
                                         bRecalc = (int)(dLineLength - dMaxLength - dMinLength) % (int)Global.dHorMaxLength > 0;
                                     }
@@ -2480,7 +2480,7 @@ namespace Elletro
                                             nCalcLineIdx = nLineIdx;
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
-                                                dDistFromStart = listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                dDistFromStart = listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -2492,7 +2492,7 @@ namespace Elletro
                                             nCalcLineIdx = i;
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
-                                                dDistFromStart = listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                dDistFromStart = listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -2508,7 +2508,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         else
@@ -2519,7 +2519,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         bMove = true;
@@ -3251,7 +3251,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         else
@@ -3262,7 +3262,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         bMove = true;
@@ -3435,7 +3435,7 @@ namespace Elletro
                         {
                             if (eStartType != e_DIST_TYPE.dt600)
                             {
-                                dMaxLength = dLineLength / 2 + 0.001;
+                                dMaxLength = dLineLength / 2 + Constants.dMinMove;
                                 eStartType = e_DIST_TYPE.dtCenter;
                                 dMinLength = dLineLength - dMaxLength;
                                 eEndType = e_DIST_TYPE.dtCenter;
@@ -3459,7 +3459,7 @@ namespace Elletro
                         {
                             if (eStartType == e_DIST_TYPE.dtCenter)
                             {
-                                dMaxLength = dLineLength / 2 + 0.001;
+                                dMaxLength = dLineLength / 2 + Constants.dMinMove;
                                 eStartType = e_DIST_TYPE.dtCenter;
                                 dMinLength = dLineLength - dMaxLength;
                                 eEndType = e_DIST_TYPE.dtCenter;
@@ -3517,7 +3517,7 @@ namespace Elletro
                             // A last segment of 650 or less gets its end brace at its midpoint.
                             if (listLineInfo[nCalcLineIdx].dLength <= 650)
                             {
-                                dMinLength = listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                dMinLength = listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                             }
 
                             dDistFromStart = listLineInfo[nCalcLineIdx].dLength - dMinLength;
@@ -3545,7 +3545,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         else
@@ -3556,7 +3556,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         bMove = true;
@@ -3720,7 +3720,7 @@ namespace Elletro
                             #region last line brace
                             if (listLineInfo[nCalcLineIdx].dLength <= 650)
                             {
-                                dMinLength = listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                dMinLength = listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                             }
                             dMaxLength = dLineLength - dMinLength - 50;
 
@@ -3733,7 +3733,7 @@ namespace Elletro
                         else
                         {
                             nCalcLineIdx = i;
-                            dMaxLength = dLineLength / 2 + 0.001;
+                            dMaxLength = dLineLength / 2 + Constants.dMinMove;
                             dMaxLength -= 50;
                             dMeasure = dMaxLength;
                             dLengthToFront = 0.0;
@@ -3758,7 +3758,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         else
@@ -3769,7 +3769,7 @@ namespace Elletro
                                             if ((int)listLineInfo[nCalcLineIdx].dLength < 400)
                                             {
                                                 dDistFromStart =
-                                                    listLineInfo[nCalcLineIdx].dLength / 2 + 0.001;
+                                                    listLineInfo[nCalcLineIdx].dLength / 2 + Constants.dMinMove;
                                             }
                                         }
                                         bMove = true;
@@ -3906,14 +3906,14 @@ namespace Elletro
 
                             if (listUnitLine[stLineInfo.nUnitLineFirstIdx].line.Length < dValvenNearDist + 150)
                             {
-                                dMaxLength = listUnitLine[stLineInfo.nUnitLineFirstIdx].line.Length / 2 + 0.001;
+                                dMaxLength = listUnitLine[stLineInfo.nUnitLineFirstIdx].line.Length / 2 + Constants.dMinMove;
                             }
 
                             stFirstBrace.dFrontDist = dMaxLength;
                         }
                         else if (bStart)
                         {
-                            dMaxLength = dLineLength / 2 + 0.001;
+                            dMaxLength = dLineLength / 2 + Constants.dMinMove;
                         }
                         else if (bValveEnd || bNearEnd)
                         {
@@ -3923,12 +3923,12 @@ namespace Elletro
 
                             if (listUnitLine[stLineInfo.nUnitLineEndIdx].line.Length < dValvenNearDist + 150)
                             {
-                                dMaxLength = listUnitLine[stLineInfo.nUnitLineEndIdx].line.Length / 2 + 0.001;
+                                dMaxLength = listUnitLine[stLineInfo.nUnitLineEndIdx].line.Length / 2 + Constants.dMinMove;
                             }
                         }
                         else if (dLineLength < dMaxLength)
                         {
-                            dMaxLength = dLineLength / 2 + 0.001;
+                            dMaxLength = dLineLength / 2 + Constants.dMinMove;
                         }
 
                         if (bValveStart || bValveEnd)

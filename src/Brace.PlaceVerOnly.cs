@@ -378,7 +378,7 @@ namespace Elletro
                                         // a 500 run gives 250.001. The 0.001 keeps the value above
                                         // the exact half when it is later truncated or compared.
                                         if ((int)stNextLineInfo.dLength < (int)Global.dNearDist + 150)
-                                            stNextLineInfo.dStartDist = stNextLineInfo.dLength / 2 + 0.001;
+                                            stNextLineInfo.dStartDist = stNextLineInfo.dLength / 2 + Constants.dMinMove;
                                         stNextLineInfo.eStartDistType = e_DIST_TYPE.dt600;
                                         listLineInfo[i + 1] = stNextLineInfo;
                                     }
@@ -576,7 +576,7 @@ namespace Elletro
                                             if (!stNextLineInfo.bEnd)
                                             {
                                                 if ((int)stLinePrevInfo.dLength < Global.dNearDist + 150)
-                                                    stLinePrevInfo.dStartDist = (int)(stLinePrevInfo.dLength / 2 + 0.001);
+                                                    stLinePrevInfo.dStartDist = (int)(stLinePrevInfo.dLength / 2 + Constants.dMinMove);
                                                 // End distance is measured from the end, so it is
                                                 // set to the remainder after the start offset. The
                                                 // two offsets then meet at the same point.
@@ -585,7 +585,7 @@ namespace Elletro
                                                 else
                                                 {
                                                     if ((int)stLinePrevInfo.dLength < Global.dNearDist + 150)
-                                                        stLinePrevInfo.dEndDist = (int)(stLinePrevInfo.dLength / 2 + 0.001);
+                                                        stLinePrevInfo.dEndDist = (int)(stLinePrevInfo.dLength / 2 + Constants.dMinMove);
                                                     else
                                                         stLinePrevInfo.dEndDist = Global.dNearDist;
                                                 }
@@ -694,7 +694,7 @@ namespace Elletro
                                                             if ((int)stLineNextInfo.dLength + 150 > (int)Global.dNearDist)
                                                                 stLineNextInfo.dEndDist = Global.dNearDist;
                                                             else
-                                                                stLineNextInfo.dEndDist = stLineNextInfo.dLength / 2 + 0.001;
+                                                                stLineNextInfo.dEndDist = stLineNextInfo.dLength / 2 + Constants.dMinMove;
                                                             stLineNextInfo.eEndDistType = e_DIST_TYPE.dt600;
                                                         }
                                                     }
@@ -747,7 +747,7 @@ namespace Elletro
                                         {
                                             stNextLineInfo.dStartDist = Global.dNearDist;
                                             if ((int)stNextLineInfo.dLength < (int)Global.dNearDist + 150)
-                                                stNextLineInfo.dStartDist = stNextLineInfo.dLength / 2 + 0.001;
+                                                stNextLineInfo.dStartDist = stNextLineInfo.dLength / 2 + Constants.dMinMove;
                                             stNextLineInfo.eStartDistType = e_DIST_TYPE.dt600;
                                         }
                                         else
@@ -780,7 +780,7 @@ namespace Elletro
                                         stLinePrevInfo.dEndDist = Global.dNearDist;
                                         stLinePrevInfo.eEndDistType = e_DIST_TYPE.dt600;
                                         if ((int)stLinePrevInfo.dLength < (int)Global.dNearDist + 150)
-                                            stLinePrevInfo.dEndDist = (int)(stLinePrevInfo.dLength / 2 + 0.001);
+                                            stLinePrevInfo.dEndDist = (int)(stLinePrevInfo.dLength / 2 + Constants.dMinMove);
                                         // If that end brace falls within nStandardNearDist of the
                                         // run's start, the previous run's end brace is dropped, as
                                         // long as the previous stretch is short.
@@ -861,7 +861,7 @@ namespace Elletro
                                         {
                                             stPrevLineInfo.dEndDist = Global.dNearDist;
                                             if ((int)stPrevLineInfo.dLength < Global.dNearDist + 150)
-                                                stPrevLineInfo.dEndDist = stPrevLineInfo.dLength / 2 + 0.001;
+                                                stPrevLineInfo.dEndDist = stPrevLineInfo.dLength / 2 + Constants.dMinMove;
                                             stPrevLineInfo.eEndDistType = e_DIST_TYPE.dt600;
                                             listLineInfo[i - 1] = stPrevLineInfo;
                                         }
@@ -955,7 +955,7 @@ namespace Elletro
                                         // the run's midpoint.
                                         if ((int)listLineInfo[j].dLength < (int)stLineFirstLength + 150)
                                         {
-                                            stLineFirstLength = listLineInfo[j].dLength / 2 + 0.001;
+                                            stLineFirstLength = listLineInfo[j].dLength / 2 + Constants.dMinMove;
                                             stLineInfoTemp.dStartDist = stLineFirstLength;
                                         }
                                         // Two slots, before and after the brace position. The
@@ -977,7 +977,7 @@ namespace Elletro
                                             {
                                                 if (Math.Abs(dDistFrom - stLineFirstLength) < 150)
                                                 {
-                                                    stLineFirstLength = dDistFrom / 2 + 0.001;
+                                                    stLineFirstLength = dDistFrom / 2 + Constants.dMinMove;
                                                     stLineInfoTemp.dStartDist = stLineFirstLength;
                                                 }
                                                 stLineInfoTemp.eStartCrossDir2 = e_DIRECTION.Back;
@@ -1079,7 +1079,7 @@ namespace Elletro
                                         double stLineLastLength = (int)listLineInfo[j].dEndDist;
                                         if ((int)listLineInfo[j].dLength < (int)stLineLastLength + 150)
                                         {
-                                            stLineLastLength = listLineInfo[j].dLength / 2 + 0.001;
+                                            stLineLastLength = listLineInfo[j].dLength / 2 + Constants.dMinMove;
                                             stLineInfoTemp.dEndDist = stLineLastLength;
                                         }
                                         if (!stLineInfoTemp.bNearEndCrossLine && !stLineInfoTemp.bNearEndCrossLine2)
@@ -1100,7 +1100,7 @@ namespace Elletro
                                             {
                                                 if (Math.Abs(dDistTo - stLineLastLength) < 150)
                                                 {
-                                                    stLineLastLength = dDistTo / 2 + 0.001;
+                                                    stLineLastLength = dDistTo / 2 + Constants.dMinMove;
                                                     stLineInfoTemp.dEndDist = stLineLastLength;
                                                 }
                                                 stLineInfoTemp.eEndCrossDir = e_DIRECTION.Front;
@@ -1550,12 +1550,12 @@ namespace Elletro
                                                     {
                                                         if (listUnitLine[k].line.Length - dStartDistTemp >= dStartDistTemp)
                                                         {
-                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist + (listUnitLine[k].line.Length - dStartDistTemp) / 2 + 0.001;
+                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist + (listUnitLine[k].line.Length - dStartDistTemp) / 2 + Constants.dMinMove;
                                                             stUnitLineDist.eCrossLinePosition = e_DIRECTION.Front;
                                                         }
                                                         else
                                                         {
-                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist - dStartDistTemp / 2 + 0.001;
+                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist - dStartDistTemp / 2 + Constants.dMinMove;
                                                             stUnitLineDist.eCrossLinePosition = e_DIRECTION.Back;
                                                         }
                                                     }
@@ -1613,7 +1613,7 @@ namespace Elletro
                                         double stLineFirstLength = (int)listLineInfo[j].dStartDist;
                                         if ((int)listLineInfo[j].dLength < (int)stLineFirstLength + 150)
                                         {
-                                            stLineFirstLength = listLineInfo[j].dLength / 2 + 0.001;
+                                            stLineFirstLength = listLineInfo[j].dLength / 2 + Constants.dMinMove;
                                             stLineInfoTemp.dStartDist = stLineFirstLength;
                                         }
                                         if (!stLineInfoTemp.bNearStartCrossLine && !stLineInfoTemp.bNearStartCrossLine2)
@@ -1630,7 +1630,7 @@ namespace Elletro
                                             {
                                                 if (Math.Abs(dDistFrom - stLineFirstLength) < 150)
                                                 {
-                                                    stLineFirstLength = dDistFrom / 2 + 0.001;
+                                                    stLineFirstLength = dDistFrom / 2 + Constants.dMinMove;
                                                     stLineInfoTemp.dStartDist = stLineFirstLength;
                                                 }
                                                 stLineInfoTemp.eStartCrossDir2 = e_DIRECTION.Back;
@@ -1714,7 +1714,7 @@ namespace Elletro
                                         double stLineLastLength = (int)listLineInfo[j].dEndDist;
                                         if ((int)listLineInfo[j].dLength < (int)stLineLastLength + 150)
                                         {
-                                            stLineLastLength = listLineInfo[j].dLength / 2 + 0.001;
+                                            stLineLastLength = listLineInfo[j].dLength / 2 + Constants.dMinMove;
                                             stLineInfoTemp.dEndDist = stLineLastLength;
                                         }
                                         if (!stLineInfoTemp.bNearEndCrossLine && !stLineInfoTemp.bNearEndCrossLine2)
@@ -1731,7 +1731,7 @@ namespace Elletro
                                             {
                                                 if (Math.Abs(dDistTo - stLineLastLength) < 150)
                                                 {
-                                                    stLineLastLength = dDistTo / 2 + 0.001;
+                                                    stLineLastLength = dDistTo / 2 + Constants.dMinMove;
                                                     stLineInfoTemp.dEndDist = stLineLastLength;
                                                 }
                                                 stLineInfoTemp.eEndCrossDir = e_DIRECTION.Front;
@@ -2052,12 +2052,12 @@ namespace Elletro
                                                     {
                                                         if (listUnitLine[k].line.Length - dStartDistTemp >= dStartDistTemp)
                                                         {
-                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist + (listUnitLine[k].line.Length - dStartDistTemp) / 2 + 0.001;
+                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist + (listUnitLine[k].line.Length - dStartDistTemp) / 2 + Constants.dMinMove;
                                                             stUnitLineDist.eCrossLinePosition = e_DIRECTION.Front;
                                                         }
                                                         else
                                                         {
-                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist - dStartDistTemp / 2 + 0.001;
+                                                            stUnitLineDist.dDist = dStartDistTemp + dUnitLineDist - dStartDistTemp / 2 + Constants.dMinMove;
                                                             stUnitLineDist.eCrossLinePosition = e_DIRECTION.Back;
                                                         }
                                                     }
@@ -2170,13 +2170,13 @@ namespace Elletro
                             {
                                 if ((int)dDist1 <= (int)dDist2)
                                 {
-                                    dDist = dDist1 + Math.Abs(dDist1 - dDist2) / 2 + 0.001;
+                                    dDist = dDist1 + Math.Abs(dDist1 - dDist2) / 2 + Constants.dMinMove;
                                     stCrossLineBrace1.nCrossLineIdx2 = stCrossLineBrace1.nCrossLineIdx;
                                     stCrossLineBrace1.nCrossLineIdx = stCrossLineBrace2.nCrossLineIdx;
                                 }
                                 else
                                 {
-                                    dDist = dDist2 + Math.Abs(dDist1 - dDist2) / 2 + 0.001;
+                                    dDist = dDist2 + Math.Abs(dDist1 - dDist2) / 2 + Constants.dMinMove;
                                     stCrossLineBrace1.nCrossLineIdx2 = stCrossLineBrace2.nCrossLineIdx;
                                 }
                                 stCrossLineBrace1.eCrossLinePosition = e_DIRECTION.Mid;
@@ -2340,13 +2340,13 @@ namespace Elletro
                                                 {
                                                     if ((int)dDistCheck1 <= (int)dDistCheck2)
                                                     {
-                                                        dDist = dDistCheck1 + Math.Abs(dDistCheck1 - dDistCheck2) / 2 + 0.001;
+                                                        dDist = dDistCheck1 + Math.Abs(dDistCheck1 - dDistCheck2) / 2 + Constants.dMinMove;
                                                         stCrossLineBrace1.nCrossLineIdx2 = stCrossLineBrace1.nCrossLineIdx;
                                                         stCrossLineBrace1.nCrossLineIdx = stCrossLineInfo.nBiteLineIdx;
                                                     }
                                                     else
                                                     {
-                                                        dDist = dDistCheck2 + Math.Abs(dDistCheck1 - dDistCheck2) / 2 + 0.001;
+                                                        dDist = dDistCheck2 + Math.Abs(dDistCheck1 - dDistCheck2) / 2 + Constants.dMinMove;
                                                         stCrossLineBrace1.nCrossLineIdx2 = stCrossLineInfo.nBiteLineIdx;
                                                     }
                                                     stCrossLineBrace1.eCrossLinePosition = e_DIRECTION.Mid;
@@ -2540,7 +2540,7 @@ namespace Elletro
                                     else
                                     {
                                         if (bValveStart && (int)listLineInfo[nOffsetLineIdx].dLength < (int)Global.dNearDist + 150)
-                                            dBraceDist = Math.Round(listLineInfo[nOffsetLineIdx].dLength / 2 + 0.001, 2);
+                                            dBraceDist = Math.Round(listLineInfo[nOffsetLineIdx].dLength / 2 + Constants.dMinMove, 2);
                                     }
                                     // A short opening run after an excluded run gets its start
                                     // brace 150 before its end. This applies when the run is
@@ -2646,7 +2646,7 @@ namespace Elletro
                                     stBraceInfo.dFrontDist = dBraceDist;
                                     if (braceDist - dBraceDist < 150)
                                     {
-                                        dBraceDist = braceDist / 2 + 0.001;
+                                        dBraceDist = braceDist / 2 + Constants.dMinMove;
                                         stBraceInfo.dFrontDist = dBraceDist;
                                         dDistCheck = dBraceDist;
                                     }
@@ -2667,7 +2667,7 @@ namespace Elletro
                                     // becomes 4500.001.
                                     if (stBraceInfo.dBackDist > Global.dHorMaxLength)
                                     {
-                                        stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2 + 0.001;
+                                        stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2 + Constants.dMinMove;
                                     }
                                     else
                                     {
@@ -2741,7 +2741,7 @@ namespace Elletro
                                                 // gap.
                                                 if ((int)listCrossLineInfo[l].dDistFromStart < (int)stLineInfoTemp.dDistFromCrossLineStart)
                                                 {
-                                                    dInfluStartDist = (stLineInfoTemp.dDistFromCrossLineStart - listCrossLineInfo[l].dDistFromStart) / 2 + 0.001;
+                                                    dInfluStartDist = (stLineInfoTemp.dDistFromCrossLineStart - listCrossLineInfo[l].dDistFromStart) / 2 + Constants.dMinMove;
                                                     break;
                                                 }
                                             }
@@ -2754,7 +2754,7 @@ namespace Elletro
                                                 // the reach is half the distance to the start.
                                                 if (listLineInfo[nCrossLineIdx3].eEndDistType == e_DIST_TYPE.dt600)
                                                 {
-                                                    dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
+                                                    dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -2774,7 +2774,7 @@ namespace Elletro
                                                     // again.
                                                     if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                     {
-                                                        dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
+                                                        dInfluStartDist = stLineInfoTemp.dDistFromCrossLineStart / 2 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -2789,7 +2789,7 @@ namespace Elletro
                                         }
                                         if ((int)dInfluStartDist > (int)Global.dHorMaxLength)
                                         {
-                                            dInfluStartDist = dInfluStartDist / 2 + 0.001;
+                                            dInfluStartDist = dInfluStartDist / 2 + Constants.dMinMove;
                                         }
                                         if (listCrossLineInfo.Count > 0)
                                         {
@@ -2797,7 +2797,7 @@ namespace Elletro
                                             {
                                                 if ((int)listCrossLineInfo[l].dDistFromEnd < (int)stLineInfoTemp.dDistFromCrossLineEnd)
                                                 {
-                                                    dInfluEndDist = (stLineInfoTemp.dDistFromCrossLineEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + 0.001;
+                                                    dInfluEndDist = (stLineInfoTemp.dDistFromCrossLineEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + Constants.dMinMove;
                                                     break;
                                                 }
                                             }
@@ -2808,7 +2808,7 @@ namespace Elletro
                                             {
                                                 if (listLineInfo[nCrossLineIdx4].eStartDistType == e_DIST_TYPE.dt600)
                                                 {
-                                                    dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
+                                                    dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -2825,7 +2825,7 @@ namespace Elletro
 
                                                     if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                     {
-                                                        dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
+                                                        dInfluEndDist = stLineInfoTemp.dDistFromCrossLineEnd / 2 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -2840,7 +2840,7 @@ namespace Elletro
                                         }
                                         if ((int)dInfluEndDist > (int)Global.dHorMaxLength)
                                         {
-                                            dInfluEndDist = dInfluEndDist / 2 + 0.001;
+                                            dInfluEndDist = dInfluEndDist / 2 + Constants.dMinMove;
                                         }
                                         stBraceInfo.nCrossLineIdx = nCrossLineIdx;
                                         stBraceInfo.ptCrossPoint = ptEnd;
@@ -2952,14 +2952,14 @@ namespace Elletro
                                         {
                                             // The last braced tee on the previous stretch bounds
                                             // the reach at half its distance to the end.
-                                            stBraceInfo.dFrontDist = listCrossLineInfo[listCrossLineInfo.Count - 1].dDistFromEnd / 2 + 0.001;
+                                            stBraceInfo.dFrontDist = listCrossLineInfo[listCrossLineInfo.Count - 1].dDistFromEnd / 2 + Constants.dMinMove;
                                         }
                                         else if ((int)dPrevDist > (int)Global.dHorMaxLength)
                                         {
-                                            stBraceInfo.dFrontDist = dPrevDist / 2 + 0.001;
+                                            stBraceInfo.dFrontDist = dPrevDist / 2 + Constants.dMinMove;
                                             if (listLineInfo[nPrevLineIdx].bValveStart)
                                             {
-                                                stBraceInfo.dFrontDist = (dPrevDist - listLineInfo[nPrevLineIdx].dStartDist) / 2 + 0.001;
+                                                stBraceInfo.dFrontDist = (dPrevDist - listLineInfo[nPrevLineIdx].dStartDist) / 2 + Constants.dMinMove;
                                             }
                                         }
                                         else
@@ -2968,7 +2968,7 @@ namespace Elletro
                                         }
                                         if ((int)stBraceInfo.dFrontDist > (int)Global.dHorMaxLength)
                                         {
-                                            stBraceInfo.dFrontDist = stBraceInfo.dFrontDist / 2 + 0.001;
+                                            stBraceInfo.dFrontDist = stBraceInfo.dFrontDist / 2 + Constants.dMinMove;
                                         }
                                         stBraceInfo.dBackDist = dDistCheck;
                                         // 마지막 연결 선분이 150보다 작을경우
@@ -3034,7 +3034,7 @@ namespace Elletro
                                                 {
                                                     if ((int)listCrossLineInfo[l].dDistFromStart < (int)dCrossLineDistFromStart)
                                                     {
-                                                        dDist1 = (dCrossLineDistFromStart - listCrossLineInfo[l].dDistFromStart) / 2 + 0.001;
+                                                        dDist1 = (dCrossLineDistFromStart - listCrossLineInfo[l].dDistFromStart) / 2 + Constants.dMinMove;
                                                         break;
                                                     }
                                                 }
@@ -3045,7 +3045,7 @@ namespace Elletro
                                                 {
                                                     if (listLineInfo[nCrossLineIdx3].eEndDistType == e_DIST_TYPE.dt600)
                                                     {
-                                                        dDist1 = dCrossLineDistFromStart / 2 + 0.001;
+                                                        dDist1 = dCrossLineDistFromStart / 2 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -3062,7 +3062,7 @@ namespace Elletro
 
                                                         if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                         {
-                                                            dDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
+                                                            dDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + Constants.dMinMove;
                                                         }
                                                         else
                                                         {
@@ -3077,7 +3077,7 @@ namespace Elletro
                                             }
                                             if ((int)dDist1 > (int)Global.dHorMaxLength)
                                             {
-                                                dDist1 = dDist1 / 2 + 0.001;
+                                                dDist1 = dDist1 / 2 + Constants.dMinMove;
                                             }
                                             if (listCrossLineInfo.Count > 0)
                                             {
@@ -3085,7 +3085,7 @@ namespace Elletro
                                                 {
                                                     if ((int)listCrossLineInfo[l].dDistFromEnd < (int)dCrossLineDistFromEnd)
                                                     {
-                                                        dDist2 = (dCrossLineDistFromEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + 0.001;
+                                                        dDist2 = (dCrossLineDistFromEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + Constants.dMinMove;
                                                         break;
                                                     }
                                                 }
@@ -3096,7 +3096,7 @@ namespace Elletro
                                                 {
                                                     if (listLineInfo[nCrossLineIdx4].eStartDistType == e_DIST_TYPE.dt600)
                                                     {
-                                                        dDist2 = dCrossLineDistFromEnd / 2 + 0.001;
+                                                        dDist2 = dCrossLineDistFromEnd / 2 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -3113,7 +3113,7 @@ namespace Elletro
 
                                                         if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                         {
-                                                            dDist2 = dCrossLineDistFromEnd / 2 + 0.001;
+                                                            dDist2 = dCrossLineDistFromEnd / 2 + Constants.dMinMove;
                                                         }
                                                         else
                                                         {
@@ -3128,7 +3128,7 @@ namespace Elletro
                                             }
                                             if ((int)dDist2 > (int)Global.dHorMaxLength)
                                             {
-                                                dDist2 = dDist2 / 2 + 0.001;
+                                                dDist2 = dDist2 / 2 + Constants.dMinMove;
                                             }
                                             stBraceInfo.nCrossLineIdx = nCrossLineIdx;
                                             stBraceInfo.ptCrossPoint = ptStart;
@@ -3211,9 +3211,9 @@ namespace Elletro
                                 if (listCrossLineInfo.Count > 0)
                                 {
                                     if (listCrossBraceInfo[nCrossIdx2].bCrossPointStart)
-                                        dCrossReach = listCrossLineInfo[0].dDistFromStart / 2 + 0.001;
+                                        dCrossReach = listCrossLineInfo[0].dDistFromStart / 2 + Constants.dMinMove;
                                     else
-                                        dCrossReach = listCrossLineInfo[listCrossLineInfo.Count - 1].dDistFromEnd / 2 + 0.001;
+                                        dCrossReach = listCrossLineInfo[listCrossLineInfo.Count - 1].dDistFromEnd / 2 + Constants.dMinMove;
                                     // A braced tee within dHorMaxLength already covers this span,
                                     // so the brace is skipped and the next cross brace is taken.
                                     if ((int)dCrossReach <= (int)Global.dHorMaxLength)
@@ -3226,7 +3226,7 @@ namespace Elletro
                                 {
                                     if ((int)dCrossLineDist > (int)Global.dHorMaxLength)
                                     {
-                                        dCrossReach = dCrossLineDist / 2 + 0.001;
+                                        dCrossReach = dCrossLineDist / 2 + Constants.dMinMove;
                                     }
                                     else
                                     {
@@ -3384,7 +3384,7 @@ namespace Elletro
                                 dDistCheck = stLineInfoTemp.dLength - dBraceDistEnd;
                                 if (dDistCheck < 150)
                                 {
-                                    dDistCheck = stLineInfoTemp.dLength / 2 + 0.001;
+                                    dDistCheck = stLineInfoTemp.dLength / 2 + Constants.dMinMove;
                                 }
                                 var bCheck = false;
                                 if (nCrossIdx == 1 && (int)dDistCheck <= Constants.nStandardNearDist && !stLineInfoTemp.bOffsetNextLine)
@@ -3507,7 +3507,7 @@ namespace Elletro
                                         {
                                             if ((int)listCrossLineInfo[l].dDistFromStart < (int)stLineInfoTemp.dDistFromCrossLineStart)
                                             {
-                                                dDist1 = (stLineInfoTemp.dDistFromCrossLineStart - listCrossLineInfo[l].dDistFromStart) / 2 + 0.001;
+                                                dDist1 = (stLineInfoTemp.dDistFromCrossLineStart - listCrossLineInfo[l].dDistFromStart) / 2 + Constants.dMinMove;
                                                 break;
                                             }
                                         }
@@ -3518,7 +3518,7 @@ namespace Elletro
                                         {
                                             if (listLineInfo[nCrossLineIdx3].eEndDistType == e_DIST_TYPE.dt600)
                                             {
-                                                dDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
+                                                dDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -3535,7 +3535,7 @@ namespace Elletro
 
                                                 if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                 {
-                                                    dDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + 0.001;
+                                                    dDist1 = stLineInfoTemp.dDistFromCrossLineStart / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -3550,7 +3550,7 @@ namespace Elletro
                                     }
                                     if ((int)dDist1 > (int)Global.dHorMaxLength)
                                     {
-                                        dDist1 = dDist1 / 2 + 0.001;
+                                        dDist1 = dDist1 / 2 + Constants.dMinMove;
                                     }
                                     if (listCrossLineInfo.Count > 0)
                                     {
@@ -3558,7 +3558,7 @@ namespace Elletro
                                         {
                                             if ((int)listCrossLineInfo[l].dDistFromEnd < (int)stLineInfoTemp.dDistFromCrossLineEnd)
                                             {
-                                                dDist2 = (stLineInfoTemp.dDistFromCrossLineEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + 0.001;
+                                                dDist2 = (stLineInfoTemp.dDistFromCrossLineEnd - listCrossLineInfo[l].dDistFromEnd) / 2 + Constants.dMinMove;
                                                 break;
                                             }
                                         }
@@ -3569,7 +3569,7 @@ namespace Elletro
                                         {
                                             if (listLineInfo[nCrossLineIdx4].eStartDistType == e_DIST_TYPE.dt600)
                                             {
-                                                dDist2 = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
+                                                dDist2 = stLineInfoTemp.dDistFromCrossLineEnd / 2 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -3586,7 +3586,7 @@ namespace Elletro
 
                                                 if (temp3 == e_DIST_TYPE.dt600 && (int)(temp1 - temp2) <= Constants.nStandardNearDist)
                                                 {
-                                                    dDist2 = stLineInfoTemp.dDistFromCrossLineEnd / 2 + 0.001;
+                                                    dDist2 = stLineInfoTemp.dDistFromCrossLineEnd / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -3601,7 +3601,7 @@ namespace Elletro
                                     }
                                     if ((int)dDist2 > (int)Global.dHorMaxLength)
                                     {
-                                        dDist2 = dDist2 / 2 + 0.001;
+                                        dDist2 = dDist2 / 2 + Constants.dMinMove;
                                     }
                                     stBraceInfo.nCrossLineIdx = nCrossLineIdx;
                                     stBraceInfo.ptCrossPoint = ptEnd;
@@ -3652,7 +3652,7 @@ namespace Elletro
                                     }
                                     if (listCrossLineInfo.Count > 0)
                                     {
-                                        stBraceInfo.dBackDist = listCrossLineInfo[0].dDistFromStart / 2 + 0.001;
+                                        stBraceInfo.dBackDist = listCrossLineInfo[0].dDistFromStart / 2 + Constants.dMinMove;
                                     }
                                     else
                                     {
@@ -3660,7 +3660,7 @@ namespace Elletro
                                         // branch end.
                                         if ((int)dNextDist > (int)Global.dHorMaxLength || (!listLineInfo[nNextLineIdx].bEnd && listLineInfo[nNextLineIdx + 1].eStartDistType == e_DIST_TYPE.dt600))
                                         {
-                                            stBraceInfo.dBackDist = dNextDist / 2 + 0.001;
+                                            stBraceInfo.dBackDist = dNextDist / 2 + Constants.dMinMove;
                                         }
                                         else
                                         {
@@ -3679,7 +3679,7 @@ namespace Elletro
 
                                                 if (eTemp == e_DIST_TYPE.dt600 && (int)(dTemp - dTemp2) <= Constants.nStandardNearDist)
                                                 {
-                                                    stBraceInfo.dBackDist = dNextDist / 2 + 0.001;
+                                                    stBraceInfo.dBackDist = dNextDist / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -3694,7 +3694,7 @@ namespace Elletro
                                     }
                                     if ((int)stBraceInfo.dBackDist > (int)Global.dHorMaxLength)
                                     {
-                                        stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2 + 0.001;
+                                        stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2 + Constants.dMinMove;
                                     }
                                     stBraceInfo.dFrontDist = dBraceDistEnd;
                                     // 마지막 연결 선분이 150보다 작을경우

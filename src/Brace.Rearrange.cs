@@ -137,7 +137,7 @@ namespace Elletro
 								}
 								else if (dStartDist > 0.0 && !((int)dPrevLength >= (int)dStartDist + 150 && (int)dTotalLength >= (int)dStartDist + 150))
 								{
-									dStartDist = dPrevLength / 2.0 + 0.001;
+									dStartDist = dPrevLength / 2.0 + Constants.dMinMove;
 								}
 								break;
 							}
@@ -186,7 +186,7 @@ namespace Elletro
 						// moves the end brace to the middle of that run.
 						if ((bValveEnd || bNearEnd) && (int)listLineInfo[stLineInfo.nLineIdx].dLength <= 650)
 						{
-							dEndDist = listLineInfo[stLineInfo.nLineIdx].dLength / 2.0 + 0.001;
+							dEndDist = listLineInfo[stLineInfo.nLineIdx].dLength / 2.0 + Constants.dMinMove;
 						}
 						// This is a dry run over the planned positions. It checks whether any
 						// interior brace inside the offset stretch would leave a span over
@@ -223,7 +223,7 @@ namespace Elletro
 							{
 								if (nChk == 0)
 								{
-									dStartDist = listLineInfo[stLineInfo.nOffsetPrevLineIdx].dLength / 2.0 + 0.001;
+									dStartDist = listLineInfo[stLineInfo.nOffsetPrevLineIdx].dLength / 2.0 + Constants.dMinMove;
 									nSegCnt = (int)(dTotalLength - dStartDist - dEndDist) / (int)Global.dHorMaxLength;
 									// When the remaining length divides exactly by dHorMaxLength,
 									// the count is not raised for this position.
@@ -234,7 +234,7 @@ namespace Elletro
 								}
 								else if (nChk == nBraceCnt - 1)
 								{
-									dEndDist = listLineInfo[stLineInfo.nLineIdx].dLength / 2.0 + 0.001;
+									dEndDist = listLineInfo[stLineInfo.nLineIdx].dLength / 2.0 + Constants.dMinMove;
 									nSegCnt = (int)(dTotalLength - dStartDist - dEndDist) / (int)Global.dHorMaxLength;
 									if ((int)(dTotalLength - dStartDist - dEndDist) % (int)Global.dHorMaxLength <= 0)
 									{
@@ -371,12 +371,12 @@ namespace Elletro
 											if (bStart && listLineInfo[stLineInfo.nOffsetPrevLineIdx].dLength <= Global.dHorDist)
 											{
 												nLineIdx = nFirstLineIdx;
-												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + 0.001) : (listLineInfo[nLineIdx].dLength - 300.0);
+												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove) : (listLineInfo[nLineIdx].dLength - 300.0);
 											}
 											else if (nBrace == nBraceCnt - 1)
 											{
 												nLineIdx = i;
-												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + 0.001) : 300.0;
+												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove) : 300.0;
 											}
 											else if (Math.Abs(dPos - listLineInfo[nFirstLineIdx].dLength) > Math.Abs(dTotalLength - listLineInfo[i].dLength - dPos))
 											{
@@ -384,7 +384,7 @@ namespace Elletro
 												dDist = 300.0;
 												if ((int)listLineInfo[nLineIdx].dLength < 400)
 												{
-													dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+													dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 												}
 											}
 											else
@@ -393,7 +393,7 @@ namespace Elletro
 												dDist = listLineInfo[nLineIdx].dLength - 300.0;
 												if ((int)listLineInfo[nLineIdx].dLength < 400)
 												{
-													dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+													dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 												}
 											}
 											bMoved = true;
@@ -598,12 +598,12 @@ namespace Elletro
 											if (bStart && listLineInfo[stLineInfo.nOffsetPrevLineIdx].dLength <= Global.dHorDist)
 											{
 												nLineIdx = nFirstLineIdx;
-												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + 0.001) : (listLineInfo[nLineIdx].dLength - 300.0);
+												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove) : (listLineInfo[nLineIdx].dLength - 300.0);
 											}
 											else if (nBrace == nBraceCnt - 1)
 											{
 												nLineIdx = i;
-												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + 0.001) : 300.0;
+												dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove) : 300.0;
 											}
 											else if ((int)Math.Abs(dPos - listLineInfo[nFirstLineIdx].dLength) > (int)Math.Abs(dTotalLength - listLineInfo[i].dLength - dPos))
 											{
@@ -611,7 +611,7 @@ namespace Elletro
 												dDist = 300.0;
 												if ((int)listLineInfo[nLineIdx].dLength < 400)
 												{
-													dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+													dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 												}
 											}
 											else
@@ -620,7 +620,7 @@ namespace Elletro
 												dDist = listLineInfo[nLineIdx].dLength - 300.0;
 												if ((int)listLineInfo[nLineIdx].dLength < 400)
 												{
-													dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+													dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 												}
 											}
 											bMoved = true;
@@ -914,12 +914,12 @@ namespace Elletro
 												if (bStart && listLineInfo[stLineInfo.nOffsetPrevLineIdx].dLength <= Global.dHorDist)
 												{
 													nLineIdx = nFirstLineIdx;
-													dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + 0.001) : (listLineInfo[nLineIdx].dLength - 300.0);
+													dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove) : (listLineInfo[nLineIdx].dLength - 300.0);
 												}
 												else if (nBrace == nBraceCnt - 1)
 												{
 													nLineIdx = i;
-													dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + 0.001) : 300.0;
+													dDist = ((int)listLineInfo[nLineIdx].dLength < 400) ? (listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove) : 300.0;
 												}
 												else if ((int)Math.Abs(dPos - listLineInfo[nFirstLineIdx].dLength) > (int)Math.Abs(dTotalLength - listLineInfo[i].dLength - dPos))
 												{
@@ -927,7 +927,7 @@ namespace Elletro
 													dDist = 300.0;
 													if ((int)listLineInfo[nLineIdx].dLength < 400)
 													{
-														dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+														dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 													}
 												}
 												else
@@ -936,7 +936,7 @@ namespace Elletro
 													dDist = listLineInfo[nLineIdx].dLength - 300.0;
 													if ((int)listLineInfo[nLineIdx].dLength < 400)
 													{
-														dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+														dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 													}
 												}
 												bMoved = true;
@@ -993,7 +993,7 @@ namespace Elletro
 											// that run.
 											if (listLineInfo[nLineIdx].dLength <= 650.0)
 											{
-												dEndDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+												dEndDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 											}
 											dDist = listLineInfo[nLineIdx].dLength - dEndDist;
 										}
@@ -1115,7 +1115,7 @@ namespace Elletro
 							{
 								if (eStartDistType != e_DIST_TYPE.dt600)
 								{
-									dStartDist = dTotalLength / 2.0 + 0.001;
+									dStartDist = dTotalLength / 2.0 + Constants.dMinMove;
 									eStartDistType = e_DIST_TYPE.dtCenter;
 									dEndDist = dTotalLength - dStartDist;
 									eEndDistType = e_DIST_TYPE.dtCenter;
@@ -1136,7 +1136,7 @@ namespace Elletro
 							}
 							else if (eStartDistType == e_DIST_TYPE.dtCenter)
 							{
-								dStartDist = dTotalLength / 2.0 + 0.001;
+								dStartDist = dTotalLength / 2.0 + Constants.dMinMove;
 								eStartDistType = e_DIST_TYPE.dtCenter;
 								dEndDist = dTotalLength - dStartDist;
 								eEndDistType = e_DIST_TYPE.dtCenter;
@@ -1174,7 +1174,7 @@ namespace Elletro
 								// end. A run of 650 or less uses its middle.
 								if (listLineInfo[nLineIdx].dLength <= 650.0)
 								{
-									dEndDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+									dEndDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 								}
 								dDist = listLineInfo[nLineIdx].dLength - dEndDist;
 								stBrace.dFrontDist = dTotalLength - dEndDist;
@@ -1195,7 +1195,7 @@ namespace Elletro
 												dDist = 300.0;
 												if ((int)listLineInfo[nLineIdx].dLength < 400)
 												{
-													dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+													dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 												}
 											}
 											else
@@ -1204,7 +1204,7 @@ namespace Elletro
 												dDist = listLineInfo[nFirstLineIdx].dLength - 300.0;
 												if ((int)listLineInfo[nLineIdx].dLength < 400)
 												{
-													dDist = listLineInfo[nLineIdx].dLength / 2.0 + 0.001;
+													dDist = listLineInfo[nLineIdx].dLength / 2.0 + Constants.dMinMove;
 												}
 											}
 											bMoved = true;
@@ -1311,12 +1311,12 @@ namespace Elletro
 							// the brace goes to its middle.
 							if (listUnitLine[stLineInfo.nUnitLineFirstIdx].line.Length < dNeedDist + 150.0)
 							{
-								dStartDist = listUnitLine[stLineInfo.nUnitLineFirstIdx].line.Length / 2.0 + 0.001;
+								dStartDist = listUnitLine[stLineInfo.nUnitLineFirstIdx].line.Length / 2.0 + Constants.dMinMove;
 							}
 						}
 						else if (bStart)
 						{
-							dStartDist = dTotalLength / 2.0 + 0.001;
+							dStartDist = dTotalLength / 2.0 + Constants.dMinMove;
 						}
 						else if (bValveEnd || bNearEnd)
 						{
@@ -1324,12 +1324,12 @@ namespace Elletro
 							double dNeedDist = (bValveEnd ? Global.dValveDist : Global.dNearDist);
 							if (listUnitLine[stLineInfo.nUnitLineEndIdx].line.Length < dNeedDist + 150.0)
 							{
-								dStartDist = listUnitLine[stLineInfo.nUnitLineEndIdx].line.Length / 2.0 + 0.001;
+								dStartDist = listUnitLine[stLineInfo.nUnitLineEndIdx].line.Length / 2.0 + Constants.dMinMove;
 							}
 						}
 						else if (dTotalLength < dStartDist)
 						{
-							dStartDist = dTotalLength / 2.0 + 0.001;
+							dStartDist = dTotalLength / 2.0 + Constants.dMinMove;
 						}
 						if (bValveStart || bValveEnd)
 						{

@@ -164,7 +164,7 @@ namespace Elletro
                                     }
                                     else if (dStartDist > 0 && ((int)dOffsetPrevLength < (int)dStartDist + 150 || (int)dTotLength < (int)dStartDist + 150))
                                     {
-                                        dStartDist = dOffsetPrevLength / 2 + 0.001;
+                                        dStartDist = dOffsetPrevLength / 2 + Constants.dMinMove;
                                     }
                                     break;
                                 }
@@ -209,7 +209,7 @@ namespace Elletro
                             // Next to an end valve or fitting on a line of 650 or less, the last
                             // brace goes to the middle of that line.
                             if ((bValveEnd || bNearEnd) && (int)listLineInfo[stLineInfoRe.nLineIdx].dLength <= 650)
-                                dEndDist = listLineInfo[stLineInfoRe.nLineIdx].dLength / 2 + 0.001;
+                                dEndDist = listLineInfo[stLineInfoRe.nLineIdx].dLength / 2 + Constants.dMinMove;
 
                             if (eBraceType == e_BRACE_TYPE.HorizontalBrace)
                             {
@@ -255,13 +255,13 @@ namespace Elletro
                                             // length does not divide evenly by dHorMaxLength.
                                             if (j == 0)
                                             {
-                                                dStartDist = listLineInfo[stLineInfoRe.nOffsetPrevLineIdx].dLength / 2 + 0.001;
+                                                dStartDist = listLineInfo[stLineInfoRe.nOffsetPrevLineIdx].dLength / 2 + Constants.dMinMove;
                                                 nSpanCnt = (int)(dTotLength - dStartDist - dEndDist) / (int)Global.dHorMaxLength;
                                                 bAddSpan = (int)(dTotLength - dStartDist - dEndDist) % (int)Global.dHorMaxLength > 0;
                                             }
                                             else if (j == nSetCnt - 1)
                                             {
-                                                dEndDist = listLineInfo[stLineInfoRe.nLineIdx].dLength / 2 + 0.001;
+                                                dEndDist = listLineInfo[stLineInfoRe.nLineIdx].dLength / 2 + Constants.dMinMove;
                                                 nSpanCnt = (int)(dTotLength - dStartDist - dEndDist) / (int)Global.dHorMaxLength;
                                                 bAddSpan = (int)(dTotLength - dStartDist - dEndDist) % (int)Global.dHorMaxLength > 0;
                                             }
@@ -352,7 +352,7 @@ namespace Elletro
                                                 {
                                                     nPosLine = nOffsetStartIdx;
                                                     if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                     else
                                                         dLinePos = listLineInfo[nPosLine].dLength - 300;
                                                 }
@@ -360,7 +360,7 @@ namespace Elletro
                                                 {
                                                     nPosLine = nLine;
                                                     if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                     else
                                                         dLinePos = 300;
                                                 }
@@ -369,14 +369,14 @@ namespace Elletro
                                                     nPosLine = nLine;
                                                     dLinePos = 300;
                                                     if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
                                                     nPosLine = nOffsetStartIdx;
                                                     dLinePos = listLineInfo[nPosLine].dLength - 300;
                                                     if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                 }
                                                 bMoved = true;
                                                 break;
@@ -992,14 +992,14 @@ namespace Elletro
                                                     nPosLine = nLine;
                                                     dLinePos = 300;
                                                     if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
                                                     nPosLine = nOffsetStartIdx;
                                                     dLinePos = listLineInfo[nPosLine].dLength - 300;
                                                     if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                        dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                 }
                                                 bMoved = true;
                                                 break;
@@ -1234,7 +1234,7 @@ namespace Elletro
                                         // At 650 or less, the end gap is half the line's length,
                                         // which keeps the brace inside the line.
                                         if (listLineInfo[nPosLine].dLength <= 650)
-                                            dEndDist = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                            dEndDist = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
 
                                         dLinePos = listLineInfo[nPosLine].dLength - dEndDist;
                                         stBrace.dFrontDist = dTotLength - dEndDist;
@@ -1254,7 +1254,7 @@ namespace Elletro
                                                     {
                                                         nPosLine = nOffsetStartIdx;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                         else
                                                             dLinePos = listLineInfo[nPosLine].dLength - 300;
                                                     }
@@ -1262,7 +1262,7 @@ namespace Elletro
                                                     {
                                                         nPosLine = nLine;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                         else
                                                             dLinePos = 300;
                                                     }
@@ -1271,14 +1271,14 @@ namespace Elletro
                                                         nPosLine = nLine;
                                                         dLinePos = 300;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
                                                         nPosLine = nOffsetStartIdx;
                                                         dLinePos = listLineInfo[nPosLine].dLength - 300;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                     }
                                                     bMoved = true;
                                                     break;
@@ -1544,7 +1544,7 @@ namespace Elletro
                                     else if (bValveEnd || bNearEnd)
                                     {
                                         if (listLineInfo[nPosLine].dLength <= 650)
-                                            dEndDist = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                            dEndDist = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
 
                                         dLinePos = listLineInfo[nPosLine].dLength - dEndDist;
                                         stBrace.dFrontDist = dTotLength - dEndDist;
@@ -1564,7 +1564,7 @@ namespace Elletro
                                                     {
                                                         nPosLine = nOffsetStartIdx;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                         else
                                                             dLinePos = listLineInfo[nPosLine].dLength - 300;
                                                     }
@@ -1572,7 +1572,7 @@ namespace Elletro
                                                     {
                                                         nPosLine = nLine;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                         else
                                                             dLinePos = 300;
                                                     }
@@ -1581,14 +1581,14 @@ namespace Elletro
                                                         nPosLine = nLine;
                                                         dLinePos = 300;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
                                                         nPosLine = nOffsetStartIdx;
                                                         dLinePos = listLineInfo[nPosLine].dLength - 300;
                                                         if ((int)listLineInfo[nPosLine].dLength < 400)
-                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + 0.001;
+                                                            dLinePos = listLineInfo[nPosLine].dLength / 2 + Constants.dMinMove;
                                                     }
                                                     bMoved = true;
                                                     break;

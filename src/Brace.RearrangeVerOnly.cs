@@ -163,7 +163,7 @@ namespace Elletro
                                 {
                                     if (bValveStart == true && (int)listTotLineInfo[j].dLength < (int)Global.dNearDist + 150)
                                     {
-                                        dFrontDist = Math.Round(listTotLineInfo[j].dLength / 2.0 + 0.001, 2);
+                                        dFrontDist = Math.Round(listTotLineInfo[j].dLength / 2.0 + Constants.dMinMove, 2);
                                     }
                                 }
 
@@ -362,7 +362,7 @@ namespace Elletro
                                 // and a front distance of 100, the brace moves to 100.001.
                                 if (dLeftLength - dFrontDist < 150.0)
                                 {
-                                    dFrontDist = dLeftLength / 2.0 + 0.001;
+                                    dFrontDist = dLeftLength / 2.0 + Constants.dMinMove;
                                     dCurBraceDist = dFrontDist;
                                 }
 
@@ -370,7 +370,7 @@ namespace Elletro
                                 if (stBraceInfo.dBackDist > Global.dHorMaxLength)
                                 {
                                     //이음쇠 유효범위  넘어가는 길이는 가까운쪽을 이음쇠 유효범위 넘지 않는 최대의 길이로 설정
-                                    stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2.0 + 0.001;
+                                    stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2.0 + Constants.dMinMove;
                                 }
 
                                 // This is the only planned brace, and the run ends close behind
@@ -439,12 +439,12 @@ namespace Elletro
                                     {
                                         // Searching backward finds the nearest braced crossing
                                         // before this point. The zone reaches halfway to it: 800
-                                        // versus 200 gives (800 - 200) / 2 + 0.001 = 300.001.
+                                        // versus 200 gives (800 - 200) / 2 + Constants.dMinMove = 300.001.
                                         for (int n = listCrossLine.Count - 1; n >= 0; n--)
                                         {
                                             if ((int)listCrossLine[n].dDistFromStart < (int)stLineInfo.dDistFromCrossLineStart)
                                             {
-                                                dInterCrossFrontDist = (stLineInfo.dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + 0.001;
+                                                dInterCrossFrontDist = (stLineInfo.dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + Constants.dMinMove;
                                                 break;
                                             }
                                         }
@@ -461,7 +461,7 @@ namespace Elletro
                                         {
                                             if (listTotLineInfo[nPrevCrossLineIdx].eEndDistType == e_DIST_TYPE.dt600)
                                             {
-                                                dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + 0.001;
+                                                dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -479,7 +479,7 @@ namespace Elletro
 
                                                 if (eTempDistType == e_DIST_TYPE.dt600 && (int)(dTempLength - dTempDist) <= Constants.nStandardNearDist)
                                                 {
-                                                    dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + 0.001;
+                                                    dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -498,7 +498,7 @@ namespace Elletro
                                     // only if it was more than twice the limit.
                                     if ((int)dInterCrossFrontDist > (int)Global.dHorMaxLength)
                                     {
-                                        dInterCrossFrontDist = dInterCrossFrontDist / 2.0 + 0.001;
+                                        dInterCrossFrontDist = dInterCrossFrontDist / 2.0 + Constants.dMinMove;
                                     }
 
                                     if (listCrossLine.Count > 0)
@@ -510,7 +510,7 @@ namespace Elletro
                                             // the gap to it.
                                             if ((int)listCrossLine[n].dDistFromEnd < (int)stLineInfo.dDistFromCrossLineEnd)
                                             {
-                                                dInterCrossBackDist = (stLineInfo.dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + 0.001;
+                                                dInterCrossBackDist = (stLineInfo.dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + Constants.dMinMove;
                                                 break;
                                             }
                                         }
@@ -522,7 +522,7 @@ namespace Elletro
                                         { 
                                             if (listTotLineInfo[nNextCrossLineIdx].eStartDistType == e_DIST_TYPE.dt600)
                                             {
-                                                dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -540,7 +540,7 @@ namespace Elletro
 
                                                 if (eTempDistType == e_DIST_TYPE.dt600 && (int)(dTempLength - dTempDist) <= Constants.nStandardNearDist)
                                                 {
-                                                    dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                    dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -556,7 +556,7 @@ namespace Elletro
 
                                     if ((int)dInterCrossBackDist > (int)Global.dHorMaxLength)
                                     {
-                                        dInterCrossBackDist = dInterCrossBackDist / 2.0 + 0.001;
+                                        dInterCrossBackDist = dInterCrossBackDist / 2.0 + Constants.dMinMove;
                                     }
 
                                     stBraceInfo.nCrossLineIdx = nLineSameCrossLineIdx;
@@ -632,13 +632,13 @@ namespace Elletro
                                         // The last collected crossing is the one nearest the end
                                         // of the previous line, so half its distance from the end
                                         // marks the midpoint between the two braces.
-                                        stBraceInfo.dFrontDist = listCrossLine[listCrossLine.Count - 1].dDistFromEnd / 2.0 + 0.001;
+                                        stBraceInfo.dFrontDist = listCrossLine[listCrossLine.Count - 1].dDistFromEnd / 2.0 + Constants.dMinMove;
                                     }
                                     else
                                     {
                                         if ((int)dJ1Length > (int)Global.dHorMaxLength)
                                         {
-                                            stBraceInfo.dFrontDist = dJ1Length / 2.0 + 0.001;
+                                            stBraceInfo.dFrontDist = dJ1Length / 2.0 + Constants.dMinMove;
                                         }
                                         else
                                         {
@@ -651,7 +651,7 @@ namespace Elletro
                                     // twice dHorMaxLength.
                                     if ((int)stBraceInfo.dFrontDist > (int)Global.dHorMaxLength)
                                     {
-                                        stBraceInfo.dFrontDist = stBraceInfo.dFrontDist / 2.0 + 0.001;
+                                        stBraceInfo.dFrontDist = stBraceInfo.dFrontDist / 2.0 + Constants.dMinMove;
                                     }
 
                                     stBraceInfo.dBackDist = dBackDist;
@@ -721,7 +721,7 @@ namespace Elletro
                                                 // group's opening line.
                                                 if ((int)listCrossLine[n].dDistFromStart < (int)dDistFromCrossLineStart)
                                                 {
-                                                    dInterCrossFrontDist = (dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + 0.001;
+                                                    dInterCrossFrontDist = (dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + Constants.dMinMove;
                                                     break;
                                                 }
                                             }
@@ -733,7 +733,7 @@ namespace Elletro
                                             {
                                                 if (listTotLineInfo[nPrevCrossLineIdx].eEndDistType == e_DIST_TYPE.dt600)
                                                 {
-                                                    dInterCrossFrontDist = dDistFromCrossLineStart / 2.0 + 0.001;
+                                                    dInterCrossFrontDist = dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -751,7 +751,7 @@ namespace Elletro
 
                                                     if (eTempDistType == e_DIST_TYPE.dt600 && (int)(dTempLength - dTempDist) <= Constants.nStandardNearDist)
                                                     {
-                                                        dInterCrossFrontDist = dDistFromCrossLineStart / 2.0 + 0.001;
+                                                        dInterCrossFrontDist = dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -767,7 +767,7 @@ namespace Elletro
 
                                         if ((int)dInterCrossFrontDist > (int)Global.dHorMaxLength)
                                         {
-                                            dInterCrossFrontDist = dInterCrossFrontDist / 2.0 + 0.001;
+                                            dInterCrossFrontDist = dInterCrossFrontDist / 2.0 + Constants.dMinMove;
                                         }
 
                                         if (listCrossLine.Count > 0)
@@ -776,7 +776,7 @@ namespace Elletro
                                             {
                                                 if ((int)listCrossLine[n].dDistFromEnd < (int)dDistFromCrossLineEnd)
                                                 {
-                                                    dInterCrossBackDist = (dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + 0.001;
+                                                    dInterCrossBackDist = (dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + Constants.dMinMove;
                                                     break;
                                                 }
                                             }
@@ -788,7 +788,7 @@ namespace Elletro
                                             {
                                                 if (listTotLineInfo[nNextCrossLineIdx].eStartDistType == e_DIST_TYPE.dt600)
                                                 {
-                                                    dInterCrossBackDist = dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                    dInterCrossBackDist = dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -806,7 +806,7 @@ namespace Elletro
 
                                                     if (eTempDistType == e_DIST_TYPE.dt600 && (int)(dTempLength - dTempDist) <= Constants.nStandardNearDist)
                                                     {
-                                                        dInterCrossBackDist = dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                        dInterCrossBackDist = dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -822,7 +822,7 @@ namespace Elletro
 
                                         if ((int)dInterCrossBackDist > (int)Global.dHorMaxLength)
                                         {
-                                            dInterCrossBackDist = dInterCrossBackDist / 2.0 + 0.001;
+                                            dInterCrossBackDist = dInterCrossBackDist / 2.0 + Constants.dMinMove;
                                         }
 
                                         stBraceInfo.nCrossLineIdx = nLineSameCrossLineIdx;
@@ -953,11 +953,11 @@ namespace Elletro
                             {
                                 if (listCrossBrace[nInterCrossIdx].bCrossPointStart == true)
                                 {
-                                    dFarChangeDist = listCrossLine[0].dDistFromStart / 2.0 + 0.001;
+                                    dFarChangeDist = listCrossLine[0].dDistFromStart / 2.0 + Constants.dMinMove;
                                 }
                                 else
                                 {
-                                    dFarChangeDist = listCrossLine[listCrossLine.Count - 1].dDistFromEnd / 2.0 + 0.001;
+                                    dFarChangeDist = listCrossLine[listCrossLine.Count - 1].dDistFromEnd / 2.0 + Constants.dMinMove;
                                 }
 
                                 // A half-distance over the limit jumps to the halving step.
@@ -974,7 +974,7 @@ namespace Elletro
 
                             if ((int)dLineLength > (int)Global.dHorMaxLength)
                             {
-                                dFarChangeDist = dLineLength / 2.0 + 0.001;
+                                dFarChangeDist = dLineLength / 2.0 + Constants.dMinMove;
                             }
                             else
                             {
@@ -986,7 +986,7 @@ namespace Elletro
                             //U와 U사이에 UNIT이 그려져서 수평관에수직직관이 붙는 경우
                             if ((int)dFarChangeDist > (int)Global.dHorMaxLength)
                             {
-                                dFarChangeDist = dFarChangeDist / 2.0 + 0.001;
+                                dFarChangeDist = dFarChangeDist / 2.0 + Constants.dMinMove;
                             }
 
                             // The near side uses dNearDist, or 150 when a second crossing pipe is
@@ -1187,7 +1187,7 @@ namespace Elletro
                                     {
                                         if ((int)listCrossLine[n].dDistFromStart < (int)stLineInfo.dDistFromCrossLineStart)
                                         {
-                                            dInterCrossFrontDist = (stLineInfo.dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + 0.001;
+                                            dInterCrossFrontDist = (stLineInfo.dDistFromCrossLineStart - listCrossLine[n].dDistFromStart) / 2.0 + Constants.dMinMove;
                                             break;
                                         }
                                     }
@@ -1199,7 +1199,7 @@ namespace Elletro
                                     {
                                         if (listTotLineInfo[nPrevCrossLineIdx].eEndDistType == e_DIST_TYPE.dt600)
                                         {
-                                            dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + 0.001;
+                                            dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                         }
                                         else
                                         {
@@ -1217,7 +1217,7 @@ namespace Elletro
 
                                             if (eTempDistType == e_DIST_TYPE.dt600 && (int)(dTempLength - dTempDist) <= Constants.nStandardNearDist)
                                             {
-                                                dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + 0.001;
+                                                dInterCrossFrontDist = stLineInfo.dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -1233,7 +1233,7 @@ namespace Elletro
 
                                 if ((int)dInterCrossFrontDist > (int)Global.dHorMaxLength)
                                 {
-                                    dInterCrossFrontDist = dInterCrossFrontDist / 2.0 + 0.001;
+                                    dInterCrossFrontDist = dInterCrossFrontDist / 2.0 + Constants.dMinMove;
                                 }
 
                                 if (listCrossLine.Count > 0)
@@ -1242,7 +1242,7 @@ namespace Elletro
                                     {
                                         if ((int)listCrossLine[n].dDistFromEnd < (int)stLineInfo.dDistFromCrossLineEnd)
                                         {
-                                            dInterCrossBackDist = (stLineInfo.dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + 0.001;
+                                            dInterCrossBackDist = (stLineInfo.dDistFromCrossLineEnd - listCrossLine[n].dDistFromEnd) / 2.0 + Constants.dMinMove;
                                             break;
                                         }
                                     }
@@ -1254,7 +1254,7 @@ namespace Elletro
                                     {
                                         if (listTotLineInfo[nNextCrossLineIdx].eStartDistType == e_DIST_TYPE.dt600)
                                         {
-                                            dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + 0.001;
+                                            dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                         }
                                         else
                                         {
@@ -1272,7 +1272,7 @@ namespace Elletro
 
                                             if (eTempDistType == e_DIST_TYPE.dt600 && (int)(dTempLength - dTempDist) <= Constants.nStandardNearDist)
                                             {
-                                                dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                dInterCrossBackDist = stLineInfo.dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                             }
                                             else
                                             {
@@ -1288,7 +1288,7 @@ namespace Elletro
 
                                 if ((int)dInterCrossBackDist > (int)Global.dHorMaxLength)
                                 {
-                                    dInterCrossBackDist = dInterCrossBackDist / 2.0 + 0.001;
+                                    dInterCrossBackDist = dInterCrossBackDist / 2.0 + Constants.dMinMove;
                                 }
 
                                 stBraceInfo.nCrossLineIdx = nLineSameCrossLineIdx;
@@ -1358,7 +1358,7 @@ namespace Elletro
                                     // The first collected crossing is nearest the start of the
                                     // next line, so half its distance from the start marks the
                                     // midpoint between the two braces.
-                                    stBraceInfo.dBackDist = listCrossLine[0].dDistFromStart / 2.0 + 0.001;
+                                    stBraceInfo.dBackDist = listCrossLine[0].dDistFromStart / 2.0 + Constants.dMinMove;
                                 }
                                 else
                                 {
@@ -1367,7 +1367,7 @@ namespace Elletro
                                     if ((int)dLineLength > (int)Global.dHorMaxLength
                                         || (listTotLineInfo[nSameEnd].bEnd != true && listTotLineInfo[nSameEnd + 1].eStartDistType == e_DIST_TYPE.dt600))
                                     {
-                                        stBraceInfo.dBackDist = dLineLength / 2.0 + 0.001;
+                                        stBraceInfo.dBackDist = dLineLength / 2.0 + Constants.dMinMove;
                                     }
                                     else if (listTotLineInfo[nSameEnd].bEnd != true)
                                     {
@@ -1389,7 +1389,7 @@ namespace Elletro
                                         // two braces share the span between them.
                                         if (eTempDistType == e_DIST_TYPE.dt600 && (int)(dTempLength - dTempEndDist) <= Constants.nStandardNearDist)
                                         {
-                                            stBraceInfo.dBackDist = dLineLength / 2.0 + 0.001;
+                                            stBraceInfo.dBackDist = dLineLength / 2.0 + Constants.dMinMove;
                                         }
                                         else
                                         {
@@ -1405,7 +1405,7 @@ namespace Elletro
                                 //U와 U사이에 UNIT이 그려져서 수평관에수직직관이 붙는 경우
                                 if ((int)stBraceInfo.dBackDist > (int)Global.dHorMaxLength)
                                 {
-                                    stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2.0 + 0.001;
+                                    stBraceInfo.dBackDist = stBraceInfo.dBackDist / 2.0 + Constants.dMinMove;
                                 }
 
                                 // The front distance is the distance from this brace to the run's

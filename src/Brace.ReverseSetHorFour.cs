@@ -2552,10 +2552,10 @@ namespace Elletro
                                     // Half the vertical limit, truncated; for example 3000 gives
                                     // 1500. The 0.001 guards the halving of an odd limit against
                                     // rounding down one step.
-                                    if ((int)(stBraceInfo.dFrontDist) > (int)(dStandardVerDist / 2.0 + 0.001))
+                                    if ((int)(stBraceInfo.dFrontDist) > (int)(dStandardVerDist / 2.0 + Constants.dMinMove))
                                     {
                                         fail.bVerOverDist = true;
-                                        fail.dStandardDist = (int)(dStandardVerDist / 2.0 + 0.001);
+                                        fail.dStandardDist = (int)(dStandardVerDist / 2.0 + Constants.dMinMove);
                                         fail.dDestDist = stBraceInfo.dFrontDist;
                                     }
                                     if (stBraceInfo.bVerticalEnd)
@@ -2572,10 +2572,10 @@ namespace Elletro
                                         // starting near) only half the vertical limit is allowed.
                                         if (stLineInfo.bEnd || (!stLineInfo.bEnd && nNextLineInfoIdx < listLineInfo.Count && listLineInfo[nNextLineInfoIdx].eStartDistType != e_DIST_TYPE.dt600))
                                         {
-                                            if ((int)(dBackDist) > (int)(dStandardVerDist / 2.0 + 0.001))
+                                            if ((int)(dBackDist) > (int)(dStandardVerDist / 2.0 + Constants.dMinMove))
                                             {
                                                 fail.bVerOverDist = true;
-                                                fail.dStandardDist = (int)(dStandardVerDist / 2.0 + 0.001);
+                                                fail.dStandardDist = (int)(dStandardVerDist / 2.0 + Constants.dMinMove);
                                                 fail.dDestDist = dBackDist;
                                             }
                                         }
@@ -2617,10 +2617,10 @@ namespace Elletro
                                     {
                                         if (stLineInfo.bStart || (!stLineInfo.bStart && lastLineInfoIdx > -1 && listLineInfo[lastLineInfoIdx].eEndDistType != e_DIST_TYPE.dt600))
                                         {
-                                            if ((int)(dFrontDist) > (int)(dStandardVerDist / 2.0 + 0.001))
+                                            if ((int)(dFrontDist) > (int)(dStandardVerDist / 2.0 + Constants.dMinMove))
                                             {
                                                 fail.bVerOverDist = true;
-                                                fail.dStandardDist = (int)(dStandardVerDist / 2.0 + 0.001);
+                                                fail.dStandardDist = (int)(dStandardVerDist / 2.0 + Constants.dMinMove);
                                                 fail.dDestDist = dFrontDist;
                                             }
                                         }
@@ -2648,10 +2648,10 @@ namespace Elletro
                                 if (k == stLineInfo.nBraceEndIdx)
                                 {
                                     dPreTotLength += stBraceInfo.dBackDist;
-                                    if ((int)(stBraceInfo.dBackDist) > (int)(dStandardVerDist / 2.0 + 0.001))
+                                    if ((int)(stBraceInfo.dBackDist) > (int)(dStandardVerDist / 2.0 + Constants.dMinMove))
                                     {
                                         fail.bVerOverDist = true;
-                                        fail.dStandardDist = (int)(dStandardVerDist / 2.0 + 0.001);
+                                        fail.dStandardDist = (int)(dStandardVerDist / 2.0 + Constants.dMinMove);
                                         fail.dDestDist = stBraceInfo.dBackDist;
                                     }
                                 }
@@ -2681,10 +2681,10 @@ namespace Elletro
                                     {
                                         if (stLineInfo.bEnd || (!stLineInfo.bEnd && nNextLineInfoIdx < listLineInfo.Count && listLineInfo[nNextLineInfoIdx].eStartDistType != e_DIST_TYPE.dt600))
                                         {
-                                            if ((int)(dBackDist) > (int)(dStandardVerDist / 2.0 + 0.001))
+                                            if ((int)(dBackDist) > (int)(dStandardVerDist / 2.0 + Constants.dMinMove))
                                             {
                                                 fail.bVerOverDist = true;
-                                                fail.dStandardDist = (int)(dStandardVerDist / 2.0 + 0.001);
+                                                fail.dStandardDist = (int)(dStandardVerDist / 2.0 + Constants.dMinMove);
                                                 fail.dDestDist = dBackDist;
                                             }
                                         }
@@ -2726,10 +2726,10 @@ namespace Elletro
                                 {
                                     if ((stLineInfo.bStart || (!stLineInfo.bStart && lastLineInfoIdx > -1 && listLineInfo[lastLineInfoIdx].eEndDistType != e_DIST_TYPE.dt600)))
                                     {
-                                        if ((int)(dCurDist) > (int)(dStandardVerDist / 2.0 + 0.001))
+                                        if ((int)(dCurDist) > (int)(dStandardVerDist / 2.0 + Constants.dMinMove))
                                         {
                                             fail.bVerOverDist = true;
-                                            fail.dStandardDist = (int)(dStandardVerDist / 2.0 + 0.001);
+                                            fail.dStandardDist = (int)(dStandardVerDist / 2.0 + Constants.dMinMove);
                                             fail.dDestDist = dCurDist;
                                         }
                                     }
@@ -2761,7 +2761,7 @@ namespace Elletro
                                 // covers the rest.
                                 if ((nVerBraceCnt == stLineInfo.nVerBraceCnt) && (!stLineInfo.bEnd && nNextLineInfoIdx > -1 && nNextLineInfoIdx < listLineInfo.Count && listLineInfo[nNextLineInfoIdx].eStartDistType == e_DIST_TYPE.dt600))
                                 {
-                                    dCurDist = stBraceInfo.dBackDist / 2.0 + 0.001;
+                                    dCurDist = stBraceInfo.dBackDist / 2.0 + Constants.dMinMove;
                                 }
                                 dPreTotLength += dCurDist;
 
@@ -2769,10 +2769,10 @@ namespace Elletro
                                 {
                                     if (stLineInfo.bEnd || (!stLineInfo.bEnd && nNextLineInfoIdx < listLineInfo.Count && listLineInfo[nNextLineInfoIdx].eStartDistType != e_DIST_TYPE.dt600))
                                     {
-                                        if ((int)(dCurDist) > (int)(dStandardVerDist / 2.0 + 0.001))
+                                        if ((int)(dCurDist) > (int)(dStandardVerDist / 2.0 + Constants.dMinMove))
                                         {
                                             fail.bVerOverDist = true;
-                                            fail.dStandardDist = (int)(dStandardVerDist / 2.0 + 0.001);
+                                            fail.dStandardDist = (int)(dStandardVerDist / 2.0 + Constants.dMinMove);
                                             fail.dDestDist = dCurDist;
                                         }
                                     }
@@ -2811,7 +2811,7 @@ namespace Elletro
                         {
                             if (listLineInfo[lastLineInfoIdx].eEndDistType == e_DIST_TYPE.dt600)
                             {
-                                dPreTotLength += Global.dVerMaxLength / 2 + 0.001;
+                                dPreTotLength += Global.dVerMaxLength / 2 + Constants.dMinMove;
                             }
                             else if (dLineLength <= Constants.nExceptLength && stLineInfo.nRealBraceCnt > 0 && listTempMatchedBrace[stLineInfo.nBraceStartIdx].eStartDistType == e_DIST_TYPE.dt600)
                             {
@@ -2820,7 +2820,7 @@ namespace Elletro
                         }
                         if (nNextLineInfoIdx < listLineInfo.Count && !stLineInfo.bEnd && listLineInfo[nNextLineInfoIdx].eStartDistType == e_DIST_TYPE.dt600)
                         {
-                            dPreTotLength += Global.dVerMaxLength / 2 + 0.001;
+                            dPreTotLength += Global.dVerMaxLength / 2 + Constants.dMinMove;
                         }
 
                         // Coverage more than 2 short of the run length means vertical support is

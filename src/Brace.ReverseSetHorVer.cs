@@ -1710,10 +1710,10 @@ namespace Elletro
                                 {
                                     if (stLineInfo.bStart | (!stLineInfo.bStart && (i - 1 > -1 && listLineInfo[i - 1].eEndDistType != e_DIST_TYPE.dt600)))
                                     {
-                                        if ((int)listTotBrace[j].dFrontDist > (int)(dVerDist / 2 + 0.001))
+                                        if ((int)listTotBrace[j].dFrontDist > (int)(dVerDist / 2 + Constants.dMinMove))
                                         {
                                             ptReverseFailedLine.bVerOverDist = true;
-                                            ptReverseFailedLine.dStandardDist = (int)(dVerDist / 2 + 0.001);
+                                            ptReverseFailedLine.dStandardDist = (int)(dVerDist / 2 + Constants.dMinMove);
                                             ptReverseFailedLine.dDestDist = listTotBrace[j].dFrontDist;
                                         }
                                     }
@@ -1735,10 +1735,10 @@ namespace Elletro
                                 {
                                     if (stLineInfo.bEnd | (!stLineInfo.bEnd && (i + 1 < listLineInfo.Count && listLineInfo[i + 1].eStartDistType != e_DIST_TYPE.dt600)))
                                     {
-                                        if ((int)listTotBrace[j].dBackDist > (int)(dVerDist / 2 + 0.001))
+                                        if ((int)listTotBrace[j].dBackDist > (int)(dVerDist / 2 + Constants.dMinMove))
                                         {
                                             ptReverseFailedLine.bVerOverDist = true;
-                                            ptReverseFailedLine.dStandardDist = (int)(dVerDist / 2 + 0.001);
+                                            ptReverseFailedLine.dStandardDist = (int)(dVerDist / 2 + Constants.dMinMove);
                                             ptReverseFailedLine.dDestDist = listTotBrace[j].dBackDist;
                                         }
                                     }
@@ -1793,7 +1793,7 @@ namespace Elletro
                                 if (nPrevDestIdx > -1)
                                 {
                                     if (listTotBrace[nPrevDestIdx].eEndDistType == e_DIST_TYPE.dt600)
-                                        dTotDist += dVerDist / 2 + 0.001;
+                                        dTotDist += dVerDist / 2 + Constants.dMinMove;
                                 }
                             }
                         }
@@ -1806,7 +1806,7 @@ namespace Elletro
                             if (nNextBraceStartIdx < listTotBrace.Count)
                             {
                                 if (listTotBrace[nNextBraceStartIdx].eStartDistType == e_DIST_TYPE.dt600)
-                                    dTotDist += dVerDist / 2 + 0.001;
+                                    dTotDist += dVerDist / 2 + Constants.dMinMove;
                             }
                         }
 

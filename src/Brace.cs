@@ -2149,7 +2149,7 @@ namespace Elletro
                                                     // them.
                                                     if ((int)listBraceCheck1[rr].dDistFromStart < (int)dDistFromCrossLineStart)
                                                     {
-                                                        dBackDist1 = ((dDistFromCrossLineStart - listBraceCheck1[rr].dDistFromStart) / 2.0 + 0.001);
+                                                        dBackDist1 = ((dDistFromCrossLineStart - listBraceCheck1[rr].dDistFromStart) / 2.0 + Constants.dMinMove);
                                                         break;
                                                     }
                                                 }
@@ -2165,7 +2165,7 @@ namespace Elletro
                                                 {
                                                     if (listTotLine[nCrossUnitLineEndIdx1].eEndDistType == e_DIST_TYPE.dt600)
                                                     {
-                                                        dBackDist1 = dDistFromCrossLineStart / 2.0 + 0.001;
+                                                        dBackDist1 = dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -2183,7 +2183,7 @@ namespace Elletro
 
                                                         if (eLinePrevStartDistType == e_DIST_TYPE.dt600 && (int)(dLineLength_ - dStartDist) <= Constants.nStandardNearDist)
                                                         {
-                                                            dBackDist1 = dDistFromCrossLineStart / 2.0 + 0.001;
+                                                            dBackDist1 = dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                                         }
                                                         else
                                                         {
@@ -2201,7 +2201,7 @@ namespace Elletro
                                             // dHorMaxLength 2500 and 3000 it becomes 1500.001.
                                             if ((int)dBackDist1 > (int)Global.dHorMaxLength)
                                             {
-                                                dBackDist1 = dBackDist1 / 2.0 + 0.001;
+                                                dBackDist1 = dBackDist1 / 2.0 + Constants.dMinMove;
                                             }
 
                                             if (listBraceCheck1.Count > 0)
@@ -2210,7 +2210,7 @@ namespace Elletro
                                                 {
                                                     if ((int)listBraceCheck1[pp].dDistFromEnd < (int)dDistFromCrossLineEnd)
                                                     {
-                                                        dBackDist2 = ((dDistFromCrossLineEnd - listBraceCheck1[pp].dDistFromEnd) / 2 + 0.001);
+                                                        dBackDist2 = ((dDistFromCrossLineEnd - listBraceCheck1[pp].dDistFromEnd) / 2 + Constants.dMinMove);
                                                         break;
                                                     }
                                                 }
@@ -2222,7 +2222,7 @@ namespace Elletro
                                                 {
                                                     if (listTotLine[nCrossUnitLineEndIdx2].eStartDistType == e_DIST_TYPE.dt600)
                                                     {
-                                                        dBackDist2 = dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                        dBackDist2 = dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                                     }
                                                     else
                                                     {
@@ -2241,7 +2241,7 @@ namespace Elletro
 
                                                         if (eLineNextEndDistType == e_DIST_TYPE.dt600 && (int)(dLineLength_ - dEndDist) <= Constants.nStandardNearDist)
                                                         {
-                                                            dBackDist2 = dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                            dBackDist2 = dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                                         }
                                                         else
                                                         {
@@ -2257,7 +2257,7 @@ namespace Elletro
 
                                             if ((int)dBackDist2 > (int)Global.dHorMaxLength)
                                             {
-                                                dBackDist2 = dBackDist2 / 2.0 + 0.001;
+                                                dBackDist2 = dBackDist2 / 2.0 + Constants.dMinMove;
                                             }
 
                                             stBrace.nCrossLineIdx = nCrossUnitLineStartIdx;
@@ -2406,7 +2406,7 @@ namespace Elletro
 
                                                         if (eLinePrevStartDistType == e_DIST_TYPE.dt600 && (int)(dLineLength_ - dStartDist) <= Constants.nStandardNearDist)
                                                         {
-                                                            dBackDist1 = dDistFromCrossLineStart / 2.0 + 0.001;
+                                                            dBackDist1 = dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                                         }
                                                         else
                                                         {
@@ -2449,7 +2449,7 @@ namespace Elletro
 
                                                         if (eLineNextEndDistType == e_DIST_TYPE.dt600 && (int)(dLineLength_ - dEndDist) <= Constants.nStandardNearDist)
                                                         {
-                                                            dBackDist2 = dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                            dBackDist2 = dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                                         }
                                                         else
                                                         {
@@ -3055,7 +3055,7 @@ namespace Elletro
 
                                                 if (eLinePrevStartDistType == e_DIST_TYPE.dt600 && (int)(dLineLength_ - dStartDist) <= Constants.nStandardNearDist)
                                                 {
-                                                    dBackDist1 = dDistFromCrossLineStart / 2.0 + 0.001;
+                                                    dBackDist1 = dDistFromCrossLineStart / 2.0 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -3098,7 +3098,7 @@ namespace Elletro
 
                                                 if (eLineNextEndDistType == e_DIST_TYPE.dt600 && (int)(dLineLength_ - dEndDist) <= Constants.nStandardNearDist)
                                                 {
-                                                    dBackDist2 = dDistFromCrossLineEnd / 2.0 + 0.001;
+                                                    dBackDist2 = dDistFromCrossLineEnd / 2.0 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {
@@ -3192,7 +3192,7 @@ namespace Elletro
                                         //시작부분이 offset된 경우 시작 스프레이어 브레이스를 2500보다 크게 설정할 수 있기 때문에 브레이스를 2500보다 크게 설정하지 않도록 배치 후 배치 감지기는 보류.
                                         if ((int)dNextLineLength > (int)Global.dHorMaxLength || (!listTotLine[nLastIdx].bEnd && listTotLine[nLastIdx + 1].eStartDistType == e_DIST_TYPE.dt600))
                                         {
-                                            stBrace.dBackDist = dNextLineLength / 2.0 + 0.001;
+                                            stBrace.dBackDist = dNextLineLength / 2.0 + Constants.dMinMove;
                                         }
                                         else
                                         {
@@ -3212,7 +3212,7 @@ namespace Elletro
 
                                                 if (eDistType1 == e_DIST_TYPE.dt600 && (int)(dTempLen - dDist1) <= Constants.nStandardNearDist)
                                                 {
-                                                    stBrace.dBackDist = dNextLineLength / 2.0 + 0.001;
+                                                    stBrace.dBackDist = dNextLineLength / 2.0 + Constants.dMinMove;
                                                 }
                                                 else
                                                 {

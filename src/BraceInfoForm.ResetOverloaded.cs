@@ -486,9 +486,9 @@ namespace Elletro
                                                 // is moved forward by half of dFrontDist, cut to a
                                                 // whole number. The 0.001 keeps the cast from losing
                                                 // a unit on values just under an integer. For
-                                                // example, 1799.9995 / 2 + 0.001 truncates to 900
+                                                // example, 1799.9995 / 2 + Constants.dMinMove truncates to 900
                                                 // rather than 899, while 3601 gives 1800.
-                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + 0.001);
+                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + Constants.dMinMove);
                                                 _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Front, dMoveLen, bPrevail);
                                             }
                                             else
@@ -506,7 +506,7 @@ namespace Elletro
                                                 // This mirrors the front case using dBackDist. When
                                                 // the end distance type is not dt1800, a horizontal
                                                 // brace is added with 2 instead.
-                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + 0.001);
+                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + Constants.dMinMove);
 
                                                 _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Back, dMoveLen, bPrevail);
                                             }
@@ -589,7 +589,7 @@ namespace Elletro
                                         {
                                             if (lstBraceSetInfo[nBraceIdx].eStartDistType == e_DIST_TYPE.dt1800)
                                             {
-                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + 0.001);
+                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + Constants.dMinMove);
                                                 _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Front, dMoveLen, bPrevail);
                                             }
                                             else
@@ -602,7 +602,7 @@ namespace Elletro
                                         {
                                             if (lstBraceSetInfo[nBraceIdx].eEndDistType == e_DIST_TYPE.dt1800)
                                             {
-                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + 0.001);
+                                                double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + Constants.dMinMove);
 
                                                 _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Back, dMoveLen, bPrevail);
                                             }
@@ -685,7 +685,7 @@ namespace Elletro
                                     {
                                         if (lstBraceSetInfo[nBraceIdx].eStartDistType == e_DIST_TYPE.dt1800)
                                         {
-                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + 0.001);
+                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + Constants.dMinMove);
                                             _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Front, dMoveLen, bPrevail);
                                         }
                                         else
@@ -698,7 +698,7 @@ namespace Elletro
                                     {
                                         if (lstBraceSetInfo[nBraceIdx].eEndDistType == e_DIST_TYPE.dt1800)
                                         {
-                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + 0.001);
+                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + Constants.dMinMove);
 
                                             _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Back, dMoveLen, bPrevail);
                                         }
@@ -1124,7 +1124,7 @@ namespace Elletro
                                     {
                                         if (lstBraceSetInfo[nBraceIdx].eStartDistType == e_DIST_TYPE.dt1800)
                                         {
-                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + 0.001);
+                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + Constants.dMinMove);
                                             _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Front, dMoveLen, bPrevail);
                                         }
                                         else
@@ -1137,7 +1137,7 @@ namespace Elletro
                                     {
                                         if (lstBraceSetInfo[nBraceIdx].eEndDistType == e_DIST_TYPE.dt1800)
                                         {
-                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + 0.001);
+                                            double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + Constants.dMinMove);
 
                                             _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Back, dMoveLen, bPrevail);
                                         }
@@ -1192,7 +1192,7 @@ namespace Elletro
                                 {
                                     if (lstBraceSetInfo[nBraceIdx].eStartDistType == e_DIST_TYPE.dt1800)
                                     {
-                                        double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + 0.001);
+                                        double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + Constants.dMinMove);
                                         _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Front, dMoveLen, bPrevail);
                                     }
                                     else
@@ -1205,7 +1205,7 @@ namespace Elletro
                                 {
                                     if (lstBraceSetInfo[nBraceIdx].eEndDistType == e_DIST_TYPE.dt1800)
                                     {
-                                        double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + 0.001);
+                                        double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + Constants.dMinMove);
 
                                         _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Back, dMoveLen, bPrevail);
                                     }
@@ -1260,7 +1260,7 @@ namespace Elletro
                             {
                                 if (lstBraceSetInfo[nBraceIdx].eStartDistType == e_DIST_TYPE.dt1800)
                                 {
-                                    double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + 0.001);
+                                    double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dFrontDist / 2.0 + Constants.dMinMove);
                                     _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Front, dMoveLen, bPrevail);
                                 }
                                 else
@@ -1273,7 +1273,7 @@ namespace Elletro
                             {
                                 if (lstBraceSetInfo[nBraceIdx].eEndDistType == e_DIST_TYPE.dt1800)
                                 {
-                                    double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + 0.001);
+                                    double dMoveLen = (int)(lstBraceSetInfo[nBraceIdx].dBackDist / 2.0 + Constants.dMinMove);
 
                                     _parent.MoveBrace(strLocation, nBraceIdx, e_DIRECTION.Back, dMoveLen, bPrevail);
                                 }

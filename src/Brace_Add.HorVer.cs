@@ -228,7 +228,7 @@ namespace Elletro
                                     // For example, a front gap of 2000 gives 1000.001 for both the
                                     // new front and back gaps. On the next pass the old brace
                                     // takes 1000.001 as its own front gap.
-                                    stBraceSetInfoTemp.dFrontDist = lstBraceSetInfo[stBraceSetInfoTemp.nIdx].dFrontDist / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                    stBraceSetInfoTemp.dFrontDist = lstBraceSetInfo[stBraceSetInfoTemp.nIdx].dFrontDist / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                     stBraceSetInfoTemp.dBackDist = stBraceSetInfoTemp.dFrontDist;
                                     stBraceSetInfoTemp.eBraceType = eBraceType;
                                     stBraceSetInfoTemp.bVerticalStart = false;
@@ -348,7 +348,7 @@ namespace Elletro
                                                     // from the run's end: 1000 gives 700.
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -361,7 +361,7 @@ namespace Elletro
 
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -380,7 +380,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                     else
@@ -391,7 +391,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                 }
@@ -627,7 +627,7 @@ namespace Elletro
                                     // A back gap of 2000 becomes 1000.001. This value is stored at
                                     // nSelIdx by the write at the end of the loop, not by the
                                     // Insert above it.
-                                    stBraceSetInfoTemp.dBackDist = stBraceSetInfoTemp.dBackDist / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                    stBraceSetInfoTemp.dBackDist = stBraceSetInfoTemp.dBackDist / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                 }
                                 else if (stBraceSetInfoTemp.nIdx - 1 == nSelIdx)
                                 {
@@ -733,7 +733,7 @@ namespace Elletro
 
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -746,7 +746,7 @@ namespace Elletro
 
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -763,7 +763,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                     else
@@ -774,7 +774,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                 }
@@ -1051,7 +1051,7 @@ namespace Elletro
 
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -1064,7 +1064,7 @@ namespace Elletro
 
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -1081,7 +1081,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                     else
@@ -1092,7 +1092,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                 }
@@ -1376,7 +1376,7 @@ namespace Elletro
 
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -1389,7 +1389,7 @@ namespace Elletro
 
                                                     if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                     {
-                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                        dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                     }
                                                     else
                                                     {
@@ -1406,7 +1406,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                     else
@@ -1417,7 +1417,7 @@ namespace Elletro
 
                                                         if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                                         {
-                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                            dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                                         }
                                                     }
                                                 }
@@ -1977,8 +1977,8 @@ namespace Elletro
                             // The single brace sits in the middle of the run. For a 3000 run both
                             // gaps are 1500.001. dLineLength is the combined offset length when
                             // the run is an offset part.
-                            stBraceSetInfoTemp.dFrontDist = dLineLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
-                            stBraceSetInfoTemp.dBackDist = dLineLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                            stBraceSetInfoTemp.dFrontDist = dLineLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
+                            stBraceSetInfoTemp.dBackDist = dLineLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
 
                             stBraceSetInfoTemp.eBraceType = eBraceType;
                             stBraceSetInfoTemp.bVerticalStart = false;
@@ -2037,7 +2037,7 @@ namespace Elletro
 
                                             if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                             {
-                                                dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                             }
                                         }
                                         else
@@ -2048,7 +2048,7 @@ namespace Elletro
 
                                             if ((int)lstLineInfo[nUnitLineIdxTemp].dLength < 400)
                                             {
-                                                dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + 0.001; // 솟수 오차 처리 추가 0.001
+                                                dTotCorrectionLength = lstLineInfo[nUnitLineIdxTemp].dLength / 2 + Constants.dMinMove; // 솟수 오차 처리 추가 0.001
                                             }
                                         }
 
