@@ -52,7 +52,7 @@ namespace Elletro
 
                 st_LINE_INFO oneLine = new st_LINE_INFO();
                 oneLine.strAreaName = Global.strLocation;
-                oneLine.nLineIdx = ii;
+                oneLine.nLineIdx = listTotLine.Count;
                 oneLine.dLength = dLength;
                 oneLine.ptStart = ptStart;
                 oneLine.ptEnd = ptEnd;
@@ -66,8 +66,8 @@ namespace Elletro
                 int nIdx = strLayer.IndexOf("A");
 
                 // A line whose first layer has no "A" is skipped entirely: it gets no index in
-                // listTotLine and none of its segments are added. Any later ii - 1 lookup then
-                // points at the wrong line.
+                // listTotLine and none of its segments are added, so nLineIdx and the previous
+                // line follow positions in listTotLine, not ii.
                 if (nIdx >= 0)
                 {
                     // The caliber is the number between character 3 and the first "A". With a
@@ -79,7 +79,7 @@ namespace Elletro
                     nIdx = strLayer.IndexOf("A");
                     oneLine.nEndCaliber = (System.Convert.ToInt32(strLayer.Substring(3, nIdx - 3)));
 
-                    if (ii == 0)
+                    if (listTotLine.Count == 0)
                     {
                         oneLine.bStart = true;
 
@@ -97,7 +97,7 @@ namespace Elletro
                         //시작부분이 막혀 있으면...
                         oneLine.bStart = true;
                         stPrevLine.bEnd = true;
-                        listTotLine[ii - 1] = stPrevLine;
+                        listTotLine[listTotLine.Count - 1] = stPrevLine;
 
                         foreach (Point3d ptStart_ in listValvePt)
                         {
@@ -128,7 +128,7 @@ namespace Elletro
                             {
                                 oneLine.bStart = true;
                                 stPrevLine.bEnd = true;
-                                listTotLine[ii - 1] = stPrevLine;
+                                listTotLine[listTotLine.Count - 1] = stPrevLine;
                                 break;
                             }
                         }
@@ -144,7 +144,7 @@ namespace Elletro
                             {
                                 stPrevLine.dStartDist = Global.dValveDist;
                             }
-                            listTotLine[ii - 1] = stPrevLine;
+                            listTotLine[listTotLine.Count - 1] = stPrevLine;
                         }
 
                         foreach (Point3d pt in listValvePt)
