@@ -1740,8 +1740,8 @@ namespace Elletro
                                     stAllLineInfo.bBiteLineEnd = true;
                                     stAllLineInfo.nBiteLineEndIdx = jj;
                                     // A line that meets others at both ends keeps only the later
-                                    // distances in dDistFromCrossLineStart/End. The start values
-                                    // are overwritten here.
+                                    // distances in dDistFromCrossLineStart/End; each side reads its
+                                    // own from the crossed line's listCrossLineAllInfo.
                                     stAllLineInfo.dDistFromCrossLineStart = dDist1;
                                     stAllLineInfo.dDistFromCrossLineEnd = dDist2;
                                     listTotLine[ii] = stAllLineInfo;
@@ -2294,6 +2294,16 @@ namespace Elletro
                                             int nCrossUnitLineEndIdx2 = nCrossUnitLineStartIdx + 1;
                                             double dDistFromCrossLineStart = listTotLine[nCompareIdx].dDistFromCrossLineStart;
                                             double dDistFromCrossLineEnd = listTotLine[nCompareIdx].dDistFromCrossLineEnd;
+                                            // The line's own pair may hold its end crossing, so the start
+                                            // crossing's distances come from the crossed line's record.
+                                            foreach (st_CROSSLINE_INFO crossLine in listTotLine[nCrossUnitLineStartIdx].listCrossLineAllInfo)
+                                            {
+                                                if (crossLine.nBiteLineIdx == nCompareIdx && IsEqualToPoint(crossLine.ptCrossLine, listTotLine[nCompareIdx].ptStart))
+                                                {
+                                                    dDistFromCrossLineStart = crossLine.dDistFromStart;
+                                                    dDistFromCrossLineEnd = crossLine.dDistFromEnd;
+                                                }
+                                            }
                                             bool bLineStart = listTotLine[nCrossUnitLineStartIdx].bStart;
                                             bool bLineEnd = listTotLine[nCrossUnitLineStartIdx].bEnd;
                                             List<st_CROSSLINE_INFO> listBraceCheck1 = new List<st_CROSSLINE_INFO>();
@@ -2943,6 +2953,16 @@ namespace Elletro
                                     int nCrossUnitLineEndIdx2 = nCrossUnitLineStartIdx + 1;
                                     double dDistFromCrossLineStart = stAllLineInfo.dDistFromCrossLineStart;
                                     double dDistFromCrossLineEnd = stAllLineInfo.dDistFromCrossLineEnd;
+                                    // The line's own pair may hold its start crossing, so the end
+                                    // crossing's distances come from the crossed line's record.
+                                    foreach (st_CROSSLINE_INFO crossLine in listTotLine[nCrossUnitLineStartIdx].listCrossLineAllInfo ?? new List<st_CROSSLINE_INFO>())
+                                    {
+                                        if (crossLine.nBiteLineIdx == ii && IsEqualToPoint(crossLine.ptCrossLine, stAllLineInfo.ptEnd))
+                                        {
+                                            dDistFromCrossLineStart = crossLine.dDistFromStart;
+                                            dDistFromCrossLineEnd = crossLine.dDistFromEnd;
+                                        }
+                                    }
                                     bool bLineStart = listTotLine[nCrossUnitLineStartIdx].bStart;
                                     bool bLineEnd = listTotLine[nCrossUnitLineStartIdx].bEnd;
                                     List<st_CROSSLINE_INFO> listBraceCheck1 = new List<st_CROSSLINE_INFO>();
@@ -3119,8 +3139,8 @@ namespace Elletro
 
                                     stBrace.nCrossLineIdx = nCrossUnitLineStartIdx;
                                     stBrace.ptCrossPoint = stAllLineInfo.ptEnd;
-                                    stBrace.dDistFromCrossLineStart = stAllLineInfo.dDistFromCrossLineStart;
-                                    stBrace.dDistFromCrossLineEnd = stAllLineInfo.dDistFromCrossLineEnd;
+                                    stBrace.dDistFromCrossLineStart = dDistFromCrossLineStart;
+                                    stBrace.dDistFromCrossLineEnd = dDistFromCrossLineEnd;
 
                                     stBrace.dDistFromInfluStart = dBackDist1;
                                     stBrace.dDistFromInfluEnd = dBackDist2;

@@ -152,6 +152,25 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void PipeMeetingPipesAtBothEndsTakesEachEndsOwnCrossing()
+        {
+            // Two 32A pipes between a 50A pipe (2000..20000) and a 50A pipe starting at x 6000: one drawn north, one south.
+            UserControl1 palette = Harness.OpenPalette("brace16", "{\"entities\":[" +
+                "{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,30000],[0,30000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[20000,5000]]}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[6000,15000],[20000,15000]]}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_32A\",\"points\":[[10000,5000],[10000,15000]]}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_32A\",\"points\":[[16000,15000],[16000,5000]]}" +
+                Brace("MS-횡방향버팀대_32A", 10000, 5600) + Brace("MS-횡방향버팀대_32A", 10000, 14400) +
+                Brace("MS-횡방향버팀대_32A", 16000, 5600) + Brace("MS-횡방향버팀대_32A", 16000, 14400) + "]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Global.nArrangeBraceIdx = 2;
+            Click(palette, "btn_reverseSet");
+            // The braces by the lower pipe measure from where their own pipe meets it, 8000 and 14000 from its start.
+            Assert.Equal(new[] { 8000.0, 14000.0 }, Braces(palette).Where(b => b.pt3dBrace.Y == 5600).OrderBy(b => b.pt3dBrace.X).Select(b => b.dDistFromCrossLineStart));
+        }
+
+        [Fact]
         public void BraceInfoAfterReverseCalculationLeavesBranchBracesOut()
         {
             UserControl1 palette = Open("brace8", Brace("MS-4방향버팀대_50A", 2600, 5000) + Brace("MS-4방향버팀대_50A", 13400, 5000)
