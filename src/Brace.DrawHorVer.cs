@@ -82,6 +82,7 @@ namespace Elletro
                 bool bHorZone = false;
                 bool bNextHorZone = false;
                 bool bPrevVerZone = false;
+                bool bVerZone = false;
                 bool bNextVerZone = false;
 
                 if (_listHorInfluZoneNumber.Count > 0)
@@ -101,6 +102,9 @@ namespace Elletro
                     if (_listVerInfluZoneNumber.Contains(listBrace[nBraceCount].stInfluZoneInfo.strVerInfluPrevZoneNumber))
                         bPrevVerZone = true;
 
+                    if (_listVerInfluZoneNumber.Contains(listBrace[nBraceCount].stInfluZoneInfo.strVerInfluZoneNumber))
+                        bVerZone = true;
+
                     if (_listVerInfluZoneNumber.Contains(listBrace[nBraceCount].stInfluZoneInfo.strVerInfluNextZoneNumber))
                         bNextVerZone = true;
                 }
@@ -110,7 +114,7 @@ namespace Elletro
                 // stay false and those zones are skipped.
                 if (_listHorInfluZoneNumber.Count == 0 && _listVerInfluZoneNumber.Count == 0)
                 {
-                    bNextHorZone = bHorZone = bPrevHorZone = bPrevVerZone = bNextVerZone = true;
+                    bNextHorZone = bHorZone = bPrevHorZone = bPrevVerZone = bVerZone = bNextVerZone = true;
                 }
 
                 // This is the brace's own unit line. It supplies the dimension angle whenever no
@@ -281,7 +285,7 @@ namespace Elletro
                                 }
                             }
 
-                            if (bHorZone)
+                            if (bVerZone)
                             {
                                 Point3d dimStart = new Point3d(listBrace[nBraceCount].stInfluZoneInfo.stVerInfluZone.ptLeftMid.X,
                                     listBrace[nBraceCount].stInfluZoneInfo.stVerInfluZone.ptLeftMid.Y,

@@ -296,6 +296,18 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void TotalListOfACheckedLongitudinalZoneDimensionsIt()
+        {
+            BraceInfoForm f = Open("bi16");
+            Ver(f).Items[1].Checked = true;
+            Harness.NextAnswers.Enqueue(DialogResult.Yes);   // only the checked zones
+            Harness.NextAnswers.Enqueue(DialogResult.Yes);   // draw the zones again
+            Click(f, "btn_totList");
+            var dims = Save()["entities"].Where(e => (string)e["type"] == "aligneddimension").Select(e => string.Join(",", e["xline1"].Take(2)) + ">" + string.Join(",", e["xline2"].Take(2)));
+            Assert.Contains("8000,5000>14000,5000", dims);
+        }
+
+        [Fact]
         public void TotalListRefusesWhenNoLocationIsChecked()
         {
             BraceInfoForm f = Open("bi12");
