@@ -266,13 +266,11 @@ namespace Elletro
                                            Constants.strDataFolderName + "\\" + Global.strProjectName + "\\" +
                                            textBox1.Text;
                     DirectoryInfo dirInfo = new DirectoryInfo(strOldDirPath);
-                    // The in-memory data is renamed only when the area's data folder existed and
-                    // was moved. Without the folder, the dictionaries stay under the old name.
+                    // The area's data folder is moved when it exists; the in-memory data is
+                    // renamed either way.
                     if (dirInfo.Exists == true)
-                    {
                         Directory.Move(strOldDirPath, strNewDirPath);
-                        ChangeLocationNameAllDictionary(strOldLocationName, textBox1.Text);
-                    }
+                    ChangeLocationNameAllDictionary(strOldLocationName, textBox1.Text);
                     // Reused as the path of the config file inside the folder that now has the new
                     // name, so the area id is read after the move.
                     strNewDirPath = strNewDirPath + "\\" + Constants.strConfigIniFileName;

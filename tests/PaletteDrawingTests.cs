@@ -243,6 +243,18 @@ namespace Elletro.Tests
             Assert.Equal("B", Ini(PF + "pd_p8s.ini", "AREA_LIST", "AREA_0"));
         }
 
+        [Fact] // placing braces writes no data folder, so none is moved
+        public void RenamedAreaWithoutDataFolderKeepsItsBraces()
+        {
+            UserControl1 palette = Open("pd_p8b", "{\"entities\":[{\"type\":\"polyline\",\"layer\":\"구역_A\",\"points\":[[0,0],[40000,0],[40000,20000],[0,20000]],\"closed\":true}," +
+                "{\"type\":\"polyline\",\"layer\":\"PP_50A\",\"points\":[[2000,5000],[14000,5000]]}]}");
+            Harness.Get<ComboBox>(palette, "cmb_area").SelectedItem = "A";
+            Harness.WithDialog<ReverseSetOpt>(() => Harness.Get<Button>(palette, "btn_setBrace").PerformClick(), f => Harness.Get<Button>(f, "btn_yes").PerformClick());
+            CadHost.Execute();
+            RenameFirstArea(palette, "B");
+            Assert.Equal(new[] { "B" }, palette.DicTotBrace.Keys);
+        }
+
         [Fact] // after a reorder that was not saved
         public void AddingAreaKeepsTheOrderAndChecksOnScreen()
         {
