@@ -266,9 +266,9 @@ namespace Elletro
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                
+                MessageBox.Show(strFileName + " 견적 파일 읽기 실패!\n" + ex.Message, Constants.strProgramName);
             }
             
         }

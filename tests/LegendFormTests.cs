@@ -230,6 +230,18 @@ namespace Elletro.Tests
         }
 
         [Fact]
+        public void OutputReportsAnEstimateFileThatCannotBeRead()
+        {
+            LegendForm form = Open("legend10");
+            string[] arrDat = WriteDatFiles();
+            Import(form, arrDat);
+            File.Delete(arrDat[0]);
+            try { Harness.Get<Button>(form, "btn_output").PerformClick(); } catch (FileNotFoundException) { }
+            Assert.Contains(Harness.Messages, m => m.Contains("A(수동) 견적 파일 읽기 실패!"));
+            form.Close();
+        }
+
+        [Fact]
         public void EmptyListRefusesOutputAndQuotation()
         {
             LegendForm form = Open("legend8");
