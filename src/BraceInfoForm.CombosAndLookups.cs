@@ -233,7 +233,7 @@ namespace Elletro
                             else if (nInstAngIdx == 2)
                                 strAllowLoad = "13870";
                             else if (nInstAngIdx == 3)
-                                strAllowLoad = "16200";
+                                strAllowLoad = "16020";
                             break;
                         case "1500":
                             strSlenderRatio = "173";
